@@ -1,0 +1,6 @@
+namespace IxteZo.AdvanceBackupModel
+{
+    class AdvanceBackupModel : IAdvanceBackupModel
+    {
+    }
+}

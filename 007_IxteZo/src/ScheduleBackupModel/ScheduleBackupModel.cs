@@ -1,0 +1,9 @@
+namespace IxteZo.ScheduleBackupModel
+{
+    /// <summary>
+    /// The empty body compiles only because IScheduleBackupModel declares no members.
+    /// </summary>
+    class ScheduleBackupModel : IScheduleBackupModel
+    {
+    }
+}

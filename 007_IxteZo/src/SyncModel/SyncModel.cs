@@ -1,0 +1,9 @@
+namespace IxteZo.SyncModel
+{
+    /// <summary>
+    /// The empty body compiles only because ISyncModel declares no members.
+    /// </summary>
+    class SyncModel : ISyncModel
+    {
+    }
+}
