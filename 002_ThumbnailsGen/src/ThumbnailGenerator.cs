@@ -302,12 +302,12 @@ namespace ThumbnailsGen
                     EncoderParameters ep = new EncoderParameters(1);
                     // The JPEG encoder uses quality 80; the parameter must be a long.
                     ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)80);
-                    bmp.Save(Path.GetDirectoryName(dstThumbnailPath) + @"\" + fileNameThumb, ici, ep);
+                    bmp.Save(Path.Combine(Path.GetDirectoryName(dstThumbnailPath), fileNameThumb), ici, ep);
                 }
                 else
                 {
                     ObjUtil.Write_Trace("CreateThumbnail(): Image format not found. File not compressed.");
-                    bmp.Save(Path.GetDirectoryName(dstThumbnailPath) + @"\" + fileNameThumb);
+                    bmp.Save(Path.Combine(Path.GetDirectoryName(dstThumbnailPath), fileNameThumb));
                 }
 
                 bmp.Dispose();
