@@ -641,7 +641,7 @@ namespace SqliteDatabase
                 mStatement.Bind(12, 0);
                 mStatement.ExecuteDML();
                 mStatement.Reset();
-                mDBWrapper.Initialised = 1;
+                mDBWrapper.Initialised = 0;
 
                 mStatement.FinalizeStatement();
                 mDBWrapper.ExecuteDML("commit transaction;");
@@ -1367,18 +1367,12 @@ namespace SqliteDatabase
                     flagUpdtMstr = Convert.ToInt32(m_QueryObjRs.GetFieldValue(2));
                     if (!mergestarted)
                     {
-                        // The statement is chosen by the FILE_OR_FOLDER value of the first RENAME
-                        // row only. 0 renames a file row and any other value renames folder names.
-                        if (flagUpdtMstr == 0)
-                        {
-                            query = string.Format(@"UPDATE ibfile SET NAME=? WHERE NAME = ? AND DIRID=(select DIRID  from ibfolder where NAME = ?)");
-                            stmtFileUp = m_dbMaster.CompileStatement(query);
-                        }
-                        else
-                        {
-                            query = string.Format(@"UPDATE ibfolder SET NAME = REPLACE(NAME,?,?) WHERE NAME LIKE ?");
-                            stmtDirIns = m_dbMaster.CompileStatement(query);
-                        }
+                        // Both statements are compiled: FILE_OR_FOLDER 0 renames a file row and any
+                        // other value renames folder names, and one journal can hold both.
+                        query = string.Format(@"UPDATE ibfile SET NAME=? WHERE NAME = ? AND DIRID=(select DIRID  from ibfolder where NAME = ?)");
+                        stmtFileUp = m_dbMaster.CompileStatement(query);
+                        query = string.Format(@"UPDATE ibfolder SET NAME = REPLACE(NAME,?,?) WHERE NAME LIKE ?");
+                        stmtDirIns = m_dbMaster.CompileStatement(query);
                         mergestarted = true;
                     }
 
@@ -1440,19 +1434,13 @@ namespace SqliteDatabase
                 }// while loop
                 if (mergestarted)
                 {
-                    if (flagUpdtMstr == 0)
+                    if (stmtFileUp != null)
                     {
-                        if (stmtFileUp != null)
-                        {
-                            stmtFileUp.FinalizeStatement();
-                        }
+                        stmtFileUp.FinalizeStatement();
                     }
-                    else
+                    if (stmtDirIns != null)
                     {
-                        if (stmtDirIns != null)
-                        {
-                            stmtDirIns.FinalizeStatement();
-                        }
+                        stmtDirIns.FinalizeStatement();
                     }
                 }
                 m_dbMaster.ExecuteDML("commit transaction;");
@@ -1653,7 +1641,7 @@ namespace SqliteDatabase
                 if (rootPath.Length >= 1)
                 {
                     mResult = ExecuteSqliteQuery(mainDBName, query, true);
-                    lQuotaUsed = long.Parse(mResult.Result.GetFieldValue(0));
+                    lQuotaUsed = (long)double.Parse(mResult.Result.GetFieldValue(0), System.Globalization.CultureInfo.InvariantCulture);
                     lError = string.Format("[Info] Used quota in Sub-Account: {0}", lQuotaUsed);
                     WriteTrace(lError);
                 }
@@ -1662,7 +1650,7 @@ namespace SqliteDatabase
                     m_ibdlDBWrapper = new CSSqliteDatabase();
                     lQuotaUsed = m_ibdlDBWrapper.ExecuteScalar("SELECT TOTAL(FILE_SIZE) FROM ibfile;");
                     mResult = ExecuteSqliteQuery(mainDBName, query, true);
-                    lQuotaUsed = long.Parse(mResult.Result.GetFieldValue(0));
+                    lQuotaUsed = (long)double.Parse(mResult.Result.GetFieldValue(0), System.Globalization.CultureInfo.InvariantCulture);
                     lError = string.Format("[Info] Used quota in Main Account: {0}", lQuotaUsed);
                     WriteTrace(lError);
                 }
@@ -3745,7 +3733,7 @@ namespace SqliteDatabase
                             offcnt++;
                             tmpstr2 = tmpStrSrcname.Substring(1, tmpStrSrcname.Length - 2);
                             ReplaceItemsForXML(tmpstr2, out finalFolderPath);
-                            strItemList = "<item restype=\"D\" size=\"" + tmpStrSize + "\" mod_time=\"" + tmpStrTime + "\"ref_id=\"" + strCount + "\" fname=\"" + finalFolderPath + "\"/>\n";
+                            strItemList = "<item restype=\"D\" size=\"" + tmpStrSize + "\" mod_time=\"" + tmpStrTime + "\" ref_id=\"" + strCount + "\" fname=\"" + finalFolderPath + "\"/>\n";
                             if (sw != null)
                             {
                                 sw.WriteLine(strItemList);
