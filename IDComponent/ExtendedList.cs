@@ -13,7 +13,7 @@ namespace IDComponent
     /// A list that raises an event on every change. Clear raises ItemsCleared even when the list
     /// is already empty.
     /// </summary>
-    public class ExtendedList<T>
+    public partial class ExtendedList<T>
     {
         private readonly List<T> items = new List<T>();
 

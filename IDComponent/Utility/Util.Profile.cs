@@ -108,18 +108,22 @@ namespace IDComponent.Utility
             }
         }
 
-        /// <summary>Reads the whole text file dirPath + fileName into content; content is left as it is when the file can't be read.</summary>
-        public void Read_File(string dirPath, string fileName, ref string content)
+        /// <summary>Reads the whole text file dirPath + fileName into content; content is left as it is (and false returned) when the file can't be read.</summary>
+        public bool Read_File(string dirPath, string fileName, ref string content)
         {
             try
             {
                 if (File.Exists(dirPath + fileName))
+                {
                     content = File.ReadAllText(dirPath + fileName, Encoding.Default);
+                    return true;
+                }
             }
             catch (Exception ex)
             {
                 Write_Trace("Read_File: " + ex.Message);
             }
+            return false;
         }
 
         private string UserServerIniDir(string username)

@@ -1,0 +1,9 @@
+namespace IxteZo.SettingsModel
+{
+    /// <summary>
+    /// The model of this screen; the class that implements it declares no members yet.
+    /// </summary>
+    interface ISettingsModel
+    {
+    }
+}
