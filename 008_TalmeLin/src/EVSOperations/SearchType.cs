@@ -7,6 +7,7 @@ namespace TalmeLin.EVSOperations
     {
         Account = 0,
         Local = 1,
-        Trash = 2
+        Trash = 2,
+        Server = Account
     }
 }

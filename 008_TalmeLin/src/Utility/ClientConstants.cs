@@ -14,6 +14,8 @@ namespace TalmeLin.Utility
 
         public static string IBACKUPIDRIVE = string.Empty;
 
+        public static string ELMERAIDRIVE = string.Empty;
+
         public static string PVTKEY = string.Empty;
 
         public static string OPENFILEPATH = string.Empty;
@@ -34,6 +36,7 @@ namespace TalmeLin.Utility
             IBWINSERVERINI = ResourceDictionary.Resources.GetResource("IBWINSERVERINI");
             IBWINIDRIVEINI = ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI");
             IBACKUPIDRIVE = ResourceDictionary.Resources.GetResource("IBACKUPIDRIVE");
+            ELMERAIDRIVE = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
             PVTKEY = ResourceDictionary.Resources.GetResource("PvtKeyFile");
             IDREGPATH = ResourceDictionary.Resources.GetResource("IDREGPATH");
             OPENFILEPATH = ResourceDictionary.Resources.GetResource("openfilepath");

@@ -15,7 +15,6 @@ namespace TalmeLin.Utility
     using IDComponent.Connect;
     using IDComponent.Utility;
     using IxteZo;
-    using IxteZo.Constants;
     using IxteZo.RestoreModel;
     using TalmeLin.ViewModelServices;
 

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Serialization;
 using System.Windows.Input;
-using Constants = IDComponent.Constants;
+using IDComponent;
 using GlobalType = IDComponent.Utility.GlobalType;
 using MFTEnumeration = IDComponent.MFTEnumeration;
 using TalmeLin.Commands;

@@ -1,4 +1,3 @@
-using IDComponent.Enums;
 
 namespace TalmeLin.ViewModels
 {

@@ -8,8 +8,6 @@ using TalmeLin.BaseViewModels;
 using TalmeLin.Commands;
 using IDComponent.MFTEnumeration;
 using IDComponent.TCP;
-using TalmeLin.ViewModels.UserControl_View_Models;
-using Client.BackupRestore;
 
 namespace TalmeLin.ViewModels
 {

@@ -452,6 +452,8 @@ namespace Client.ClientEVSOperations
             // stParam are not sent.
             string sCommand = new CommandBuilder(stParam).ToString();
             // Any OpType other than "Backup" or "Restore" builds the command but sends nothing.
+            TCPClientWrapper.Instance.MessageReceived += Instance_MessageReceived;
+            TCPClientWrapper.Instance.ServerStopped += Instance_ServerStopped;
             if (stParam.sOpType == "Backup")
             {
                 TCPClientOperations.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, sCommand, Process.GetCurrentProcess().Id, Environment.UserName, stParam.sBksetName));
@@ -483,9 +485,8 @@ namespace Client.ClientEVSOperations
             if (message.Type == MessageType.Result && message is BackupRestoreResult)
             {
                 BackupRestoreResult objResult = message as BackupRestoreResult;
-                // The result's Result value is stored as the error flag as it stands, so a true
-                // Result is reported as failure.
-                THREAD_ENGINE_ERROR = objResult.Result;
+                // A true Result is a finished job, so the error flag is its opposite.
+                THREAD_ENGINE_ERROR = !objResult.Result;
                 THREAD_ENGINE_COMPLETE = true;
                 // Unsubscribing after the first result stops later messages from changing the
                 // flags of a job that has already finished.
@@ -505,7 +506,7 @@ namespace Client.ClientEVSOperations
         /// <returns>True will be returned on Successful completion of EVS-API operation, False on FAILURE and "sErrors" contains actual error from EVS-API.</returns>
         /// 
        public bool ThreadInterface(Client.Utility.GlobalOperation objEngine, GlobalType.SearchMethods strucSearch, GlobalType.RenameDetail strucRename,
-           ref String sErrors, bool otherRestore, object param = null)
+           ref String sErrors, bool otherRestore = false, object param = null)
        {
 
            #region "Local Vars"
@@ -606,7 +607,7 @@ namespace Client.ClientEVSOperations
         /// <param name="strucSearch">Search parameters for BrowseFiles interface</param>
         /// <returns>Result holding whether the EVS-API operation succeeded and the actual error from EVS-API.</returns>
 
-        public async Task<TaskResults> ThreadInterfaceAsync(Client.Utility.GlobalOperation objEngine, GlobalType.SearchMethods strucSearch, GlobalType.RenameDetail strucRename, bool otherRestore, object param = null)
+        public async Task<TaskResults> ThreadInterfaceAsync(Client.Utility.GlobalOperation objEngine, GlobalType.SearchMethods strucSearch, GlobalType.RenameDetail strucRename, bool otherRestore = false, object param = null)
         {
             TaskResults results;
             String sSSLBool = string.Empty;

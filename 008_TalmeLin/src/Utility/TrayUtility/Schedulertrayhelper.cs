@@ -322,8 +322,8 @@ namespace TalmeLin.Utility.TrayUtility
                 if (!string.IsNullOrEmpty(sUserName))
                 {
                     //Send TCP to service to check for any running scheduleJob(s)
-                    TCPTrayClientOperations.Instance.SendMessage(new TCPCommand(Commands.RunningBackupsetName, sUserName));
-                    TCPTrayClientOperations.Instance.SendMessage(new TCPCommand(Commands.RunningBackupsetVersionInfo, sUserName));
+                    TCPTrayClientOperations.Instance.SendMessage(new TCPCommand(IDComponent.TCP.Commands.RunningBackupsetName, sUserName));
+                    TCPTrayClientOperations.Instance.SendMessage(new TCPCommand(IDComponent.TCP.Commands.RunningBackupsetVersionInfo, sUserName));
                 }
 
                 if (File.Exists(LOCALPATH + IBCOMMON + "\\" + SCHDATAFILE))

@@ -1,4 +1,3 @@
-using Client.ViewModels.NetworkUtilityViewModel;
 using IDComponent.BackupRestore;
 using IDComponent.TCP;
 using IDComponent.Utility;

@@ -5,7 +5,6 @@ using TalmeLin.EVSOperations;
 using TalmeLin.TCP;
 using TalmeLin.Utility;
 using TalmeLin.Utility.TrayUtility;
-using TalmeLin.ViewModels.BackupViewModels;
 using TalmeLin.ViewModels.RestoreViewModels;
 using System;
 using System.IO;
