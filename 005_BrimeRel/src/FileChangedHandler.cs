@@ -1,13 +1,9 @@
 namespace BrimeRel
 {
-    using CDP4IService;
     using IDComponent;
     using System.ServiceProcess;
     using System.Management;
-    using IDComponent.FileBackup;
     using IDComponent.Utility;
-    using CDP4IService.ServerUtil;
-    using IBoffice365.mailutil;
     using RemoteManagement.RemoteManageUtil;
 
     public delegate void SessionChangedDelegate(string localPath);

@@ -58,7 +58,7 @@ namespace IDComponent.Connect
             try
             {
                 HttpStatusCode status;
-                output = Send(BuildUrl(server, path), string.IsNullOrEmpty(method) ? "POST" : method.ToUpperInvariant(), body, contentType, proxy, out status);
+                output = Send(BuildUrl(MapHost(server), path), string.IsNullOrEmpty(method) ? "POST" : method.ToUpperInvariant(), body, contentType, proxy, out status);
                 return status == HttpStatusCode.OK;
             }
             catch (Exception ex)

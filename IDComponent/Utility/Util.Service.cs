@@ -609,5 +609,348 @@ namespace IDComponent.Utility
             return 0;
         }
         #endregion
+
+        #region Network locations
+        private const string MAPFILE = "MapIMDet.txt";
+        private const string MAPDETAILSFILE = "MapDetails.txt";
+
+        private IEnumerable<string[]> ReadMapLines(string fileName)
+        {
+            string file = m_localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\" + fileName;
+            if (!File.Exists(file))
+                return new string[0][];
+            return File.ReadAllLines(file, Encoding.Unicode).Where(x => x.Trim().Length > 0).Select(x => x.Split('\b'));
+        }
+
+        /// <summary>
+        /// The saved mapping of a network location (lines "unc\bdrive\buser\bencrypted password" of
+        /// IBCOMMON\MapIMDet.txt; mapFile names another file). Empty fields when none matches.
+        /// </summary>
+        public MapDriveUNCInfo ReadMapInformation(string mapFile, string uncPath)
+        {
+            MapDriveUNCInfo info = new MapDriveUNCInfo { UNCPath = string.Empty, DriveLetter = string.Empty, UserName = string.Empty, Password = string.Empty };
+            try
+            {
+                foreach (string[] f in ReadMapLines(string.IsNullOrEmpty(mapFile) ? MAPFILE : mapFile))
+                {
+                    if (f.Length >= 4 && string.Equals(f[0].TrimEnd('\\'), uncPath.TrimEnd('\\'), StringComparison.OrdinalIgnoreCase))
+                        return new MapDriveUNCInfo { UNCPath = f[0], DriveLetter = f[1], UserName = f[2], Password = DecryptPwd(f[3]) };
+                }
+            }
+            catch (Exception ex)
+            {
+                Write_Trace("Error in Util.ReadMapInformation: " + ex.Message);
+            }
+            return info;
+        }
+
+        /// <summary>The saved network locations with credentials (lines "path\buser\bencrypted password" of IBCOMMON\MapDetails.txt).</summary>
+        public List<MapDetails> GetMapDriveDetails()
+        {
+            List<MapDetails> list = new List<MapDetails>();
+            try
+            {
+                foreach (string[] f in ReadMapLines(MAPDETAILSFILE).Where(x => x.Length >= 3))
+                    list.Add(new MapDetails { RemotePath = f[0], UserName = f[1], Password = DecryptPwd(f[2]) });
+            }
+            catch (Exception ex)
+            {
+                Write_Trace("Error in Util.GetMapDriveDetails: " + ex.Message);
+            }
+            return list;
+        }
+
+        /// <summary>"\\host\share" given as "\\10.0.0.5\share" and the other way round; the same path when it can't be resolved.</summary>
+        public string ToggleIPAddressHostName(string uncPath)
+        {
+            try
+            {
+                string trimmed = uncPath.TrimStart('\\');
+                int pos = trimmed.IndexOf('\\');
+                string host = pos < 0 ? trimmed : trimmed.Substring(0, pos);
+                string rest = pos < 0 ? string.Empty : trimmed.Substring(pos);
+                System.Net.IPAddress ip;
+                string other = System.Net.IPAddress.TryParse(host, out ip) ? System.Net.Dns.GetHostEntry(ip).HostName.Split('.')[0]
+                    : System.Net.Dns.GetHostAddresses(host).First(a => a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork).ToString();
+                return @"\\" + other + rest;
+            }
+            catch (Exception)
+            {
+                return uncPath;
+            }
+        }
+
+        /// <summary>
+        /// Connects a drive letter to the share with "net use" (Windows); drive gets the letter used
+        /// and output the lines net printed. False when net use failed.
+        /// </summary>
+        public bool CheckNetUseCommand(string uncPath, string userName, string password, ref List<string> output, ref string drive, string reserved)
+        {
+            try
+            {
+                string letter = string.IsNullOrEmpty(drive) ? "*" : drive.TrimEnd('\\');
+                ProcessStartInfo psi = new ProcessStartInfo("net", "use " + letter + " \"" + uncPath + "\" " + (string.IsNullOrEmpty(password) ? string.Empty : "\"" + password + "\" ") + (string.IsNullOrEmpty(userName) ? string.Empty : "/user:\"" + userName + "\""))
+                {
+                    UseShellExecute = false, CreateNoWindow = true, RedirectStandardOutput = true, RedirectStandardError = true
+                };
+                using (Process p = Process.Start(psi))
+                {
+                    string text = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                    p.WaitForExit(60000);
+                    output.AddRange(text.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+                    System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(text, @"\b([A-Z]):");
+                    if (letter == "*" && m.Success)
+                        drive = m.Groups[1].Value + ":";
+                    else if (letter != "*")
+                        drive = letter;
+                    return p.ExitCode == 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                output.Add(ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>Removes the drive letter connected by CheckNetUseCommand ("net use X: /delete").</summary>
+        public bool CheckNetUse_Delete(string drive, ref string output, string reserved)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(drive))
+                    return false;
+                ProcessStartInfo psi = new ProcessStartInfo("net", "use " + drive.TrimEnd('\\') + " /delete /y") { UseShellExecute = false, CreateNoWindow = true, RedirectStandardOutput = true };
+                using (Process p = Process.Start(psi))
+                {
+                    output = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit(30000);
+                    return p.ExitCode == 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                output = ex.Message;
+                return false;
+            }
+        }
+
+        /// <summary>The most telling line of net use's output: a "System error" line, else any error line, else the last line.</summary>
+        public string GetErrorByPriority(List<string> output)
+        {
+            if (output == null || output.Count == 0)
+                return string.Empty;
+            return output.FirstOrDefault(x => x.IndexOf("System error", StringComparison.OrdinalIgnoreCase) >= 0)
+                ?? output.FirstOrDefault(x => x.IndexOf("error", StringComparison.OrdinalIgnoreCase) >= 0)
+                ?? output.Last();
+        }
+
+        /// <summary>True when a file can be made (and removed) in the folder.</summary>
+        public bool ChkforWriteAccess_Folder(string folder)
+        {
+            try
+            {
+                string file = folder.TrimEnd('\\') + @"\" + Guid.NewGuid().ToString("N") + ".tmp";
+                File.WriteAllText(file, string.Empty);
+                File.Delete(file);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>True for a removable drive such as a USB stick.</summary>
+        public bool IsRemovableDrive(string drive)
+        {
+            try
+            {
+                return new DriveInfo(drive).DriveType == DriveType.Removable;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>Adds the files (and, with subFolders, those of every subfolder) of the folder.</summary>
+        public void GetListofFolders(string folder, bool subFolders, ref List<string> files)
+        {
+            try
+            {
+                files.AddRange(Directory.GetFiles(folder, "*", subFolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly));
+            }
+            catch (Exception ex)
+            {
+                Write_Trace("Error in Util.GetListofFolders: " + ex.Message);
+            }
+        }
+
+        /// <summary>Deletes a backup folder with everything in it.</summary>
+        public static void DeleteBackupsetfolder(string folder)
+        {
+            try
+            {
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
+            catch (Exception)
+            { }
+        }
+        #endregion
+
+        #region Account and status
+        /// <summary>True while a backup of the user runs in the service.</summary>
+        public static bool IsBackupRunning(string userName)
+        {
+            return IDComponent.TCP.ServerOperationsManager.Instance.IsBackupRunning(userName, null, "backup");
+        }
+
+        /// <summary>The device id of the account (server ini DeviceId); isDedup tells a dedup-server account (IsDedupServer "1").</summary>
+        public string GetDeviceId(string userName, bool refresh, out bool isDedup)
+        {
+            string deviceId = string.Empty, dedup = string.Empty;
+            string dir = UserFolder(userName);
+            ReadUserProfile(dir, ResourceDictionary.Resources.GetResource("IBWINSERVERINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "DeviceId", ref deviceId);
+            ReadUserProfile(dir, ResourceDictionary.Resources.GetResource("IBWINSERVERINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "IsDedupServer", ref dedup);
+            isDedup = dedup == "1";
+            return deviceId;
+        }
+
+        /// <summary>Saves the machine id (GetUUID) as UUID in the common ini.</summary>
+        public void SetUUID()
+        {
+            WriteUserProfile(m_localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "UUID", GetUUID(true));
+        }
+
+        /// <summary>Copies an old per-account "CDP" value to the common CDPCHECKED key when that is not set yet.</summary>
+        public void UpdateCDPBackwardCompatability(string userName)
+        {
+            string section = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
+            string common = m_localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\";
+            string cdpChecked = string.Empty, oldCdp = string.Empty;
+            ReadUserProfile(common, ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), section, "CDPCHECKED", ref cdpChecked);
+            ReadUserProfile(UserFolder(userName), ResourceDictionary.Resources.GetResource("IBWINSERVERINI"), section, "CDP", ref oldCdp);
+            if (string.IsNullOrEmpty(cdpChecked) && !string.IsNullOrEmpty(oldCdp))
+                WriteUserProfile(common, ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), section, "CDPCHECKED", oldCdp);
+        }
+
+        /// <summary>
+        /// The last backup's status for the web console from LastBackupStatus (first character:
+        /// 0 ok, 1 failed): "time_status_0" for websocket, else "&lt;item inprogress=\"0\" status= time=/&gt;".
+        /// </summary>
+        public string LastBackuStatus(string userName, bool isWebsock)
+        {
+            string last = string.Empty;
+            ReadUserProfile(UserFolder(userName), ResourceDictionary.Resources.GetResource("IBWINSERVERINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "LastBackupStatus", ref last);
+            string status = string.IsNullOrEmpty(last) ? "0" : last.Substring(0, 1);
+            string time = DatetimeToLong(DateTime.Now).ToString();
+            return isWebsock ? time + "_" + status + "_0" : string.Format("<item inprogress=\"0\" status=\"{0}\" time=\"{1}\"/>", status, time);
+        }
+
+        /// <summary>
+        /// Sends an error report with the trace file to the error report server (resource
+        /// ErrorReportServer, path ErrorReportPath); false when it was not taken.
+        /// </summary>
+        public bool SendErrorReport(string userName, string email, string contactNo, string subject, string message)
+        {
+            try
+            {
+                string trace = string.Empty;
+                ReadUTF8file(m_localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\", TRACEFILE, ref trace, 200);
+                string body = "username=" + Uri.EscapeDataString(userName ?? string.Empty) + "&email=" + Uri.EscapeDataString(email ?? string.Empty)
+                    + "&contact=" + Uri.EscapeDataString(contactNo ?? string.Empty) + "&subject=" + Uri.EscapeDataString(subject ?? string.Empty)
+                    + "&message=" + Uri.EscapeDataString(message ?? string.Empty) + "&trace=" + Uri.EscapeDataString(trace);
+                string output;
+                return new IDComponent.Connect.HttpConnect(m_localPath, m_appPath).ExecutePost(ResourceDictionary.Resources.GetResource("ErrorReportServer"), ResourceDictionary.Resources.GetResource("ErrorReportPath"), body, GetProxyStatus(), "POST", out output, "application/x-www-form-urlencoded");
+            }
+            catch (Exception ex)
+            {
+                Write_Trace("Error in Util.SendErrorReport: " + ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The entries of a folder of the user's local backup ("PortableDrive:\StrPortablePath\user\path")
+        /// as "&lt;item type=\"d|f\" name= size=/&gt;" lines.
+        /// </summary>
+        public string GetRemoteTreeLocalBackupChilds(string userName, string profileName, string path)
+        {
+            StringBuilder sb = new StringBuilder();
+            try
+            {
+                string drive = string.Empty;
+                ReadUserProfile(m_localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "PortableDrive", ref drive);
+                if (string.IsNullOrEmpty(drive))
+                    return string.Empty;
+                string folder = drive.Substring(0, 1) + @":\" + ResourceDictionary.Resources.GetResource("StrPortablePath") + @"\" + userName + @"\" + (path ?? string.Empty).Replace('/', '\\').Trim('\\');
+                DirectoryInfo dir = new DirectoryInfo(folder);
+                foreach (DirectoryInfo d in dir.GetDirectories())
+                    sb.AppendLine(string.Format("<item type=\"d\" name=\"{0}\"/>", System.Security.SecurityElement.Escape(d.Name)));
+                foreach (FileInfo f in dir.GetFiles())
+                    sb.AppendLine(string.Format("<item type=\"f\" name=\"{0}\" size=\"{1}\"/>", System.Security.SecurityElement.Escape(f.Name), f.Length));
+            }
+            catch (Exception ex)
+            {
+                Write_Trace("Error in Util.GetRemoteTreeLocalBackupChilds: " + ex.Message);
+            }
+            return sb.ToString();
+        }
+        #endregion
+
+        #region Backup set statistics
+        /// <summary>
+        /// For every backup set of the logged-in users, counts the files and bytes under each of
+        /// its paths and writes them to "&lt;set&gt;_stats.xml" (&lt;item path size filecount/&gt;) with the
+        /// paths in "&lt;set&gt;_stats.txt"; each file is then passed to ServerOperationsManager.
+        /// </summary>
+        public void StartEnumerationForAllBkpSets()
+        {
+            foreach (KeyValuePair<string, string> user in GetLoggedInProfileUsers())
+            {
+                List<string> sets = new List<string>();
+                foreach (int type in Enum.GetValues(typeof(BackupSetType)))
+                    ReadXMLBackupset(user.Value, ref sets, type);
+                foreach (string set in sets)
+                {
+                    try
+                    {
+                        List<string> content = new List<string>();
+                        ReadBackupSetContent(set, user.Value, ref content);
+                        XElement items = new XElement("items");
+                        foreach (string path in content)
+                        {
+                            long size = 0, count = 0;
+                            if (Directory.Exists(path))
+                            {
+                                foreach (FileInfo f in new DirectoryInfo(path).EnumerateFiles("*", SearchOption.AllDirectories))
+                                {
+                                    size += f.Length;
+                                    count++;
+                                }
+                            }
+                            else if (File.Exists(path))
+                            {
+                                size = new FileInfo(path).Length;
+                                count = 1;
+                            }
+                            items.Add(new XElement("item", new XAttribute("path", path), new XAttribute("size", size), new XAttribute("filecount", count)));
+                        }
+                        string name = UserFolder(user.Value) + GetBackupsetFilename(set, user.Value, false) + "_stats";
+                        using (FileStream fs = new FileStream(name + ".xml", FileMode.Create))
+                            new XDocument(items).Save(fs);
+                        File.WriteAllLines(name + ".txt", content);
+                        IDComponent.TCP.ServerOperationsManager.Instance.OnBackupSetTotalStats(name + ".xml", user.Value, set, user.Key);
+                    }
+                    catch (Exception ex)
+                    {
+                        Write_Trace("Error in Util.StartEnumerationForAllBkpSets (" + set + "): " + ex.Message);
+                    }
+                }
+            }
+        }
+        #endregion
     }
 }
