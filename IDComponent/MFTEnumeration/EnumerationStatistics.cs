@@ -17,7 +17,7 @@ namespace IDComponent.MFTEnumeration
     /// Counts the files of a backup set: every entry of the set's content (a file, or a folder
     /// with all files below it) is enumerated on the disk.
     /// </summary>
-    public class EnumerationStatistics
+    public partial class EnumerationStatistics
     {
         private static readonly EnumerationStatistics instance = new EnumerationStatistics();
 

@@ -104,14 +104,6 @@ namespace IDComponent.TCP
                 IDComponent.TCPIP.Instance.SendMessage(new TCPCommand(Commands.RunningBackupsetName, op.BackupSetName) { ProfileName = op.ProfileName, IsProfileSpecific = true });
         }
 
-        /// <summary>Passes on the statistics file of a backup set (see BackupSetTotalStatsReceived).</summary>
-        public void OnBackupSetTotalStats(string fileName, string userName, string backupsetName, string profileName)
-        {
-            BackupSetTotalStatsReceivedHandler handler = BackupSetTotalStatsReceived;
-            if (handler != null)
-                handler(fileName, userName, backupsetName, profileName);
-        }
-
         private void Server_MessageSent(object sender, MessageEventArgs e)
         {
             try

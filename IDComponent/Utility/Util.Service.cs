@@ -942,7 +942,7 @@ namespace IDComponent.Utility
                         using (FileStream fs = new FileStream(name + ".xml", FileMode.Create))
                             new XDocument(items).Save(fs);
                         File.WriteAllLines(name + ".txt", content);
-                        IDComponent.TCP.ServerOperationsManager.Instance.OnBackupSetTotalStats(name + ".xml", user.Value, set, user.Key);
+                        IDComponent.MFTEnumeration.EnumerationStatistics.Instance.BackupsetEnumerationCompleted(user.Value, user.Key, set, name + ".xml");
                     }
                     catch (Exception ex)
                     {
