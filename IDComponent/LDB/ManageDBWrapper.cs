@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IDComponent.AppResource;
+using IDComponent.Utility;
+using SqliteDatabase;
+
+namespace IDComponent.LDB
+{
+    /// <summary>
+    /// The local backup catalogue (LDB) of each profile's account, over SqliteDatabase's
+    /// DatabaseInterface: the master database IBCOMMON\user\LDB\user (.ibds) and the change
+    /// journals (*.ibt) written beside it.
+    /// </summary>
+    public class ManageDBWrapper
+    {
+        private static readonly ManageDBWrapper instance = new ManageDBWrapper();
+        private readonly object lockObj = new object();
+        private readonly Dictionary<string, string> managers = new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase);
+
+        public static ManageDBWrapper Instance
+        {
+            get { return instance; }
+        }
+
+        /// <summary>Folder of the account's catalogue, ending in a separator.</summary>
+        public static string GetDBPath(string localPath, string userName)
+        {
+            return localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\" + userName + @"\LDB\";
+        }
+
+        /// <summary>Records the account signed in on the profile; its catalogue is kept from now on.</summary>
+        public void AddDBManager(string profileName, string userName)
+        {
+            lock (lockObj)
+            {
+                managers[profileName] = userName;
+            }
+        }
+
+        /// <summary>The profiles with their accounts whose catalogues are kept.</summary>
+        public Dictionary<string, string> DBManagers
+        {
+            get
+            {
+                lock (lockObj)
+                {
+                    return managers.ToDictionary(x => x.Key, x => x.Value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Merges the waiting journals of the account into its master catalogue (creating the
+        /// master when missing). False when the merge failed.
+        /// </summary>
+        public bool MergeJournals(string localPath, string userName, int cdp)
+        {
+            string dbPath = GetDBPath(localPath, userName);
+            Util.CreateDirStructure(dbPath);
+            string dir = dbPath.Replace('\\', Path.DirectorySeparatorChar);
+            if (!Directory.GetFiles(dir).Any(f => Path.GetFileName(f).Contains(".ibt")))
+                return true;
+            DatabaseInterface db = new DatabaseInterface(dir, userName, localPath);
+            int error = 0;
+            db.InitializeDataBase(ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), dir, userName, 1, ref error);
+            db.CloseDatabase();
+            return db.CleanupDataBase(userName, dir, userName, cdp);
+        }
+
+        /// <summary>Builds the account's catalogue again from its local (portable) backup folder.</summary>
+        public bool RecreateFromPortable(string localPath, string userName, string portablePath, string termFile)
+        {
+            string dir = GetDBPath(localPath, userName).Replace('\\', Path.DirectorySeparatorChar);
+            Util.CreateDirStructure(dir);
+            int error = 0;
+            DatabaseInterface db = new DatabaseInterface(dir, userName, localPath);
+            return db.ReCreateDataBase(userName, dir, portablePath, userName, termFile, ref error);
+        }
+    }
+}
