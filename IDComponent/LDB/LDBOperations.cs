@@ -7,7 +7,7 @@ using IDComponent.Utility;
 namespace IDComponent.LDB
 {
     /// <summary>The local backup catalogues in use, one for each profile and account.</summary>
-    public class ManageDBWrapper
+    public partial class ManageDBWrapper
     {
         private static readonly ManageDBWrapper instance = new ManageDBWrapper();
         private readonly HashSet<string> managers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);

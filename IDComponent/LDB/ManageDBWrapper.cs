@@ -9,46 +9,16 @@ using SqliteDatabase;
 namespace IDComponent.LDB
 {
     /// <summary>
-    /// The local backup catalogue (LDB) of each profile's account, over SqliteDatabase's
-    /// DatabaseInterface: the master database IBCOMMON\user\LDB\user (.ibds) and the change
-    /// journals (*.ibt) written beside it.
+    /// The service's work on an account's local backup catalogue, over SqliteDatabase's
+    /// DatabaseInterface: the master database IBCOMMON\user\LDB\user and the change journals
+    /// (*.ibt) written beside it.
     /// </summary>
-    public class ManageDBWrapper
+    public partial class ManageDBWrapper
     {
-        private static readonly ManageDBWrapper instance = new ManageDBWrapper();
-        private readonly object lockObj = new object();
-        private readonly Dictionary<string, string> managers = new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase);
-
-        public static ManageDBWrapper Instance
-        {
-            get { return instance; }
-        }
-
         /// <summary>Folder of the account's catalogue, ending in a separator.</summary>
         public static string GetDBPath(string localPath, string userName)
         {
             return localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\" + userName + @"\LDB\";
-        }
-
-        /// <summary>Records the account signed in on the profile; its catalogue is kept from now on.</summary>
-        public void AddDBManager(string profileName, string userName)
-        {
-            lock (lockObj)
-            {
-                managers[profileName] = userName;
-            }
-        }
-
-        /// <summary>The profiles with their accounts whose catalogues are kept.</summary>
-        public Dictionary<string, string> DBManagers
-        {
-            get
-            {
-                lock (lockObj)
-                {
-                    return managers.ToDictionary(x => x.Key, x => x.Value);
-                }
-            }
         }
 
         /// <summary>
