@@ -2,11 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 using IDComponent;
 using IDComponent.AppResource;
-using IDComponent.SelSchedules;
 using IDComponent.TCP;
-using IDComponent.UI;
 using IDComponent.Utility;
-using BriveDorWPF;
 using UserControls.Utility;
 
 using System.Web;

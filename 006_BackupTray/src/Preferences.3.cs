@@ -14,18 +14,8 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 using IDComponent;
-using IDComponent.Constants;
 using IDComponent.Localization;
-using IDComponent.MSPHelpers;
-using IDComponent.MSPHelpers.Response;
 using IDComponent.Utility;
-using BriveDorWin;
-using BriveDorWin.Common;
-using BriveDorWin.DAL;
-using BriveDorWin.MSP;
-using BackupTray.com.BriveDor;
-using BackupTray.com.BriveDor.Server;
-using BackupTray.Localization;
 using BackupTray.Utility;
 using System.Linq;
 using ComponentResourceManager = System.ComponentModel.ComponentResourceManager;
@@ -1087,6 +1077,5 @@ namespace BackupTray
             }
         }
         #endregion
-        internal delegate void RemoteLoadDelegate(TCPCommand command);
     }
 }

@@ -10,6 +10,7 @@ using System.Net.NetworkInformation;
 using System.IO;
 using System.Globalization;
 using System.Resources;
+using BackupTray.Classes;
 
 namespace BackupTray
 {

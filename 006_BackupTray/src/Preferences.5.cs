@@ -8,8 +8,6 @@ using System.Runtime.InteropServices;
 using IDComponent;
 using IDComponent.Utility;
 using IDComponent.AppResource;
-using IDComponent.Encryption;
-using IDComponent.Services;
 using IDComponent.Scheduler;
 using UserControls.Utility;
 using Microsoft.Win32;

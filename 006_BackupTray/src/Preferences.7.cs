@@ -8,21 +8,16 @@ using System.Resources;
 using System.Globalization;
 using IDComponent.Utility;
 using IDComponent.Connect;
-using IDComponent.Sets;
 using IDComponent.AppResource;
 using IDComponent.Localization;
-using ProcessMonitor;
 using System.Threading;
 using IDComponent.TCP;
 using IDComponent.Scheduler;
-using IDComponent.Log;
 using System.Web;
-using IDComponent.IBackupHelper;
 using System.Linq;
 using IDComponent;
 using UserControls.Utility;
 using UserControls;
-using BackupTray.FileMonitor;
 namespace BackupTray
 {
     public partial class Preferences : System.Windows.Forms.Form

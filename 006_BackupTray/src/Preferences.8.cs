@@ -7,12 +7,10 @@ using System.Security.Principal;
 using System.Runtime.InteropServices;
 using System.Net.NetworkInformation;
 
-using GarviNix;
-using GarviNix.Utility;
-using GarviNix.AppResource;
-using GarviNix.Localization;
-using GarviNix.EncodeDecode;
-using GarviNix.HttpMultipartParser;
+using IDComponent;
+using IDComponent.Utility;
+using IDComponent.AppResource;
+using IDComponent.Localization;
 using UserControls;
 using UserControls.Utility;
 
@@ -24,7 +22,7 @@ namespace BackupTray
 
         private void pic_Close_MouseHover(System.Object sender, System.EventArgs e)
         {
-            toolTips.SetToolTip(pic_Close, AppResource.ToolTips.GetLocalizationString("TT_CLOSE"));
+            toolTips.SetToolTip(pic_Close, IDComponent.AppResource.ToolTips.GetLocalizationString("TT_CLOSE"));
         }
 
         private void Preferences_Resize(object sender, EventArgs e)
@@ -73,7 +71,7 @@ namespace BackupTray
                     {
                         // FindWindow returns 0 when no top-level window has this title, so the
                         // modal fallback is used.
-                        int hTrayWnd = FindWindow(null, GarviNix.Utility.Util.ProductName);
+                        int hTrayWnd = FindWindow(null, IDComponent.Utility.Util.ProductName);
                         if (hTrayWnd != 0)
                         {
                             HandleRef hw = new HandleRef(this, (IntPtr)hTrayWnd);

@@ -183,7 +183,7 @@ namespace BackupTray
             this.lblAppUsername.Location = new System.Drawing.Point(164, 6);
             this.lblAppUsername.Name = "lblAppUsername";
             this.lblAppUsername.Size = new System.Drawing.Size(295, 17);
-            this.lblAppUsername.TabIndex = cCaption;
+            this.lblAppUsername.TabIndex = 2;
             this.lblAppUsername.Text = "jdoe@mail.example";
             this.lblAppUsername.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.lblAppUsername.Visible = false;
@@ -1103,7 +1103,7 @@ namespace BackupTray
             this.btnCheckUpdate.CustomStyle.MouseHoverBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(234)))), ((int)(((byte)(183)))), ((int)(((byte)(28)))));
             this.btnCheckUpdate.CustomStyle.MouseHoverColor = System.Drawing.Color.FromArgb(((int)(((byte)(38)))), ((int)(((byte)(134)))), ((int)(((byte)(198)))));
             this.btnCheckUpdate.CustomStyle.NormalColor = System.Drawing.Color.FromArgb(((int)(((byte)(22)))), ((int)(((byte)(144)))), ((int)(((byte)(196)))));
-            this.btnCheckUpdate.CustomStyle.SelectionColor = System.Drawing.Color.FromArgb(((int)(((byte)(28)))), WM_NCLBUTTONDOWN, ((int)(((byte)(217)))));
+            this.btnCheckUpdate.CustomStyle.SelectionColor = System.Drawing.Color.FromArgb(((int)(((byte)(28)))), ((int)(((byte)(161)))), ((int)(((byte)(217)))));
             this.btnCheckUpdate.FlatAppearance.BorderSize = 0;
             this.btnCheckUpdate.FlatAppearance.MouseDownBackColor = System.Drawing.Color.Transparent;
             this.btnCheckUpdate.FlatAppearance.MouseOverBackColor = System.Drawing.Color.Transparent;

@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
+using BackupTray.Classes;
 
 namespace BackupTray
 {

@@ -13,8 +13,6 @@ using System.Resources;
 using IDComponent;
 using IDComponent.AppResource;
 using IDComponent.Connect;
-using IDComponent.Appconstant;
-using IDComponent.FileTransfer;
 using IDComponent.Utility;
 using UserControls;
 using UserControls.Utility;

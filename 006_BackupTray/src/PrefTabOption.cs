@@ -1,0 +1,9 @@
+namespace BackupTray
+{
+    /// <summary>The pages of the preferences window.</summary>
+    public enum PrefTabOption
+    {
+        General,
+        Proxy
+    }
+}
