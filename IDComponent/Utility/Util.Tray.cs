@@ -19,11 +19,6 @@ namespace IDComponent.Utility
 
         #region Product
 
-        public static string ProductName
-        {
-            get { return ResourceDictionary.Resources.GetResource("ProductName"); }
-        }
-
         /// <summary>Base address of the online help pages.</summary>
         public static string HelpURL
         {
@@ -54,43 +49,13 @@ namespace IDComponent.Utility
             }
         }
 
-        public static string GeDotNetVersion()
-        {
-            return Environment.Version.ToString();
-        }
-
-        /// <summary>64 or 32.</summary>
-        public static int getOSArchitecture()
-        {
-            return Environment.Is64BitOperatingSystem ? 64 : 32;
-        }
-
         #endregion
 
         #region Profiles and processes
 
-        /// <summary>The user profile this program runs in.</summary>
-        public static string GetCurrentProfilename()
-        {
-            return Environment.UserName;
-        }
-
         public static void SetCurrentProfileUser(string profileName)
         {
             s_currentProfileUser = profileName ?? string.Empty;
-        }
-
-        /// <summary>
-        /// The profile the program works for: the one set by SetCurrentProfileUser, else the
-        /// AppProfileUser key of the app INI under localPath, else the current profile.
-        /// </summary>
-        public static string CurrentUser(string localPath)
-        {
-            if (!string.IsNullOrEmpty(s_currentProfileUser))
-                return s_currentProfileUser;
-            string profile = string.Empty;
-            new Util(localPath, string.Empty).ReadUserProfile(localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "AppProfileUser", ref profile);
-            return string.IsNullOrEmpty(profile) ? GetCurrentProfilename() : profile;
         }
 
         /// <summary>
@@ -133,12 +98,6 @@ namespace IDComponent.Utility
             return GetProcessOwners(exeName).FirstOrDefault() ?? string.Empty;
         }
 
-        /// <summary>True when the exe runs in the given profile.</summary>
-        public static bool IsExeRunning(string exeName, string profileName)
-        {
-            return GetProcessOwners(exeName).Any(o => string.Equals(o, profileName, StringComparison.OrdinalIgnoreCase));
-        }
-
         public static bool IsProcessRunningFromCurrentProfile(string exeName)
         {
             return IsExeRunning(exeName, GetCurrentProfilename());
@@ -159,12 +118,6 @@ namespace IDComponent.Utility
                 }
             }
             return true;
-        }
-
-        /// <summary>True when the backup service (SERVICEEXE) does not run.</summary>
-        public static bool IsServiceStopped()
-        {
-            return !IsExeRunning(ResourceDictionary.Resources.GetResource("SERVICEEXE"), false);
         }
 
         /// <summary>Starts the exe with the arguments, without a window.</summary>
@@ -200,7 +153,7 @@ namespace IDComponent.Utility
         #region Text
 
         /// <summary>The message with {0}, {1}... filled; the message as it is when it doesn't fit.</summary>
-        public static string GetMsg(string message, params string[] args)
+        public static string GetMsg(string message, string[] args)
         {
             try
             {
@@ -212,96 +165,9 @@ namespace IDComponent.Utility
             }
         }
 
-        /// <summary>The number in text as "Int32" or "Int64" (any case) text; "0" when it is none.</summary>
-        public static string ConvertToType(string type, string text)
-        {
-            string value = (text ?? string.Empty).Trim();
-            if (string.Equals(type, "Int32", StringComparison.OrdinalIgnoreCase))
-            {
-                int n;
-                return int.TryParse(value, out n) ? n.ToString() : "0";
-            }
-            long l;
-            return long.TryParse(value, out l) ? l.ToString() : "0";
-        }
-
-        /// <summary>The text without its null characters, trimmed when bTrim.</summary>
-        public static string StripNull(string text, bool bTrim)
-        {
-            string value = (text ?? string.Empty).Replace("\0", string.Empty);
-            return bTrim ? value.Trim() : value;
-        }
-
-        /// <summary>A byte count as "512 Bytes", "1.50 KB", "2.00 MB", "3.10 GB" or "1.00 TB".</summary>
-        public static string FormatSize(long bytes)
-        {
-            string[] units = { "KB", "MB", "GB", "TB" };
-            if (bytes < 1024)
-                return bytes + " Bytes";
-            double size = bytes;
-            int unit = -1;
-            while (size >= 1024 && unit < units.Length - 1)
-            {
-                size /= 1024;
-                unit++;
-            }
-            return size.ToString("0.00") + " " + units[unit];
-        }
-
         #endregion
 
         #region Files
-
-        /// <summary>Deletes the folder (with its contents) or the file; errors are ignored.</summary>
-        public static void Delete(bool bFolder, string path)
-        {
-            try
-            {
-                if (bFolder)
-                {
-                    if (Directory.Exists(path))
-                        Directory.Delete(path, true);
-                }
-                else if (File.Exists(path))
-                {
-                    File.Delete(path);
-                }
-            }
-            catch (Exception)
-            { }
-        }
-
-        public void ReadFromIni(string dirPath, string iniFile, string section, string key, ref string value)
-        {
-            ReadUserProfile(dirPath, iniFile, section, key, ref value);
-        }
-
-        public void WriteIntoIni(string dirPath, string iniFile, string section, string key, string value)
-        {
-            WriteUserProfile(dirPath, iniFile, section, key, value);
-        }
-
-        /// <summary>Writes text as UTF-8, replacing the file when bOverwrite, else appending.</summary>
-        public bool WriteintoUTF8file(string dirPath, string fileName, string text, bool bOverwrite)
-        {
-            return File_WriteAppend(dirPath, fileName, text, !bOverwrite, false, 0, new UTF8Encoding(false));
-        }
-
-        public bool Read_File_ASCII(string dirPath, string fileName, ref string content)
-        {
-            try
-            {
-                if (!File.Exists(dirPath + fileName))
-                    return false;
-                content = File.ReadAllText(dirPath + fileName, Encoding.ASCII);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                Write_Trace("Read_File_ASCII: " + ex.Message);
-                return false;
-            }
-        }
 
         /// <summary>
         /// The end of a log file, at most maxBytes, starting after the first separator so that
@@ -445,43 +311,6 @@ namespace IDComponent.Utility
             get { return ResourceDictionary.Resources.GetResource("schDataFile"); }
         }
 
-        /// <summary>The text of &lt;tag&gt;...&lt;/tag&gt; in the file; empty when it is missing.</summary>
-        public string CustomXMLReadTagValue(string dirPath, string fileName, string tag)
-        {
-            string content = string.Empty;
-            if (!Read_File(dirPath, fileName, ref content))
-                return string.Empty;
-            int start = content.IndexOf("<" + tag + ">", StringComparison.OrdinalIgnoreCase);
-            if (start < 0)
-                return string.Empty;
-            start += tag.Length + 2;
-            int end = content.IndexOf("</" + tag + ">", start, StringComparison.OrdinalIgnoreCase);
-            return end < 0 ? string.Empty : content.Substring(start, end - start).Trim();
-        }
-
-        /// <summary>
-        /// Sets the job status of the schedule file (&lt;status&gt;: "1" running, "2" ending,
-        /// "0" none) and the set that runs (&lt;cursetname&gt;), keeping the job lines.
-        /// </summary>
-        public void ChangeSchFileData(string status, string backupSetName)
-        {
-            try
-            {
-                string content = string.Empty;
-                Read_File(CommonDir, ScheduleFile, ref content);
-                List<string> lines = content.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
-                    .Where(l => !l.TrimStart().StartsWith("<status>") && !l.TrimStart().StartsWith("<cursetname>")).ToList();
-                lines.Insert(0, "<cursetname>" + backupSetName + "</cursetname>");
-                lines.Insert(0, "<status>" + status + "</status>");
-                CreateDirStructure(CommonDir);
-                File.WriteAllText(CommonDir + ScheduleFile, string.Join("\r\n", lines) + "\r\n", Encoding.Default);
-            }
-            catch (Exception ex)
-            {
-                Write_Trace("ChangeSchFileData: " + ex.Message);
-            }
-        }
-
         /// <summary>
         /// Reads one job line of the schedule file, an element such as
         /// &lt;schedule bksetname="Default" username="jdoe" days="Mon,Fri" time="21:00" immediate="0"/&gt;.
@@ -499,7 +328,7 @@ namespace IDComponent.Utility
         /// <summary>The backup set of the scheduled job that runs.</summary>
         public string GetCurrentScheduledBackupSetName()
         {
-            return CustomXMLReadTagValue(CommonDir, ScheduleFile, "cursetname");
+            return CustomXMLReadTagValue(CommonDir, ScheduleFile, "bksetname");
         }
 
         #endregion
