@@ -215,11 +215,6 @@ namespace IDComponent.Utility
             }
         }
 
-        public bool ChkforWriteAccess_Folder(string folderPath)
-        {
-            return Directory.Exists(folderPath) && ChkforWriteAccess_File(Path.Combine(folderPath, "wrtest_" + Guid.NewGuid().ToString("N") + ".tmp"), Encoding.ASCII);
-        }
-
         /// <summary>True when the program (by name) can write its data under the local path.</summary>
         public bool CheckUserWritePermission(string programName)
         {
