@@ -306,20 +306,6 @@ namespace IDComponent.Utility
             get { return ResourceDictionary.Resources.GetResource("schDataFile"); }
         }
 
-        /// <summary>
-        /// Reads one job line of the schedule file, an element such as
-        /// &lt;schedule bksetname="Default" username="jdoe" days="Mon,Fri" time="21:00" immediate="0"/&gt;.
-        /// A line without bksetname leaves the job empty.
-        /// </summary>
-        public void LoadToSchedulerStruct(string line, ref GlobalType.Scheduledval schedule)
-        {
-            schedule.BackupsetName = GetAttributeValue("bksetname=\"", line);
-            schedule.username = GetAttributeValue("username=\"", line);
-            schedule.ScheduledForDay = GetAttributeValue("days=\"", line);
-            schedule.ScheduledTime = GetAttributeValue("time=\"", line);
-            schedule.Immediate = GetAttributeValue("immediate=\"", line);
-        }
-
         /// <summary>The backup set of the scheduled job that runs.</summary>
         public string GetCurrentScheduledBackupSetName()
         {
