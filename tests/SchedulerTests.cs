@@ -160,6 +160,13 @@ namespace Tests
             util.WriteUserProfile(local + @"IBCOMMON\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "DisableAllSchdulers", "0");
             Assert.True(sch.ExecuteSchBackup("Service", PROFILE, "backup", 100, false));
             Assert.Equal("alpha", BackedUp("a.txt"));
+
+            // Run early (CDP): the job that is not yet due runs and keeps its time.
+            string planned = ReadJob().Nexttransfer;
+            File.Delete(Path.Combine(drive, "BrivedorLocal", USER, source.TrimStart('/'), "a.txt"));
+            Assert.True(sch.ExecuteSchBackup("CDP", PROFILE, "backup", 100, true));
+            Assert.Equal("alpha", BackedUp("a.txt"));
+            Assert.Equal(planned, ReadJob().Nexttransfer);
         }
 
         [Fact]

@@ -364,12 +364,14 @@ namespace IDComponent.Scheduler
                 {
                     sProgressFile = string.Empty;
                 }
-                // The job moves to its next day at the same time of day, whatever the result.
+                // A job that was due moves to its next day at the same time of day, whatever the
+                // result; one run early (bRunNow, e.g. for CDP) keeps its time.
                 DateTime planned;
                 if (!SchUtil.TryParseSchDate(sv.Nexttransfer, out planned))
                     planned = started;
                 sv.Actualtransfer = started.ToString(SchUtil.SCHDATEFORMAT, CultureInfo.InvariantCulture);
-                sv.Nexttransfer = new SchUtil(m_localPath).pSch_Build_Date(sv.ScheduledForDay, DateTime.Now > planned ? DateTime.Now : planned, planned);
+                if (planned <= started)
+                    sv.Nexttransfer = new SchUtil(m_localPath).pSch_Build_Date(sv.ScheduledForDay, DateTime.Now, planned);
                 WriteSchData(sv, sv.username, true, false, false);
                 objUtil.ChangeSchFileData("0", string.Empty);
             }
