@@ -64,6 +64,7 @@ namespace Tests
                 FormDriver.RunSta(() =>
                 {
                     string localPath;
+                    TCPClientWrapper.Instance.StopListening();
                     TCPClientWrapper.Instance.Port = server.Port;
                     Preferences tray = NewTray(out localPath);
                     // The constructor's CreateClient subscribes after 10 s; then the link comes up.
@@ -104,6 +105,82 @@ namespace Tests
                 TCPClientWrapper.Instance.StopListening();
                 server.Stop();
             }
+        }
+
+        [Fact]
+        public void SummaryAlertStatusProxyAndScheduleControlFromTheTray()
+        {
+            FormDriver.RunSta(() =>
+            {
+                string localPath;
+                Preferences tray = NewTray(out localPath);
+                IDComponent.Utility.Util util = new IDComponent.Utility.Util(localPath, localPath);
+                string common = localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\";
+                string ini = ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI");
+                string section = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
+                util.WriteUserProfile(common, ini, section, "UserName", "jdoe");
+                tray.GetType().GetField("sUserName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tray, "jdoe");
+
+                // Post-job summary: the job-name file marks a finished job; the counts come from the INI.
+                util.WriteUserProfile(common, ini, section, "CONSIDERCNT", "10");
+                util.WriteUserProfile(common, ini, section, "SYNCCNT", "7");
+                util.WriteUserProfile(common, ini, section, "BACKEDUPCNT", "3");
+                File.WriteAllText(common + "ibwincurjobname_" + IDComponent.Utility.Util.StripSpecialChars(IDComponent.Utility.Util.GetCurrentProfilename()) + ".txt", "Backup");
+                // The notify thread (started with the window) makes this window in the program.
+                tray.GetType().GetField("frmNotifyBackupStatus", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tray, new DesktopNotify());
+                Call(tray, "ShowDesktopNotification");
+                Form notify = (Form)Field(tray, "frmNotifyBackupStatus");
+                Assert.NotNull(notify);
+                string summary = Text(notify, "lblMessage");
+                Assert.Contains("considered for backup: 10", summary);
+                Assert.Contains("backed up now: 3", summary);
+                Assert.DoesNotContain("failed", summary);
+                notify.Hide();
+
+                // Missed-backup alert: the user is in NotifyUsers and the last success is 9 days old.
+                string userDir = common + "jdoe\\";
+                string srv = ResourceDictionary.Resources.GetResource("IBWINSERVERINI");
+                string ib = ResourceDictionary.Resources.GetResource("IBACKUPIDRIVE");
+                util.WriteUserProfile(common, ini, section, "NotifyUsers", "<<jdoe");
+                util.WriteUserProfile(userDir, srv, ib, "LastSuccBkp_Noti", DateTime.Now.AddDays(-9).ToString("yyyyMMdd"));
+                util.WriteUserProfile(userDir, srv, ib, "Notifymsg", "MISSEDBACKUP");
+                Call(tray, "ShowBackupNotification");
+                Assert.Matches("past (9|10) days", Text(notify, "lblMessage"));
+                Assert.Equal(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_DN_ALERT"), Text(notify, "lblTitle"));
+                string stamped = string.Empty;
+                util.ReadUserProfile(userDir, srv, ib, "Popup_Time", ref stamped);
+                Assert.StartsWith(DateTime.Now.ToString("yyyyMMdd"), stamped);
+
+                // Proxy settings: typed values go to the INI and come back on load.
+                ((RadioButton)Field(tray, "rbManual")).Checked = true;
+                ((TextBox)Field(tray, "txtProxyServer")).Text = "proxy.local";
+                ((TextBox)Field(tray, "txtProxyPort")).Text = "3128";
+                string name = string.Empty;
+                util.ReadUserProfile(common, ini, "Proxy", "ProxyName", ref name);
+                Assert.Equal("proxy.local", name);
+                ((TextBox)Field(tray, "txtProxyServer")).Text = "";
+                util.WriteUserProfile(common, ini, "Proxy", "ProxyName", "proxy.local");
+                Call(tray, "LoadProxyDetails");
+                Assert.Equal("proxy.local", ((TextBox)Field(tray, "txtProxyServer")).Text);
+
+                // Disable all schedules toggles the INI flag and the menu text.
+                Call(tray, "mnuDisableBackupSch_Click", null, EventArgs.Empty);
+                string disabled = string.Empty;
+                util.ReadUserProfile(common, ini, section, "DisableAllSchdulers", ref disabled);
+                Assert.Equal("1", disabled);
+                Assert.Equal(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_ENBLE_JOBS"), ((ToolStripMenuItem)Field(tray, "mnuDisableBackupSch")).Text);
+                Call(tray, "mnuDisableBackupSch_Click", null, EventArgs.Empty);
+                util.ReadUserProfile(common, ini, section, "DisableAllSchdulers", ref disabled);
+                Assert.Equal("0", disabled);
+
+                // Stop writes "3" into the schedule terminate file.
+                Call(tray, "mnuStopSchBackup_Click", null, EventArgs.Empty);
+                Assert.Equal("3", File.ReadAllText(localPath + ResourceDictionary.Resources.GetResource("SchTermFile")).Trim());
+
+                TCPClientWrapper.Instance.StopListening();
+                ((NotifyIcon)Field(tray, "notifyIconTray")).Visible = false;
+                tray.Dispose();
+            });
         }
     }
 }

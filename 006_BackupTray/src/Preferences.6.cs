@@ -127,12 +127,12 @@ namespace BackupTray
                     if (sBackupsetname.ToLowerInvariant() == RESTORE_SET.ToLowerInvariant())
                     {
                         strrBackupTypeTip = LocalizationUtility.GetLocalizedMessage("MSG_OPTIT_REST");
-                        frmStatusNotify.SetSyncCaption(LocalizationUtility.GetLocalizedMessage("MSG_FILES_PRESENT_LOC"));
+                        frmStatusNotify?.SetSyncCaption(LocalizationUtility.GetLocalizedMessage("MSG_FILES_PRESENT_LOC"));
                     }
                     else
                     {
                         strrBackupTypeTip = LocalizationUtility.GetLocalizedMessage("MSG_OPTIT_BKP");
-                        frmStatusNotify.SetSyncCaption(LocalizationUtility.GetLocalizedMessage("MSG_FILES_PRESENT_ACC"));
+                        frmStatusNotify?.SetSyncCaption(LocalizationUtility.GetLocalizedMessage("MSG_FILES_PRESENT_ACC"));
                        
                         string sLastScBackupSetName = string.Empty;
                         // The device caption overrides the account caption only when the last
@@ -144,7 +144,7 @@ namespace BackupTray
                             var type = objUtil.GetBackupsetType(sLastScBackupSetName, sUserName);
                             if (type == BackupSetType.LocalBackup || sLastScBackupSetName.ToLowerInvariant().EndsWith("[local]"))
                             {
-                                frmStatusNotify.SetSyncCaption(LocalizationUtility.GetLocalizedMessage("MSG_FILES_PRESENT_DEVC"));
+                                frmStatusNotify?.SetSyncCaption(LocalizationUtility.GetLocalizedMessage("MSG_FILES_PRESENT_DEVC"));
                             }
                         }
                     }
