@@ -9,7 +9,6 @@ using System.Web;
 using System.Timers;
 using RemoteManagement.RemoteManageUtil;
 using System.Security.Cryptography;
-using UserControls;
 using IDComponent;
 using IDComponent.Connect;
 using IDComponent.Utility;
