@@ -24,7 +24,8 @@ namespace RemoteManagement.RemoteManageUtil
         register, archivecleanup, adoption, defaultbackupset, localbackupset, accstatus, backup, list, connected, 
         closed, getdefaultbkpset, getlocalbkpset, getarchivecleanup, getscheduler, getsettings, getlog, info,
         logdetail, logdelete, errorreport, bkplocsize, setdrive, systime, getpath, setpath, localrestore, restorestop, restoreset,
-        update_groups, rename_group, delete_group, lockinfo, heartbeat, policy, timeout, read, schedulerdelete, deletecomputer
+        update_groups, rename_group, delete_group, lockinfo, heartbeat, policy, timeout, read, schedulerdelete, deletecomputer,
+        insert, delete
     }
 
     public enum DBOperationType
