@@ -207,7 +207,7 @@ namespace BrimeRel
                     pAppName = Util.ProductName.Replace(" ", "").ToLowerInvariant() == "brivedor"? "BriveDorWinBasicHP" : Util.ProductName.Replace(" ", "");
                 }
                 objHttp.ExecutePost("www.updates.example", "/brivedor/app/getAppVersionAndSetup?",
-                    "appname=" + System.Web.HttpUtility.UrlEncode(pAppName), ProxyStatus, "POST", ref strServerResponse, "application/x-www-form-urlencoded");
+                    "appname=" + System.Web.HttpUtility.UrlEncode(pAppName), ProxyStatus, "POST", out strServerResponse, "application/x-www-form-urlencoded");
 
                 strServerResponse = strServerResponse.Trim(); 
 

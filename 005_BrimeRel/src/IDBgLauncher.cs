@@ -457,6 +457,7 @@ namespace BrimeRel
                 new Thread(StartEnumeration).Start();
                 new Thread(GetLastIndexAndSave).Start();
                 new Thread(VerifySelectionForAllUsersThreadProc).Start();
+                new Thread(() => BrimeRel.RemoteManage.CloudManagement.Instance.StartWebManagement()).Start();
 
 
                 StartBackUpThread(guid);
@@ -690,7 +691,7 @@ namespace BrimeRel
             }
         }
 
-        private void connectedchannel_DataReceived(RemoteManageUtil.WebManageDataDetails datadetails)
+        private void connectedchannel_DataReceived(RemoteManagement.RemoteManageUtil.WebManageDataDetails datadetails)
         {
 
         }

@@ -4,8 +4,7 @@ using IDComponent.Impersonation;
 using IDComponent.MFTEnumeration;
 using IDComponent.TCP;
 using IDComponent.Utility;
-using IDComponent.Utility.AdvancedBackupset;
-using IDComponent.Utility.GlobalType;
+using static IDComponent.Utility.GlobalType;
 using IDComponent.Utility.NetworkManager;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -210,7 +209,7 @@ namespace BrimeRel.RemoteManage
 
                 SendDataDetails sDetails = new SendDataDetails();
                 sDetails.channeltype = profileChannelList[profileName].IsWebsock ?
-                    (backupsetName.ToLowerInvariant().Contains("default") ? ChannelType.Default : ChannelType.Local) : ChannelType.Files;
+                    (backupsetName.ToLowerInvariant().Contains("default") ? ChannelType.defaultbackupset : ChannelType.localbackupset) : ChannelType.backupset;
                 sDetails.profilename = profileName;
                 sDetails.username = userName;
                 sDetails.datatosend = backupsetName;
@@ -476,7 +475,7 @@ namespace BrimeRel.RemoteManage
                         {
                             SendDataDetails sendData = new SendDataDetails();
                             sendData.profilename = e.Message.ProfileName;
-                            sendData.channeltype = ChannelType.Progress;
+                            sendData.channeltype = ChannelType.progress;
                             if (profileChannelList[e.Message.ProfileName].IsWebsock)
                             {
                                 sendData.JObjectContent = jsondatatowrite;
@@ -500,7 +499,7 @@ namespace BrimeRel.RemoteManage
                     SendDataDetails sendData = new SendDataDetails();
                     sendData.profilename = backupresult.ProfileName;
                     sendData.username = backupresult.UserName;
-                    sendData.channeltype = ChannelType.Logview;
+                    sendData.channeltype = ChannelType.log;
                     if (profileChannelList[e.Message.ProfileName].IsWebsock)
                     {
                         sendData.JObjectContent = logview.ReadLatestJsonLogs(backupresult.UserName, 30);
@@ -576,7 +575,7 @@ namespace BrimeRel.RemoteManage
                         {
                             SendDataDetails backupstatus = new SendDataDetails();
                             backupstatus.profilename = e.Message.ProfileName;
-                            backupstatus.channeltype = ChannelType.Status;
+                            backupstatus.channeltype = ChannelType.backupstatus;
                             if (profileChannelList[e.Message.ProfileName].IsWebsock)
                             {
                                 backupstatus.JObjectContent = jsondatatowrite;
@@ -620,7 +619,7 @@ namespace BrimeRel.RemoteManage
                         }
                         SendDataDetails backupstop = new SendDataDetails();
                         backupstop.profilename = e.Message.ProfileName;
-                        backupstop.channeltype = ChannelType.Progress;
+                        backupstop.channeltype = ChannelType.progress;
                         if (profileChannelList[e.Message.ProfileName].IsWebsock)
                         {
                             backupstop.JObjectContent = jsondatatowrite;
@@ -659,7 +658,7 @@ namespace BrimeRel.RemoteManage
                 {
                     if (!profileChannelList[details.CurrentProfName].IsWebsock)
                     {
-                        var channelsArr = new ChannelType[] { ChannelType.Default, ChannelType.Local, ChannelType.SchedulerBackup, ChannelType.Settings };
+                        var channelsArr = new ChannelType[] { ChannelType.defaultbackupset, ChannelType.localbackupset, ChannelType.scheduler, ChannelType.settings };
                         foreach (var channel in channelsArr)
                         {
                             string channelContent = profileChannelList[details.CurrentProfName].PersistantStorageRead(details.OldMachineProfile, details.OldMacID, channel);
@@ -667,7 +666,7 @@ namespace BrimeRel.RemoteManage
                             {
                                 RemoteLog.Write_Trace("[CONTENT] : " + channelContent);
                                 string writeContent = channelContent;
-                                if ((channel == ChannelType.Default || channel == ChannelType.Local))
+                                if ((channel == ChannelType.defaultbackupset || channel == ChannelType.localbackupset))
                                 {
                                     bool status = Util.DecompressString(channelContent, ref writeContent);
                                     RemoteLog.Write_Trace("[AFTER-COMPRESSION] : " + writeContent);
@@ -682,7 +681,7 @@ namespace BrimeRel.RemoteManage
                                     }
 
                                     List<string> defaultContent = new List<string>();
-                                    string bkpSetName = channel == ChannelType.Default ? "Default BackupSet_" : "LocalBackupSet_";
+                                    string bkpSetName = channel == ChannelType.defaultbackupset ? "Default BackupSet_" : "LocalBackupSet_";
                                     bkpSetName+=details.CurrentProfName;
                                     objUtil.GetBackupSetContent(bkpSetName, details.UserName, ref defaultContent);
                                     defaultContent.AddRange(writeContent.Split(new string[] { Environment.NewLine }, StringSplitOptions.None));
@@ -705,7 +704,7 @@ namespace BrimeRel.RemoteManage
                                     }
                                     RemoteLog.Write_Trace("[AFTER-BKPSETPARSING] : " + writeContent);
                                 }
-                                else if (channel == ChannelType.SchedulerBackup)
+                                else if (channel == ChannelType.scheduler)
                                 {
                                     writeContent = string.Empty;
                                     foreach (var line in channelContent.Split(new string[] { Environment.NewLine }, StringSplitOptions.None))
@@ -735,7 +734,7 @@ namespace BrimeRel.RemoteManage
                                         }
                                     }
                                 }
-                                else if (channel == ChannelType.Settings)
+                                else if (channel == ChannelType.settings)
                                 {
                                     string mpcData = Util.GetAttributeValue("txt_mpc=\"", channelContent);
                                     var oldtemptxtmpc = "txt_mpc=\"" + mpcData + "\"";
@@ -749,7 +748,7 @@ namespace BrimeRel.RemoteManage
                                 WebManageDataDetails webDetails = new WebManageDataDetails();
                                 webDetails.Username = details.UserName;
                                 webDetails.ProfileName = details.CurrentProfName;
-                                webDetails.DataType = (channel == ChannelType.Default || channel == ChannelType.Local) ? ChannelType.Files : channel;
+                                webDetails.DataType = (channel == ChannelType.defaultbackupset || channel == ChannelType.localbackupset) ? ChannelType.backupset : channel;
                                 webDetails.Data = writeContent;
                                 connectedchannel_DataReceived(webDetails);
                             }
@@ -874,7 +873,7 @@ namespace BrimeRel.RemoteManage
                             SendDataDetails details = new SendDataDetails();
                             details.profilename = user.Key;
                             details.username = command.UserName;
-                            details.channeltype = ChannelType.SettingsChanged;
+                            details.channeltype = ChannelType.settingschanged;
                             SendData(details);
                         }
                     }
@@ -888,7 +887,7 @@ namespace BrimeRel.RemoteManage
                     var command = message as RemoteManageStatusCommand;
                     SendDataDetails details = new SendDataDetails();
                     details.profilename = command.ProfileName;
-                    details.channeltype = ChannelType.RemoteManageStatus;
+                    details.channeltype = ChannelType.startstop;
                     if (profileChannelList[message.ProfileName].IsWebsock)
                     {
                         details.JObjectContent = GetJsonstatusContent(command.UserName, command.ProfileName, true);
@@ -938,7 +937,7 @@ namespace BrimeRel.RemoteManage
                     RemoteManagArchiveCleanupCommand archcommand = message as RemoteManagArchiveCleanupCommand;
                     SendDataDetails details = new SendDataDetails();
                     details.profilename = archcommand.ProfileName;
-                    details.channeltype = ChannelType.ArchiveCleanup;
+                    details.channeltype = ChannelType.archivecleanup;
                     details.datatosend = message.Contents;
                     details.datatowrite = message.Contents;
                     if (profileChannelList[message.ProfileName].IsWebsock)
@@ -958,7 +957,7 @@ namespace BrimeRel.RemoteManage
                         {
                             SendDataDetails details = new SendDataDetails();
                             details.profilename = command.ProfileName;
-                            details.channeltype = ChannelType.RemoteManageStatus;
+                            details.channeltype = ChannelType.startstop;
                             if (!profileChannelList[command.ProfileName].IsWebsock)
                             {
                                 details.datatosend = command.Contents;
@@ -1138,7 +1137,7 @@ namespace BrimeRel.RemoteManage
                         }
                         SendDataDetails backupstart = new SendDataDetails();
                         backupstart.profilename = message.ProfileName;
-                        backupstart.channeltype = ChannelType.Status;
+                        backupstart.channeltype = ChannelType.backupstatus;
                         if (profileChannelList[message.ProfileName].IsWebsock)
                         {
                             backupstart.JObjectContent = jsondata;
@@ -1177,7 +1176,7 @@ namespace BrimeRel.RemoteManage
                 string data = string.Empty;
                 SendDataDetails sendData = new SendDataDetails();
                 sendData.profilename = webManageData.ProfileName;
-                sendData.channeltype = ChannelType.Status;
+                sendData.channeltype = ChannelType.backupstatus;
                 sendData.username = webManageData.Username;
                 if (profileChannelList[webManageData.ProfileName].IsWebsock)
                 {
@@ -1259,7 +1258,7 @@ namespace BrimeRel.RemoteManage
             {
                 RemoteManagBkpsetNameCommand command = message as RemoteManagBkpsetNameCommand;
                 SendDataDetails sendData = new SendDataDetails();
-                sendData.channeltype = ChannelType.BackupsetNames;
+                sendData.channeltype = ChannelType.bkpsetnames;
                 sendData.profilename = command.ProfileName;
                 sendData.username = command.UserName;
                 string datatowrite = GetBkpsetnames(command.UserName, command.ProfileName, true, profileChannelList[command.ProfileName].IsWebsock);
@@ -1281,7 +1280,7 @@ namespace BrimeRel.RemoteManage
                 RemoteManageLogCommand command = message as RemoteManageLogCommand;
                 SendDataDetails sendData = new SendDataDetails();
                 LogviewProcess logview = new LogviewProcess(APPPATH, EXEPATH);
-                sendData.channeltype = ChannelType.Logview;
+                sendData.channeltype = ChannelType.log;
                 sendData.profilename = command.ProfileName;
                 sendData.username = command.UserName;
                 if (profileChannelList[message.ProfileName].IsWebsock)
@@ -1310,7 +1309,7 @@ namespace BrimeRel.RemoteManage
         {
             SendDataDetails sendData = new SendDataDetails();
             SettingsReadWrite settings = new SettingsReadWrite(APPPATH, EXEPATH);
-            sendData.channeltype = ChannelType.Settings;
+            sendData.channeltype = ChannelType.settings;
             sendData.profilename = profilename;
             sendData.username = username;
             if (profileChannelList[profilename].IsWebsock)
@@ -1357,7 +1356,7 @@ namespace BrimeRel.RemoteManage
                 List<string> bkpSetArr = new List<string>();
                 SendDataDetails queueData = new SendDataDetails();
                 queueData.channeltype = profileChannelList[profName].IsWebsock ? 
-                    (backupsetName.ToLowerInvariant().Contains("default") ? ChannelType.Default : ChannelType.Local) : ChannelType.Files;
+                    (backupsetName.ToLowerInvariant().Contains("default") ? ChannelType.defaultbackupset : ChannelType.localbackupset) : ChannelType.backupset;
                 queueData.profilename = profName;
                 queueData.username = userName;
                 objUtil.ReadBackupSetContent(backupsetName, userName, ref bkpSetArr);
@@ -1389,7 +1388,7 @@ namespace BrimeRel.RemoteManage
                     return;
                 }
                 SendDataDetails sendData = new SendDataDetails();
-                sendData.channeltype = ChannelType.SchedulerBackup;
+                sendData.channeltype = ChannelType.scheduler;
                 sendData.profilename = command.ProfileName;
                 sendData.username = command.UserName;
                 var data = command.SchContent;
@@ -1407,7 +1406,7 @@ namespace BrimeRel.RemoteManage
                 if (profileChannelList[message.ProfileName].IsWebsock && !string.IsNullOrEmpty(command.DeleteSchBkpset))
                 {
                     SendDataDetails sendData2 = new SendDataDetails();
-                    sendData2.channeltype = ChannelType.SchedulerBackupDelete;
+                    sendData2.channeltype = ChannelType.schedulerdelete;
                     sendData2.profilename = command.ProfileName;
                     sendData2.username = command.UserName;
                     sendData2.datatowrite = JArray.FromObject(new List<Dictionary<string, string>>()
@@ -1932,7 +1931,7 @@ namespace BrimeRel.RemoteManage
             }
            
         }
-        private Dictionary<ChannelType, ServerWriteResponse> connectedchannel_UpdateServerRequest(string username, string profilename, bool forceupdate, bool IsWebSock, ChannelType channel = ChannelType.All)
+        private Dictionary<ChannelType, ServerWriteResponse> connectedchannel_UpdateServerRequest(string username, string profilename, bool forceupdate, bool IsWebSock, ChannelType channel = ChannelType.all)
         {
             Dictionary<ChannelType, ServerWriteResponse> response = new Dictionary<ChannelType, ServerWriteResponse>();
 
@@ -1947,7 +1946,7 @@ namespace BrimeRel.RemoteManage
                     return response;
                 }
 
-                if (channel == ChannelType.All || channel == ChannelType.Status)
+                if (channel == ChannelType.all || channel == ChannelType.backupstatus)
                 {
                     object backupsetMsg = GetBackupStatus(username, profilename, forceupdate, IsWebSock);
                     if (backupsetMsg != null)
@@ -1960,45 +1959,45 @@ namespace BrimeRel.RemoteManage
                             } });
                         }
                         if (IsWebSock || (!IsWebSock && !string.IsNullOrEmpty(backupsetMsg.ToString())))
-                            response.Add(ChannelType.Status, new ServerWriteResponse { BackupsetDetails = null, content = backupsetMsg });
+                            response.Add(ChannelType.backupstatus, new ServerWriteResponse { BackupsetDetails = null, content = backupsetMsg });
                     }
                 }
 
-                if (channel == ChannelType.All || channel == ChannelType.Files)
+                if (channel == ChannelType.all || channel == ChannelType.backupset)
                 {
                     Dictionary<string, string> content = IsWebSock ? GetJsonBackupsetData(username, profilename, forceupdate) : GetBackupsetData(username, profilename, forceupdate);
                     if (content.Count > 0 | forceupdate)
-                        response.Add(ChannelType.Files, new ServerWriteResponse { BackupsetDetails = content, content = string.Empty });
+                        response.Add(ChannelType.backupset, new ServerWriteResponse { BackupsetDetails = content, content = string.Empty });
                 }
 
-                if (channel == ChannelType.All || channel == ChannelType.SchedulerBackup)
+                if (channel == ChannelType.all || channel == ChannelType.scheduler)
                 {
                     object schData = IsWebSock ? GetJsonScheduleData(username, profilename, forceupdate) : GetScheduleData(username, profilename, forceupdate);
                     if (schData != null | forceupdate)
                     {
                         if (IsWebSock || (!IsWebSock && !string.IsNullOrEmpty(schData.ToString())))
-                            response.Add(ChannelType.SchedulerBackup, new ServerWriteResponse { BackupsetDetails = null, content = schData });
+                            response.Add(ChannelType.scheduler, new ServerWriteResponse { BackupsetDetails = null, content = schData });
                     }
                 }
 
-                if (channel == ChannelType.All || channel == ChannelType.Settings)
+                if (channel == ChannelType.all || channel == ChannelType.settings)
                 {
                     object settingdata = IsWebSock ? new JArray(GetJsonSettingsContent(username, profilename, forceupdate)) : GetSettingsContent(username, profilename, forceupdate);
                     if (settingdata != null | forceupdate)
                     {
                         if (IsWebSock || (!IsWebSock && !string.IsNullOrEmpty(settingdata.ToString())))
-                            response.Add(ChannelType.Settings, new ServerWriteResponse { BackupsetDetails = null, content = settingdata });
+                            response.Add(ChannelType.settings, new ServerWriteResponse { BackupsetDetails = null, content = settingdata });
                     }
                 }
 
-                if (channel == ChannelType.All || channel == ChannelType.Logview)
+                if (channel == ChannelType.all || channel == ChannelType.log)
                 {
                     object logcontent = string.Empty;
                     var bFormatData = IsWebSock ? GetJsonLogContent(username, profilename, forceupdate, ref logcontent) : GetLogContent(username, profilename, forceupdate, ref logcontent);
                     if (bFormatData | forceupdate)
                     {
                         if (!IsWebSock && !string.IsNullOrEmpty(logcontent.ToString()))
-                            response.Add(ChannelType.Logview, new ServerWriteResponse { BackupsetDetails = null, content = logcontent });
+                            response.Add(ChannelType.log, new ServerWriteResponse { BackupsetDetails = null, content = logcontent });
                         else if (IsWebSock && logcontent != null)
                         {
                             object datatowrite = JArray.FromObject(new List<Dictionary<string, string>>()
@@ -2008,23 +2007,23 @@ namespace BrimeRel.RemoteManage
                                     { "logdata", ((JArray)logcontent).ToString() }
                                 }
                             });
-                            response.Add(ChannelType.Logview, new ServerWriteResponse { BackupsetDetails = null, content = datatowrite });
+                            response.Add(ChannelType.log, new ServerWriteResponse { BackupsetDetails = null, content = datatowrite });
                         }
                     }
                 }
 
-                if (channel == ChannelType.All || channel == ChannelType.BackupsetNames)
+                if (channel == ChannelType.all || channel == ChannelType.bkpsetnames)
                 {
                     string bkpNames = GetBkpsetnames(username, profilename, forceupdate, IsWebSock);
                     if (!string.IsNullOrEmpty(bkpNames))
-                        response.Add(ChannelType.BackupsetNames, new ServerWriteResponse { BackupsetDetails = null, content = bkpNames });
+                        response.Add(ChannelType.bkpsetnames, new ServerWriteResponse { BackupsetDetails = null, content = bkpNames });
                 }
 
-                if (channel == ChannelType.All || channel == ChannelType.ArchiveCleanup)
+                if (channel == ChannelType.all || channel == ChannelType.archivecleanup)
                 {
                     object archcleanupdata = GetArchiveCleanupContent(username, profilename, forceupdate, IsWebSock);
                     if (forceupdate)
-                        response.Add(ChannelType.ArchiveCleanup, new ServerWriteResponse { BackupsetDetails = null, content = IsWebSock ? new JArray(archcleanupdata) : archcleanupdata});
+                        response.Add(ChannelType.archivecleanup, new ServerWriteResponse { BackupsetDetails = null, content = IsWebSock ? new JArray(archcleanupdata) : archcleanupdata});
                 }
             }
             catch (Exception ex)
@@ -2069,7 +2068,7 @@ namespace BrimeRel.RemoteManage
             string data = string.Empty;
             try
             {
-                if (requestcontent.channeltype == ChannelType.Remote)
+                if (requestcontent.channeltype == ChannelType.treeview)
                 {
                     #region Backupset
                     string sPath = Util.GetAttributeValue("name=\"", requestcontent.request);
@@ -2086,7 +2085,7 @@ namespace BrimeRel.RemoteManage
                     }
                     #endregion
                 }
-                else if (requestcontent.channeltype == ChannelType.Logview)
+                else if (requestcontent.channeltype == ChannelType.log)
                 {
                     #region Logview
                     LogviewProcess logview = new LogviewProcess(APPPATH, EXEPATH);
@@ -2129,7 +2128,7 @@ namespace BrimeRel.RemoteManage
                     }
                     #endregion
                 }
-                else if (requestcontent.channeltype == ChannelType.Restore)
+                else if (requestcontent.channeltype == ChannelType.restore)
                 {
                     #region Restore
                     RestoreProcess restore = new RestoreProcess(APPPATH, EXEPATH);
@@ -2216,7 +2215,7 @@ namespace BrimeRel.RemoteManage
                 RequestProcess requestProcess = new RequestProcess(APPPATH, EXEPATH, profileChannelList[datadetails.ProfileName].IsWebsock);
                 requestProcess.RemotemanageStatusChanged += requestprocess_RemotemanageStatusChanged;
                 requestProcess.BackupStatusEvent += SendBackupStatus;
-                if (datadetails.DataType == ChannelType.RemoteManageStatus)
+                if (datadetails.DataType == ChannelType.startstop)
                 {
                     string cmd = string.Empty;
                     if (profileChannelList[datadetails.ProfileName].IsWebsock)
@@ -2257,7 +2256,7 @@ namespace BrimeRel.RemoteManage
                         }
                     }
                 }
-                else if (datadetails.DataType == ChannelType.DeleteDevice)
+                else if (datadetails.DataType == ChannelType.deletecomputer)
                 {
                     RemoteLog.Write_Trace("Delete Computer WebSockRequest Received");
                     var deltedComputerData = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(datadetails.content.ToString()).FirstOrDefault();
@@ -3019,7 +3018,7 @@ namespace BrimeRel.RemoteManage
                         connectedChannel.WebsockPolicyPropagationDataReceived += connectedchannel_WebsockPolicyPropagationDataReceived;
                         connectedChannel.ForceEnable = forceenable;
                         UpdatefromPropagationChannel(channelparams.Username, channelparams.ProfileName, connectedChannel);
-                        connectedChannel.UpdatePersistentStorage(true, ChannelType.All);
+                        connectedChannel.UpdatePersistentStorage(true, ChannelType.all);
                     }
                     return connectedChannel;
                 }
@@ -3195,7 +3194,7 @@ namespace BrimeRel.RemoteManage
                                 WebManageDataDetails webDetails = new WebManageDataDetails();
                                 webDetails.Username = username;
                                 webDetails.ProfileName = profilename;
-                                webDetails.DataType = ChannelType.Files;
+                                webDetails.DataType = ChannelType.backupset;
 
                                 if (!IsPropData)
                                 {
@@ -3263,7 +3262,7 @@ namespace BrimeRel.RemoteManage
                         WebManageDataDetails webDetails = new WebManageDataDetails();
                         webDetails.Username = username;
                         webDetails.ProfileName = profilename;
-                        webDetails.DataType = ChannelType.SchedulerBackup;
+                        webDetails.DataType = ChannelType.scheduler;
                         webDetails.content = scheduledata;
                         webDetails.IsPropData = IsPropData;
                         Task.Factory.StartNew(() =>
@@ -3276,7 +3275,7 @@ namespace BrimeRel.RemoteManage
                         WebManageDataDetails webDetails = new WebManageDataDetails();
                         webDetails.Username = username;
                         webDetails.ProfileName = profilename;
-                        webDetails.DataType = ChannelType.Settings;
+                        webDetails.DataType = ChannelType.settings;
                         webDetails.IsPropData = IsPropData;
                         if (IsPropData)
                         {
@@ -3308,7 +3307,7 @@ namespace BrimeRel.RemoteManage
                         WebManageDataDetails webDetails = new WebManageDataDetails();
                         webDetails.Username = username;
                         webDetails.ProfileName = profilename;
-                        webDetails.DataType = ChannelType.ArchiveCleanup;
+                        webDetails.DataType = ChannelType.archivecleanup;
                         webDetails.IsPropData = IsPropData;
                         if (IsPropData)
                         {
@@ -3321,7 +3320,7 @@ namespace BrimeRel.RemoteManage
                             WebManageDataDetails lockwebDetails = new WebManageDataDetails();
                             lockwebDetails.Username = username;
                             lockwebDetails.ProfileName = profilename;
-                            lockwebDetails.DataType = ChannelType.AccLocked;
+                            lockwebDetails.DataType = ChannelType.lockinfo;
                             lockwebDetails.IsPropData = IsPropData;
                             lockwebDetails.content = item.Value as JArray;
                             Task.Factory.StartNew(() => {
@@ -3331,7 +3330,7 @@ namespace BrimeRel.RemoteManage
                             WebManageDataDetails installDetails = new WebManageDataDetails();
                             installDetails.Username = username;
                             installDetails.ProfileName = profilename;
-                            installDetails.DataType = ChannelType.RemoteManageStatus;
+                            installDetails.DataType = ChannelType.startstop;
                             installDetails.IsPropData = IsPropData;
                             installDetails.content = item.Value as JArray;
                             Task.Factory.StartNew(() => {
@@ -3382,77 +3381,77 @@ namespace BrimeRel.RemoteManage
                 LogviewProcess logview = new LogviewProcess(APPPATH, EXEPATH);
                 switch (requestcontent.channeltype)
                 {
-                    case ChannelType.Remote:
+                    case ChannelType.treeview:
                         if (!string.IsNullOrEmpty(arrJsonRequest["name"]))
                         {
-                            response = new KeyValuePair<ChannelType, object>(ChannelType.Remote, TreeviewProcess.GetChildren(arrJsonRequest["name"], requestcontent.profilename));
+                            response = new KeyValuePair<ChannelType, object>(ChannelType.treeview, TreeviewProcess.GetChildren(arrJsonRequest["name"], requestcontent.profilename));
                         }
                         break;
-                    case ChannelType.Restore:
-                    case ChannelType.GetStatus:
+                    case ChannelType.restore:
+                    case ChannelType.getstatus:
                     case ChannelType.csgetfilter:
                     case ChannelType.getadvfilter:
-                    case ChannelType.validateCS:
+                    case ChannelType.validatecs:
                         RestoreProcess restore = new RestoreProcess(APPPATH, EXEPATH);
                         response = new KeyValuePair<ChannelType, object>(requestcontent.channeltype, restore.ProcessJsonRestoreRequest(requestcontent));
                         break;
-                    case ChannelType.Backupsettings:
+                    case ChannelType.info:
                         string setting = arrJsonRequest["setting"].ToString();
                         if (!string.IsNullOrEmpty(setting))
                         {
                             response = new KeyValuePair<ChannelType, object>(requestcontent.channeltype, GetJsonBackupsettings(setting, requestcontent.profilename));
                         }
                         break;
-                    case ChannelType.CDRestoreStatus:
+                    case ChannelType.getdefaultbkpset:
                         string name = string.Empty;
                         if (!string.IsNullOrEmpty(arrJsonRequest["name"]))
                             name = arrJsonRequest["name"];
                         else
                             name = "Default BackupSet_" + requestcontent.profilename;
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.Default, GetJsonBackupsetDetails(requestcontent, name));
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.defaultbackupset, GetJsonBackupsetDetails(requestcontent, name));
                         break;
-                    case ChannelType.LBRestoreStatus:
+                    case ChannelType.getlocalbkpset:
                         string name1 = string.Empty;
                         if (!string.IsNullOrEmpty(arrJsonRequest["name"]))
                             name1 = arrJsonRequest["name"];
                         else
                             name1 = "LocalBackupSet_" + requestcontent.profilename;
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.Local, GetJsonBackupsetDetails(requestcontent, name1));
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.localbackupset, GetJsonBackupsetDetails(requestcontent, name1));
                         break;
-                    case ChannelType.GetArchiveCleanupDetails:
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.ArchiveCleanup, GetArchiveCleanupContent(requestcontent.username, requestcontent.profilename, true, profileChannelList[requestcontent.profilename].IsWebsock));
+                    case ChannelType.getarchivecleanup:
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.archivecleanup, GetArchiveCleanupContent(requestcontent.username, requestcontent.profilename, true, profileChannelList[requestcontent.profilename].IsWebsock));
                         break;
-                    case ChannelType.GetScheduleDetails:
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.SchedulerBackup, GetJsonScheduleData(requestcontent.username, requestcontent.profilename, true));
+                    case ChannelType.getscheduler:
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.scheduler, GetJsonScheduleData(requestcontent.username, requestcontent.profilename, true));
                         break;
-                    case ChannelType.GetSettingsDetails:
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.Settings, GetJsonSettingsContent(requestcontent.username, requestcontent.profilename, true));
+                    case ChannelType.getsettings:
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.settings, GetJsonSettingsContent(requestcontent.username, requestcontent.profilename, true));
                         break;
-                    case ChannelType.GetLogDetails:
+                    case ChannelType.getlog:
                         object content = null;
                         GetJsonLogContent(requestcontent.username, requestcontent.profilename, true, ref content);
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.Logview, content);
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.log, content);
                         break;
-                    case ChannelType.LogviewDetails:
+                    case ChannelType.logdetail:
                         string data = logview.ReadJsonLogfile(requestcontent.JObjectContent, requestcontent.profilename);
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.LogviewDetails, data);
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.logdetail, data);
                         break;
-                    case ChannelType.LogDelete:
+                    case ChannelType.logdelete:
                         string logdata = logview.LogJsonDelete(requestcontent.profilename, requestcontent.JObjectContent);
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.LogDelete, logdata);
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.logdelete, logdata);
                         break;
-                    case ChannelType.BrivedorScriptAppCmd:
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.BrivedorScriptAppCmd, SendErrorReport(requestcontent.username, requestcontent.profilename, requestcontent.JObjectContent));
+                    case ChannelType.errorreport:
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.errorreport, SendErrorReport(requestcontent.username, requestcontent.profilename, requestcontent.JObjectContent));
                         break;
-                    case ChannelType.SetLBD:
+                    case ChannelType.setdrive:
                         var temp = RemoteUtil.ConvertFromJObject(requestcontent.JObjectContent);
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.SetLBD, SetLocalBackupDrive(requestcontent.username, requestcontent.profilename, temp["drive"]));
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.setdrive, SetLocalBackupDrive(requestcontent.username, requestcontent.profilename, temp["drive"]));
                         break;
-                    case ChannelType.GetLBSize:
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.GetLBSize, GetLocalBackupSize(requestcontent.username, requestcontent.profilename));
+                    case ChannelType.bkplocsize:
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.bkplocsize, GetLocalBackupSize(requestcontent.username, requestcontent.profilename));
                         break;
-                    case ChannelType.GetSysTime:
-                        response = new KeyValuePair<ChannelType, object>(ChannelType.GetSysTime, DateTime.Now);
+                    case ChannelType.systime:
+                        response = new KeyValuePair<ChannelType, object>(ChannelType.systime, DateTime.Now);
                         break;
                 }
             }
