@@ -25,7 +25,7 @@ namespace RemoteManagement.RemoteManageUtil
         closed, getdefaultbkpset, getlocalbkpset, getarchivecleanup, getscheduler, getsettings, getlog, info,
         logdetail, logdelete, errorreport, bkplocsize, setdrive, systime, getpath, setpath, localrestore, restorestop, restoreset,
         update_groups, rename_group, delete_group, lockinfo, heartbeat, policy, timeout, read, schedulerdelete, deletecomputer,
-        insert, delete
+        insert, delete, settingschanged, getstatus, csgetfilter, getadvfilter, validatecs
     }
 
     public enum DBOperationType
