@@ -76,6 +76,7 @@ namespace IDComponent.Connect
                     objUtil.WriteUserProfile(userDir, IBWINSERVERINI, ELMERAIDRIVE, accountKeys[i, 1], sValue);
                 }
                 syncData.strMappedSyncUser = Util.GetAttributeValue("syncuser=\"", sResponse);
+                UtilDedup.Instance.IsDedupServer = Util.GetAttributeValue("dedup=\"", sResponse).ToLowerInvariant() == "on";
                 sMessage = string.Empty;
                 return true;
             }

@@ -28,7 +28,7 @@ using IDComponent.AppResource;
 
 namespace EngineStandIn
 {
-    internal class Program
+    internal partial class Program
     {
         private static Dictionary<string, string> args = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private static List<string> errors = new List<string>();
@@ -46,6 +46,8 @@ namespace EngineStandIn
                 if (pos > 0)
                     args[line.Substring(0, pos).Trim()] = line.Substring(pos + 1).Trim();
             }
+            if (IsListing(Arg("optype")))
+                return RunListing(Arg("optype"));
             bool restore = Arg("optype").Equals("restore", StringComparison.OrdinalIgnoreCase);
             string location = ToLocalFolder(restore ? Arg("source") : Arg("dest"));
             if (location.Length == 0 || !File.Exists(Native(Arg("filesfrom"))))

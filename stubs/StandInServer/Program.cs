@@ -149,6 +149,7 @@ namespace StandInServer
             certificate = new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "standin.pfx"), string.Empty, X509KeyStorageFlags.Exportable);
             NotifyServer.AddRoutes();
             UpdateServer.AddRoutes();
+            AccountServer.AddRoutes();
 
             TcpListener listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
             listener.Start();

@@ -186,7 +186,7 @@ namespace TalmeLin.EVSOperations
 
 						// A stored EVSUSEDQUOTA overrides the server's used value, unless it is
 						// empty or "0".
-						objUtil.ReadUserProfile((m_GlobalOp.sLogPath + IBCOMMON + "\\" + m_GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "EVSUSEDQUOTA", ref strQut);
+						objUtil.ReadUserProfile((m_GlobalOp.sLogPath + IBCOMMON + "\\" + m_GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "EVSUSEDQUOTA", ref strQut);
 						if (strQut != "" && strQut != "0")
 						{
 							attribs.FileUsedQuota = strQut;
@@ -225,8 +225,8 @@ namespace TalmeLin.EVSOperations
 						}
 						string sQutp = "";
 						// This reply carries no total, so the total comes from the stored TQUOTA.
-						objUtil.ReadUserProfile((m_GlobalOp.sLogPath + IBCOMMON + "\\" + m_GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "TQUOTA", ref sQutp);
-						objUtil.ReadUserProfile((m_GlobalOp.sLogPath + IBCOMMON + "\\" + m_GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "EVSUSEDQUOTA", ref strQut);
+						objUtil.ReadUserProfile((m_GlobalOp.sLogPath + IBCOMMON + "\\" + m_GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "TQUOTA", ref sQutp);
+						objUtil.ReadUserProfile((m_GlobalOp.sLogPath + IBCOMMON + "\\" + m_GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "EVSUSEDQUOTA", ref strQut);
 						if (sQutp != "")
 						{
 							attribs.FileTotalQuota = sQutp;
@@ -261,7 +261,7 @@ namespace TalmeLin.EVSOperations
 
 			try
 			{
-				ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "USPACEBYTES", usedQuota);
+				ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "USPACEBYTES", usedQuota);
 
 				// Bytes are turned into whole megabytes by integer division, for example 5,242,880
 				// gives 5 and 1,048,575 gives 0.
@@ -270,17 +270,17 @@ namespace TalmeLin.EVSOperations
 				{
 					space = (space / 1024 / 1024);
 				}
-				ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "UsedSpace", space.ToString());
+				ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "UsedSpace", space.ToString());
 
 				// TotalSpace is derived from the stored TQUOTA, not from the current reply.
-				ObjUtil.ReadUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "TQUOTA", ref com_name_space);
+				ObjUtil.ReadUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "TQUOTA", ref com_name_space);
 
 				Int64 tSpace = System.Int64.Parse(IDComponent.Utility.Util.ConvertToType("int64", com_name_space));
 				if (tSpace != 0)
 				{
 					tSpace = (tSpace / 1024 / 1024);
 				}
-				ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "TotalSpace", tSpace.ToString());
+				ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "TotalSpace", tSpace.ToString());
 
 			}
 			catch (Exception ex)
@@ -305,9 +305,9 @@ namespace TalmeLin.EVSOperations
 				// Used and total bytes are both needed for the used-of-total text. Without them,
 				// rsync users see "0 KB of total" and other users get a prompt to calculate the
 				// quota.
-				objUtil.ReadUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "TQUOTA", ref strQuota_total);
-				objUtil.ReadUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", ref limitQuota);
-				objUtil.ReadUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "USPACEBYTES", ref usedQuota);
+				objUtil.ReadUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "TQUOTA", ref strQuota_total);
+				objUtil.ReadUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", ref limitQuota);
+				objUtil.ReadUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "USPACEBYTES", ref usedQuota);
 
 				if (usedQuota != "" && strQuota_total != "")
 				{
@@ -447,16 +447,16 @@ namespace TalmeLin.EVSOperations
 					// customer and not a sub-account. Every other case writes "0".
 					if (userPlan.Trim().ToLower() == "Unpaid".ToLower() && Client.Utility.UserDetails.IDRIVEAPPLICATION != (int)eCustomers.Basic && strSubAcc.ToLower() != "true")
 					{
-						ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "1");
+						ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "1");
 					}
 					else
 					{
-						ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "0");
+						ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "0");
 					}
 				}
 				else
 				{
-					ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "0");
+					ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "0");
 				}
 
 				// bQuotaSuccess is set only once a successful reply has been parsed, and it stays
@@ -467,16 +467,16 @@ namespace TalmeLin.EVSOperations
 					{
 						if (userPlan.Trim().ToLower() == "Unpaid".ToLower() && Client.Utility.UserDetails.IDRIVEAPPLICATION != (int)eCustomers.Basic && strSubAcc.ToLower() != "true")
 						{
-							ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "1");
+							ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "1");
 						}
 						else
 						{
-							ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "0");
+							ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "0");
 						}
 					}
 					else
 					{
-						ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "0");
+						ObjUtil.WriteUserProfile((GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\"), IBWINSERVERINI, ELMERAIDRIVE, "QUOTALIMIT", "0");
 					}
 				}
 

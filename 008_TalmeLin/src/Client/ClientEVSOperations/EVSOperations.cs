@@ -8,12 +8,14 @@ using IDComponent.Utility;
 namespace Client.ClientEVSOperations
 {
     /// <summary>
-    /// Runs one operation of the command-line engine (resource EVSEXE, in the program folder). The
-    /// engine gets the path of an argument file of "name=value" lines; it writes its result
+    /// Runs one operation of the command-line engine (resource EngineExe, in the program folder). The
+    /// engine gets the path of an argument file of "key=value" lines (optype, username, password,
+    /// pvtkey, device_id, devicename, source, dest, portable, local, trash, start, limit, outputlog,
+    /// errorlog, terminate); it writes its result
     /// lines (self-closing elements) to the output file and any failure text to the error file,
     /// both under &lt;log path&gt;&lt;sLocalTemp&gt;\, and ends early when its terminate file
     /// (&lt;log path&gt;&lt;sTerminateFile&gt;) holds "3". For a folder listing each output line is also
-    /// raised through AuthListOutputReceived.
+    /// raised through AuthListOutputReceived; its folder is the one recorded by Util.UpdateModuleString.
     /// </summary>
     public class EVSOperations
     {
@@ -85,25 +87,25 @@ namespace Client.ClientEVSOperations
                 File.Delete(errorFile);
 
                 StringBuilder args = new StringBuilder();
-                args.Append("op=").Append(p.sOpType).Append('\n');
-                args.Append("user=").Append(p.sUsername).Append('\n');
+                args.Append("optype=").Append(p.sOpType).Append('\n');
+                args.Append("username=").Append(p.sUsername).Append('\n');
                 args.Append("password=").Append(p.sPassword).Append('\n');
                 args.Append("pvtkey=").Append(p.sPvtKey).Append('\n');
                 args.Append("device_id=").Append(StripDeviceId(sDeviceId)).Append('\n');
-                args.Append("device_name=").Append(sDeviceName).Append('\n');
-                args.Append("source=").Append(p.sSourcePath).Append('\n');
-                args.Append("destination=").Append(p.sDestPath).Append('\n');
+                args.Append("devicename=").Append(sDeviceName).Append('\n');
+                args.Append("source=").Append(p.strucOptType.authlist && string.IsNullOrEmpty(p.sSourcePath) ? Util.ModuleString : p.sSourcePath).Append('\n');
+                args.Append("dest=").Append(p.sDestPath).Append('\n');
                 args.Append("portable=").Append(p.objGlobal != null ? p.objGlobal.sPortablePath : string.Empty).Append('\n');
                 args.Append("local=").Append(p.bIsLocalBackup ? "1" : "0").Append('\n');
                 args.Append("trash=").Append(p.strucSearch.Trash ? "1" : "0").Append('\n');
                 args.Append("start=").Append(p.strucSearch.nStartVal).Append('\n');
                 args.Append("limit=").Append(p.strucSearch.Limit ? p.strucSearch.nMaxLimit : 0).Append('\n');
-                args.Append("output=").Append(outputFile).Append('\n');
-                args.Append("error=").Append(errorFile).Append('\n');
+                args.Append("outputlog=").Append(outputFile).Append('\n');
+                args.Append("errorlog=").Append(errorFile).Append('\n');
                 args.Append("terminate=").Append(m_logPath + p.sTerminateFile).Append('\n');
                 File.WriteAllText(argsFile, args.ToString(), Encoding.UTF8);
 
-                ProcessStartInfo psi = new ProcessStartInfo(m_exePath + ResourceDictionary.Resources.GetResource("EVSEXE"), "\"" + argsFile + "\"")
+                ProcessStartInfo psi = new ProcessStartInfo(Path.Combine(m_exePath.TrimEnd('\\', '/'), ResourceDictionary.Resources.GetResource("EngineExe")), "\"" + argsFile + "\"")
                 {
                     UseShellExecute = false,
                     CreateNoWindow = true

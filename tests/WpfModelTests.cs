@@ -1,0 +1,276 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Aga.Controls.Tree;
+using Client.ClientEVSOperations;
+using Client.Utility;
+using IDComponent.AppResource;
+using IDComponent.TCP;
+using IDComponent.Utility;
+using TalmeLin.EVSOperations;
+using TalmeLin.LoginProcess;
+using TalmeLin.Models;
+using TalmeLin.Utility;
+using TalmeLin.ViewModels;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The GUI's world for one test class: a data folder of its own, the web stand-in
+    /// (stubs/StandInServer) reached through the [Hosts] mapping, the service's TCP server on a free
+    /// port and the engine stand-in (stubs/EngineStandIn) beside the tests.
+    /// </summary>
+    public sealed class WpfFixture : IDisposable
+    {
+        public const string USER = "wpfuser", PASSWORD = "wpfpass1";
+        public readonly string Home = TestPaths.NewTempDir();
+        public TCPServer Service;
+        public readonly BlockingCollection<TCPMessage> AtService = new BlockingCollection<TCPMessage>();
+        private readonly string oldHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        private Process webServer;
+
+        public WpfFixture()
+        {
+            try
+            {
+                Start();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        private void Start()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
+            ResourceDictionary.Resources.LoadResources(1);
+            int webPort = FreePort();
+            webServer = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.BinDir, "StandInServer.exe") + "\" " + webPort + " " + USER + " " + PASSWORD) { UseShellExecute = false, RedirectStandardOutput = true });
+            webServer.StandardOutput.ReadLine();
+            new Util(Util.GetLocalPath(), TestPaths.BinDir).WriteUserProfile(Util.GetLocalPath() + @"IBCOMMON\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), "Hosts", ResourceDictionary.Resources.GetResource("ServerName"), "http://127.0.0.1:" + webPort);
+            Service = new TCPServer(FreePort());
+            Service.MessageReceived += (s, m) => AtService.Add(m);
+            Service.Start();
+            TCPClientWrapper.Instance.Port = Service.Port;
+            CurrentUserData.Username = USER;
+            // Signed in once, as the login screen leaves it: the account's settings and password file.
+            string message = string.Empty;
+            IDComponent.Connect.SyncLoginOutData sync = new IDComponent.Connect.SyncLoginOutData();
+            Assert.True(new IDComponent.Connect.Authentication(Util.GetLocalPath(), TestPaths.BinDir).Cont_login(USER, PASSWORD, false, ref message, ref sync, "AppLogin"), message);
+            new Util(Util.GetLocalPath(), TestPaths.BinDir).WriteFile(Util.GetLocalPath() + @"IBCOMMON\" + USER + @"\", USER + ".txt", Util.EncryptPwd(PASSWORD), Encoding.Unicode);
+        }
+
+        private static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        /// <summary>Puts a file into the user's online backup kept by the engine stand-in.</summary>
+        public string Store(string relativePath, string content)
+        {
+            string file = Path.Combine(Home, "EngineStore", USER, relativePath);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, content);
+            return file;
+        }
+
+        public string ServerIni(string key)
+        {
+            string value = string.Empty;
+            new Util(Util.GetLocalPath(), TestPaths.BinDir).ReadUserProfile(Util.GetLocalPath() + @"IBCOMMON\" + USER + @"\", ResourceDictionary.Resources.GetResource("IBWINSERVERINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), key, ref value);
+            return value;
+        }
+
+        public void Dispose()
+        {
+            Service?.Stop();
+            TCPClientWrapper.Instance.StopListening();
+            if (webServer != null && !webServer.HasExited)
+                webServer.Kill();
+            webServer?.Dispose();
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldHome);
+        }
+    }
+
+    public class WpfModelTests : IClassFixture<WpfFixture>
+    {
+        private const int WAIT = 20000;
+        private readonly WpfFixture fx;
+
+        public WpfModelTests(WpfFixture fixture)
+        {
+            fx = fixture;
+        }
+
+        private static void WaitFor(Func<bool> done, string what)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < WAIT, what);
+                Thread.Sleep(50);
+            }
+        }
+
+        /// <summary>Signs in with the stand-in's account: returns the login object once its key is required.</summary>
+        private CommonLogin SignIn(List<string> errors)
+        {
+            CommonLogin login = new CommonLogin(WpfFixture.USER, WpfFixture.PASSWORD);
+            login.CheckIsMuliUserAccount += () => true;
+            login.LoginErrorMessageReceived += errors.Add;
+            return login;
+        }
+
+        [Fact]
+        public void PasswordLogin_TenRefusalsLockSignInForTenMinutes_ThenKeyIsAskedAndStored()
+        {
+            List<string> errors = new List<string>();
+            for (int i = 0; i < 10; i++)
+            {
+                CommonLogin wrong = new CommonLogin(WpfFixture.USER, "bad");
+                wrong.CheckIsMuliUserAccount += () => true;
+                wrong.LoginErrorMessageReceived += errors.Add;
+                wrong.Login();
+            }
+            Assert.Equal(10, errors.Count(e => e == "Invalid username or password."));
+            Assert.False(new CommonLogin(WpfFixture.USER, WpfFixture.PASSWORD).isBasicVaildationSuccess);
+
+            // Ten minutes later the count is reset and the right password signs in.
+            DateTime before = DateTime.Now.AddMinutes(-11);
+            new Util(Util.GetLocalPath(), TestPaths.BinDir).WriteUserProfile(Util.GetLocalPath() + @"IBCOMMON\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "LTRYTIME_" + WpfFixture.USER,
+                before.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "/" + before.Hour + "/" + before.Minute + "/" + before.Second);
+            errors.Clear();
+            CommonLogin login = SignIn(errors);
+            Assert.True(login.isBasicVaildationSuccess);
+            bool? newKeyAsked = null;
+            bool completed = false;
+            login.LoginPrivateKeyRequired += (isNew, isConf) => newKeyAsked = isNew;
+            login.LoginCompleted += (ok, u, p, twoFa) => completed = ok;
+            login.Login();
+            Assert.Empty(errors);
+            Assert.True(newKeyAsked);
+            Assert.Equal("1", fx.ServerIni("IsDedupServer"));
+
+            // A private key is registered at the account and kept encrypted for the user.
+            login.AuthenticatePrivateKey(WpfFixture.USER, WpfFixture.PASSWORD, "mykey123", "mykey123", false);
+            Assert.True(completed);
+            Assert.Equal("mykey123", CurrentUserData.PrivateKey);
+            Assert.Equal(WpfFixture.PASSWORD, CurrentUserData.Password);
+            login.AuthenticatePrivateKey(WpfFixture.USER, WpfFixture.PASSWORD, "other", "other", false);
+            Assert.Contains("your account is already configured", errors);
+            LoginCommand told = (LoginCommand)Next(m => m is LoginCommand);
+            Assert.Equal(WpfFixture.USER, told.Contents);
+        }
+
+        private TCPMessage Next(Func<TCPMessage, bool> wanted)
+        {
+            TCPMessage message;
+            while (fx.AtService.TryTake(out message, WAIT))
+            {
+                if (wanted(message))
+                    return message;
+            }
+            throw new TimeoutException("no such message reached the service");
+        }
+
+        [Fact]
+        public void DeviceRegistration_WithoutComputersCreatesOneAndStoresItsId()
+        {
+            bool created = false;
+            DeviceRegistration.BucketCreationComleted += () => created = true;
+            new DeviceRegistration().GetDeviceList(new ReadWriteLoginDetails(), true);
+            WaitFor(() => created, "no bucket was created");
+            Assert.Matches("^5c0b\\d+4b5z$", fx.ServerIni("DeviceId"));
+            Assert.Equal(WpfFixture.USER, ((BackupSetContentChanged)Next(m => m is BackupSetContentChanged)).UserName);
+        }
+
+        [Fact]
+        public void Quota_EngineReportsUsedAndTotal_TextAndIniFollow()
+        {
+            string stored = fx.Store(@"C\docs\quota.bin", new string('q', 2048));
+            string text = new Quota().GetQuota(false).Result;
+            long used = Directory.GetFiles(Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(stored))), "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length);
+            Assert.Equal(Util.FormatSize(used) + " of 10.00 GB used", text);
+            Assert.Equal(used.ToString(), fx.ServerIni("USPACEBYTES"));
+            Assert.Equal("0", fx.ServerIni("QUOTALIMIT"));
+        }
+
+        [Fact]
+        public void FolderListing_SearchAndVersions_RunThroughTheEngine()
+        {
+            fx.Store(@"C\list\a.txt", "aaaa");
+            fx.Store(@"C\list\sub\b.log", "bb");
+            new Util(Util.GetLocalPath(), TestPaths.BinDir).WriteUserProfile(Util.GetLocalPath() + @"IBCOMMON\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("IBACKUPIDRIVE"), "UseCLU", "1");
+            ComboBoxItemDeviceID device = new ComboBoxItemDeviceID() { DeviceID = "5c0b0000014b5z", ServerRoot = "root000001" };
+
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            TreeList tree = new TreeList();
+            AuthList list = new AuthList(device, tree, tree.Root);
+            bool listed = false;
+            list.AuthlistCompleted += () => listed = true;
+            list.GetAuthlistData(AuthListType.OnlineTreeview, "/C/list/");
+            WaitFor(() => listed, "folder listing did not end");
+            Assert.Equal(new[] { "sub|Folder|/C/list/sub/", "a.txt|File|/C/list/a.txt" }, tree.Root.Nodes.Select(n => n.Tag.Name + "|" + n.Tag.ResType + "|" + n.Tag.FullPath));
+            Assert.Equal("4.00 B", tree.Root.Nodes[1].Tag.Size);
+
+            List<TreeDetails> found = new Search(SearchType.Server, device).cont_Search(0).Result;
+            Assert.Contains("/C/list/sub/b.log", found.Select(f => f.FullPath));
+
+            ObservableCollection<VersionClass> versions = new ObservableCollection<VersionClass>();
+            VersionHistory history = new VersionHistory(ref versions, "/C/list/a.txt", new EVSGlobals());
+            bool failed = false;
+            history.IsVersionLoadCompleted += p => { };
+            history.IsVersionLoadCompletedWitherror += () => failed = true;
+            history.cont_VersisonHistory(false, device.DeviceID, false);
+            WaitFor(() => versions.Count == 1 || failed, "no versions arrived");
+            Assert.Equal(1, versions[0].Version);
+            Assert.Equal("4.00 B", versions[0].Size);
+        }
+
+        [Fact]
+        public void ProgressParser_ReadsTheProgressRecord_AndRefusesBrokenOnes()
+        {
+            var parsed = TalmeLin.ProgressParser.GetAttributeDetailsFromXml(new[] { "1", "x<item fname=\"C:\\a&amp;b.txt\" size=\"2048\" cumsize=\"1024\" totrfsize=\"4096\" totpers=\"25\" trfrate=\"512\" type=\"2\" backedupFilesCount=\"3\" remainingFilesCount=\"1\"/>" }, "backup");
+            Assert.Equal(new[] { "2.00 KB", "1.00 KB", "25", "3.00 KB", "512.00 B" }, new[] { parsed.FileSize, parsed.FileCompletedSize, parsed.FileTotalPercentage, parsed.FileRemainingSize, parsed.FileTransferRate });
+            Assert.Equal("[Incremental backup] C:\\a&b.txt", parsed.FileName);
+            Assert.Equal(3, parsed.FileBackedupFilesCount);
+            Assert.Null(TalmeLin.ProgressParser.GetAttributeDetailsFromXml(new[] { "1", "<item fname=\"a\" cumsize=\"1\"/>" }, "backup"));
+            Assert.Equal("set1", TalmeLin.ProgressParser.GetAttributeDetailsFromXml(new[] { "1", "<item desc=\"MSG\" bkpSetName=\"set1\"/>" }, "backup").fBackUpsetName);
+        }
+
+        [Fact]
+        public void BackupAndRestoreRequests_ReachTheService_AndItsResultEndsTheRestore()
+        {
+            new IxteZo.BackupModel.BackupModel().BackupNow("params", TCPClientWrapper.Instance, "Default BackupSet");
+            ApplicationCommand backup = (ApplicationCommand)Next(m => m is ApplicationCommand);
+            Assert.Equal(new[] { "MAINUI", "BackupNow", "params", "Default BackupSet" }, new[] { backup.Source, backup.Command.ToString(), backup.Contents, backup.BackupSetName });
+
+            GlobalOperation restore = new GlobalOperation() { OpType = "Restore", sDestPath = fx.Home + @"\restored", sBkpsetFile = "RestoreSetData.txt" };
+            var task = new ExecuteThread().ThreadInterfaceAsync(restore, new GlobalType.SearchMethods(), new GlobalType.RenameDetail(), true);
+            ApplicationCommand command = (ApplicationCommand)Next(m => m is ApplicationCommand);
+            Assert.Equal(ApplicationCommands.Restore, command.Command);
+            Assert.Contains("sOpType=Restore\n", command.Contents);
+            Assert.Contains("sDestination=" + fx.Home + @"\restored" + "\n", command.Contents);
+            Assert.Contains("sUsername=" + WpfFixture.USER + "\n", command.Contents);
+            Assert.False(task.IsCompleted);
+            fx.Service.SendMessage(new BackupRestoreResult() { UserName = WpfFixture.USER, OpType = "Restore", Result = true });
+            Assert.True(task.Wait(WAIT));
+            Assert.True(task.Result.isExecuted);
+        }
+    }
+}
