@@ -150,6 +150,7 @@ namespace StandInServer
             NotifyServer.AddRoutes();
             UpdateServer.AddRoutes();
             AccountServer.AddRoutes();
+            WebSiteServer.AddRoutes();
 
             TcpListener listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
             listener.Start();
