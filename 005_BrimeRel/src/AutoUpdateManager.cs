@@ -212,7 +212,7 @@ namespace BrimeRel
                 strServerResponse = strServerResponse.Trim(); 
 
                 objUtil.Write_Trace("CheckForNewVersion call: " + strServerResponse.Trim());
-                objUtil.WriteUserProfile(LOCALPATH + IBCOMMON, IBWINIDRIVEINI, IBACKUPIDRIVE, "VersionCheckDate", objUtil.FormatDate());
+                objUtil.WriteUserProfile(LOCALPATH + IBCOMMON + "\\", IBWINIDRIVEINI, IBACKUPIDRIVE, "VersionCheckDate", objUtil.FormatDate());
                 strSetupName = Util.GetJsonAttribValue("setupname", strServerResponse);
                 strVersion = Util.GetJsonAttribValue("version", strServerResponse);
                 // These substrings are error messages the server returns in the version field;
