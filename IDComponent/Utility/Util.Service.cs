@@ -299,30 +299,43 @@ namespace IDComponent.Utility
         #endregion
 
         #region Processes
-        /// <summary>True when a process of that exe name runs (for the current user only when currentUserOnly).</summary>
-        public static bool IsExeRunning(string exeName, bool currentUserOnly)
+        /// <summary>
+        /// True when a process of that exe name runs. With bKill set the processes found are ended:
+        /// the callers that pass true stop the program that way (before starting it again).
+        /// </summary>
+        public static bool IsExeRunning(string exeName, bool bKill)
         {
+            bool running = false;
             try
             {
                 string name = Path.GetFileNameWithoutExtension(exeName);
-                if (Process.GetProcessesByName(name).Length > 0)
-                    return true;
-                // Programs run by mono show as "mono"; their command line names the exe.
-                foreach (Process p in Process.GetProcessesByName("mono"))
+                List<Process> found = Process.GetProcessesByName(name).ToList();
+                // Programs run by mono (mono-sgen) or a script's interpreter show under its name;
+                // their command line names the exe, maybe by a path with backslashes.
+                foreach (Process p in Process.GetProcesses())
                 {
                     try
                     {
                         string cmdline = File.ReadAllText("/proc/" + p.Id + "/cmdline");
-                        if (cmdline.Split('\0').Any(a => Path.GetFileName(a).Equals(exeName, StringComparison.OrdinalIgnoreCase)))
-                            return true;
+                        if (cmdline.Split('\0').Any(a => Path.GetFileName(a.Replace('\\', '/')).Equals(exeName, StringComparison.OrdinalIgnoreCase)))
+                            found.Add(p);
                     }
                     catch (Exception)
                     { }
                 }
+                foreach (Process p in found)
+                {
+                    running = true;
+                    if (bKill)
+                    {
+                        try { p.Kill(); }
+                        catch (Exception) { }
+                    }
+                }
             }
             catch (Exception)
             { }
-            return false;
+            return running;
         }
 
         /// <summary>True while another process holds the named mutex (a running background app).</summary>
