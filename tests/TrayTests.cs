@@ -60,7 +60,7 @@ namespace Tests
             return new ProgressResponse { Contents = contents, OpType = OpType.Remote };
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             l.Start();
@@ -198,6 +198,312 @@ namespace Tests
                 ((NotifyIcon)Field(tray, "notifyIconTray")).Visible = false;
                 tray.Dispose();
             });
+        }
+    }
+
+    /// <summary>The tray's menu jobs with the service link up: hover text, status, pause, CDP, remote management, language, logs, the main program, the watchdog and quit.</summary>
+    public class TrayMenuTests
+    {
+        private const string USER = "jdoe";
+
+        private static T Msg<T>(System.Collections.Concurrent.ConcurrentQueue<TCPMessage> received, Func<T, bool> match) where T : TCPMessage
+        {
+            T found = null;
+            Assert.True(FormDriver.WaitFor(() => (found = received.ToArray().OfType<T>().LastOrDefault(match)) != null), typeof(T).Name);
+            return found;
+        }
+
+        private static string Hover(Preferences tray)
+        {
+            TrayTests.Call(tray, "notifyIconTray_MouseMove", null, null);
+            return ((NotifyIcon)TrayTests.Field(tray, "notifyIconTray")).Text;
+        }
+
+        private static string Loc(string key)
+        {
+            return UserControls.Utility.LocalizationUtility.GetLocalizedMessage(key);
+        }
+
+        [Fact]
+        public void HoverStatusPauseCdpRemoteManagementLanguageLogsAndMainProgram()
+        {
+            TCPServer server = new TCPServer(TrayTests.FreePort());
+            System.Collections.Concurrent.ConcurrentQueue<TCPMessage> received = new System.Collections.Concurrent.ConcurrentQueue<TCPMessage>();
+            server.MessageReceived += (s, m) => received.Enqueue(m);
+            server.Start();
+            System.Diagnostics.Process gui = null;
+            try
+            {
+                FormDriver.RunSta(() =>
+                {
+                    string localPath;
+                    TCPClientWrapper.Instance.StopListening();
+                    TCPClientWrapper.Instance.Port = server.Port;
+                    Preferences tray = TrayTests.NewTray(out localPath);
+                    Util util = new Util(localPath, localPath);
+                    string common = localPath + "IBCOMMON\\", userDir = common + USER + "\\", ini = "appsettings.ini", srv = "serversettings.ini", section = "Brivedor";
+                    util.WriteUserProfile(common, ini, section, "UserName", USER);
+                    util.WriteFile(userDir, USER + ".txt", Util.EncryptPwd("pw"), Encoding.Unicode);
+                    util.WriteUserProfile(userDir, srv, section, "RemoteManage", "0");
+                    TrayTests.SetField(tray, "sUserName", USER);
+                    List<string> answers = new List<string>();
+                    DialogResult answer = DialogResult.Yes;
+                    FormDriver.Answer<MessageBoxForm>(f => { answers.Add(FormDriver.Find(f, "lblMessage").Text); f.DialogResult = answer; });
+                    Func<string, string> read = key => { string v = string.Empty; util.ReadUserProfile(common, ini, section, key, ref v); return v; };
+
+                    // Hover: the service link is down; the text tells whether a service program runs (another test's may).
+                    bool serviceRuns = Util.IsExeRunning(ResourceDictionary.Resources.GetResource("SERVICEEXE"), false);
+                    Assert.StartsWith(serviceRuns ? Loc("MSG_SERVICE_NOT_WORKING") : string.Format(Loc("MSG_SERVICE_NOT_RUNNING"), Util.ProductName) + " To restart", Hover(tray));
+                    // The link comes up (the tray registers) and the service's commands set what the hover tells.
+                    TrayTests.Call(tray, "client_clientConnected", null, EventArgs.Empty);
+                    Msg<TCPCommand>(received, m => m.Command == Commands.REGTRAY);
+                    Action<Commands, string> command = (c, text) => TrayTests.Call(tray, "client_MessageReceived", null, new TCPCommand(c, text));
+                    command(Commands.WM_QUOTA_LIMIT, "1\x03" + USER);
+                    Assert.Equal(Loc("MSG_QUOTA_EXCEEDED"), Hover(tray));
+                    command(Commands.WM_QUOTA_LIMIT, "0\x03" + USER);
+                    command(Commands.SCHJOBSTARTED, "1");
+                    Assert.Equal(Loc("MSG_SCHJOB_PRGS"), Hover(tray));
+
+                    // Pause and resume the running scheduled job: the menu text, the INI flag, the service's PauseCommand.
+                    ToolStripMenuItem pause = (ToolStripMenuItem)TrayTests.Field(tray, "mnuPauseBackup");
+                    TrayTests.Call(tray, "mnuTray_Opening", null, new System.ComponentModel.CancelEventArgs());
+                    Assert.Equal(Loc("TT_PAUSESCHBACKUP"), pause.Text);
+                    TrayTests.Call(tray, "mnuPauseBackup_Click", null, EventArgs.Empty);
+                    Assert.Equal("1", read("PAUSEBACKUP_SCH"));
+                    PauseCommand paused = Msg<PauseCommand>(received, m => m.Contents == "1");
+                    Assert.Equal(PauseType.SchBackupPause, paused.PauseType);
+                    Assert.Equal(USER, paused.UserName);
+                    Assert.Equal(Loc("MSG_BKP_PAUSE"), Hover(tray));
+                    TrayTests.Call(tray, "mnuTray_Opening", null, new System.ComponentModel.CancelEventArgs());
+                    Assert.Equal(Loc("TT_RESUMESCHBACKUP"), pause.Text);
+                    TrayTests.Call(tray, "mnuPauseBackup_Click", null, EventArgs.Empty);
+                    Assert.Equal("0", read("PAUSEBACKUP_SCH"));
+                    Msg<PauseCommand>(received, m => m.Contents == "0");
+                    Assert.Equal(Loc("MSG_SCHJOB_PRGS"), Hover(tray));
+
+                    // Idle: disabled schedules, then the next job, then (no job left) the last backup.
+                    command(Commands.SCHJOBSTARTED, "0");
+                    command(Commands.WM_NOSCHEDULER, "1");
+                    Assert.Equal(Loc("MSG_DISABLEDALLSCHJOBS"), Hover(tray));
+                    command(Commands.WM_NOSCHEDULER, "0");
+                    DateTime next = DateTime.Today.AddDays(1).AddHours(9);
+                    IDComponent.Utility.GlobalType.Scheduledval job = new IDComponent.Utility.GlobalType.Scheduledval
+                    {
+                        recordno = "1", username = USER, ProfileUser = Util.GetCurrentProfilename(), BackupsetName = "Default BackupSet", ScheduledForDay = "1234567",
+                        Nexttransfer = next.ToString("MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture), Mirroring = "1", destination = "/"
+                    };
+                    Assert.True(new IDComponent.Scheduler.SchBackup(localPath, localPath).WriteSchData(job, USER, false, false, false));
+                    Assert.Equal(Loc("MSG_NXT_SCHD_JOB_START_ON") + " " + next, Hover(tray));
+
+                    // Status panel: the account, an exceeded quota and the next job.
+                    util.WriteUserProfile(userDir, srv, section, "QUOTALIMIT", "1");
+                    TrayTests.Call(tray, "mnuStatus_Click", null, EventArgs.Empty);
+                    Form status = (Form)TrayTests.Field(tray, "frmStatusNotify");
+                    Assert.True(status.Visible);
+                    Assert.Equal(Loc("MSG_DN_STATUS"), FormDriver.Find(status, "lblTitle").Text);
+                    Assert.Contains(USER, FormDriver.Find(status, "lblUserName").Text);
+                    string panel = FormDriver.Find(status, "lblMessage").Text;
+                    Assert.StartsWith(Loc("MSG_QUOTA_EXCEEDED"), panel);
+                    Assert.Contains(next.ToString(), panel);
+                    status.Hide();
+
+                    File.Delete(common + ResourceDictionary.Resources.GetResource("schDataFile"));
+                    util.WriteUserProfile(common, ini, section, "LastBackupMonitor-" + USER, DateTime.Now.AddHours(-2).AddMinutes(-5).ToString("M/d/yyyy/H/m/s"));
+                    Assert.Contains("2 hr 5 min", Hover(tray));
+
+                    // CDP on and off: INI keys, the watcher status, CDP_Status and the settings to the remote console.
+                    ToolStripMenuItem cdp = (ToolStripMenuItem)TrayTests.Field(tray, "mnuCDP");
+                    TrayTests.Call(tray, "mnuCDP_Click", null, EventArgs.Empty);
+                    Assert.True(cdp.Checked);
+                    Assert.Equal(new[] { "1", "Real-time" }, new[] { read("CDPCHECKED"), read("CDPFREQ") });
+                    string dllstat = "x";
+                    util.ReadUserProfile(common, "WatcherStatus.ini", "CDP", "dllstat", ref dllstat);
+                    Assert.Equal("0", dllstat);
+                    Msg<TCPCommand>(received, m => m.Command == Commands.CDP_Status && m.Contents == "1");
+                    Assert.Equal(USER, Msg<RemoteManageSettingsCommand>(received, m => true).UserName);
+                    TrayTests.Call(tray, "mnuCDP_Click", null, EventArgs.Empty);
+                    Assert.False(cdp.Checked);
+                    Assert.Equal(new[] { "0", "" }, new[] { read("CDPCHECKED"), read("CDPFREQ") });
+                    Msg<TCPCommand>(received, m => m.Command == Commands.CDP_Status && m.Contents == "0");
+                    Assert.Equal(2, received.OfType<RemoteManageSettingsCommand>().Count());
+
+                    // Remote management on and off: the account's RemoteManage and the status command (0 = on, 1 = off).
+                    ToolStripMenuItem remote = (ToolStripMenuItem)TrayTests.Field(tray, "mnuWebManagement");
+                    string rm = string.Empty;
+                    TrayTests.Call(tray, "mnuTray_Opening", null, new System.ComponentModel.CancelEventArgs());
+                    Assert.False(remote.Checked);
+                    TrayTests.Call(tray, "mnuWebManagement_Click", null, EventArgs.Empty);
+                    util.ReadUserProfile(userDir, srv, section, "RemoteManage", ref rm);
+                    Assert.Equal("1", rm);
+                    Assert.Equal(USER, Msg<RemoteManageStatusCommand>(received, m => m.Contents == "0").UserName);
+                    TrayTests.Call(tray, "mnuTray_Opening", null, new System.ComponentModel.CancelEventArgs());
+                    Assert.True(remote.Checked);
+                    TrayTests.Call(tray, "mnuWebManagement_Click", null, EventArgs.Empty);
+                    util.ReadUserProfile(userDir, srv, section, "RemoteManage", ref rm);
+                    Assert.Equal("0", rm);
+                    Msg<RemoteManageStatusCommand>(received, m => m.Contents == "1");
+                    Assert.Equal(new[] { "MSG_ENABLECDPOPTION", "MSG_DISABLECDPOPTION", "MSG_REMOTEMANAGE" }.Select(k => Util.GetMsg(Loc(k), new[] { "1000" })), answers);
+
+                    // Change language: No keeps the language; the change itself saves it, re-renders and tells the service.
+                    ComboBox languages = (ComboBox)TrayTests.Field(tray, "cmbChooseLanguages");
+                    languages.BindingContext = tray.BindingContext;
+                    TrayTests.Call(tray, "BindLanguages");
+                    answer = DialogResult.No;
+                    languages.SelectedValue = "fr-FR";
+                    Assert.True(FormDriver.WaitFor(() => answers.Count == 4));
+                    Assert.Equal("en-US", languages.SelectedValue);
+                    Assert.Equal("", read("CurrentLanguage"));
+                    try
+                    {
+                        TrayTests.Call(tray, "ChangeApplicationLanguage", "fr-FR", false);
+                        Assert.Equal("fr-FR", read("CurrentLanguage"));
+                        Assert.Equal("fr-FR", languages.SelectedValue);
+                        Msg<TCPCommand>(received, m => m.Command == Commands.LanguageChanged && m.Contents == "fr-FR");
+                    }
+                    finally
+                    {
+                        IDComponent.Localization.LocalizationResourceManager.Instance.UserChosenLanguage = "en-US";
+                        System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+                    }
+
+                    // View logs lists the account's log files, newest first.
+                    Directory.CreateDirectory(localPath + "IBCOMMON/" + USER + "/Log");
+                    File.WriteAllText(localPath + "IBCOMMON/" + USER + "/Log/backup_1.txt", "one");
+                    File.WriteAllText(localPath + "IBCOMMON/" + USER + "/Log/backup_2.txt", "two");
+                    File.SetLastWriteTime(localPath + "IBCOMMON/" + USER + "/Log/backup_1.txt", DateTime.Now.AddHours(-1));
+                    TrayTests.Call(tray, "mnuViewLogs_Click", null, EventArgs.Empty);
+                    ListBox logs = (ListBox)FormDriver.Find((Form)TrayTests.Field(tray, "frmViewLogs"), "lstLogs");
+                    Assert.Equal(new[] { "backup_2.txt", "backup_1.txt" }, logs.Items.Cast<string>());
+
+                    // Settings: a main program that runs is asked over the link to come forward; when
+                    // none runs the tray looks for its window first (user32, absent under Mono).
+                    TrayTests.Call(tray, "toolStripMenuItem7_Click", null, EventArgs.Empty);
+                    Assert.Contains("Error in Preferences.LaunchBriveDor: FindWindow", File.ReadAllText(common + Util.TRACEFILE, Encoding.Unicode));
+                    string guiExe = Path.Combine(TestPaths.NewTempDir(), Path.GetFileNameWithoutExtension(ResourceDictionary.Resources.GetResource("GUI_EXE_NAME")));
+                    File.Copy("/bin/sleep", guiExe);
+                    gui = System.Diagnostics.Process.Start(guiExe, "30");
+                    TrayTests.Call(tray, "toolStripMenuItem7_Click", null, EventArgs.Empty);
+                    Msg<TCPCommand>(received, m => m.Command == Commands.FocusApplication);
+                    TrayTests.Close(tray);
+                });
+            }
+            finally
+            {
+                if (gui != null)
+                    gui.Kill();
+                TCPClientWrapper.Instance.StopListening();
+                server.Stop();
+            }
+        }
+
+        private static bool Alive(int pid)
+        {
+            return File.Exists("/proc/" + pid + "/cmdline") && File.ReadAllText("/proc/" + pid + "/cmdline").Length > 0;
+        }
+
+        [Fact]
+        public void WatchdogStartsWhatIsDownAndRestartsTheWebProgramDaily()
+        {
+            string log = TestPaths.NewTempDir() + "/started.txt";
+            try
+            {
+                FormDriver.RunSta(() =>
+                {
+                    string localPath;
+                    Preferences tray = TrayTests.NewTray(out localPath);
+                    // The install folder holds stand-ins of the programs the watchdog starts; each
+                    // writes its name, arguments and process id; the web program keeps running.
+                    string install = TestPaths.NewTempDir();
+                    foreach (string key in new[] { "BackgroundExe", "WEBEXE", "INSTALLSERVICE", "STARTSERVICE" })
+                    {
+                        string exe = install + "/" + ResourceDictionary.Resources.GetResource(key);
+                        File.WriteAllText(exe, "#!/bin/sh\necho \"" + key + " $* $$\" >> " + log + "\n" + (key == "WEBEXE" ? "while :; do sleep 1; done\n" : ""));
+                        System.Diagnostics.Process.Start("chmod", "+x " + exe).WaitForExit();
+                    }
+                    TrayTests.SetField(tray, "FILEPATHNAME", install + "\\");
+                    TrayTests.SetField(tray, "sUserName", USER);
+                    new Util(localPath, localPath).WriteUserProfile(localPath + "IBCOMMON\\" + USER + "\\", "serversettings.ini", "Brivedor", "ACCTYPE", "ibwin");
+                    ((ToolStripMenuItem)TrayTests.Field(tray, "mnuWebManagement")).Checked = true;
+                    Func<string[]> lines = () => File.Exists(log) ? File.ReadAllLines(log) : new string[0];
+                    Func<string, int> pid = prefix => int.Parse(lines().Last(l => l.StartsWith(prefix)).Split(' ').Last());
+
+                    // Nothing runs: the background program, the web program (with the app id) and the
+                    // service (unless another test's runs) are started.
+                    bool serviceRuns = Util.IsExeRunning(ResourceDictionary.Resources.GetResource("SERVICEEXE"), false);
+                    TrayTests.Call(tray, "CheckandStartServices");
+                    string[] expected = serviceRuns ? new[] { "BackgroundExe", "WEBEXE 1" } : new[] { "BackgroundExe", "INSTALLSERVICE", "STARTSERVICE", "WEBEXE 1" };
+                    Assert.True(FormDriver.WaitFor(() => lines().Length == expected.Length), string.Join("|", lines()));
+                    int web = pid("WEBEXE");
+                    Assert.Equal(expected, lines().Select(l => l.Substring(0, l.LastIndexOf(' ')).Trim()).OrderBy(l => l, StringComparer.Ordinal));
+                    Assert.True(Util.IsExeRunning(ResourceDictionary.Resources.GetResource("WEBEXE"), false));
+
+                    // A day later, while a scheduled job runs, the web program's restart waits an hour.
+                    DateTime dayAgo = DateTime.Now.AddDays(-1).AddMinutes(-5);
+                    TrayTests.SetField(tray, "ProcessRestartTimer", dayAgo);
+                    TrayTests.Call(tray, "AddToIniParams", "SCHJOBSTARTED", "1");
+                    TrayTests.Call(tray, "CheckandStartServices");
+                    Assert.Equal(dayAgo.AddHours(1), TrayTests.Field(tray, "ProcessRestartTimer"));
+                    Assert.True(Alive(web));
+
+                    // With no job running it is stopped and started again.
+                    TrayTests.SetField(tray, "ProcessRestartTimer", dayAgo);
+                    TrayTests.Call(tray, "AddToIniParams", "SCHJOBSTARTED", "0");
+                    TrayTests.Call(tray, "CheckandStartServices");
+                    Assert.True(FormDriver.WaitFor(() => lines().Count(l => l.StartsWith("WEBEXE")) == 2));
+                    Assert.False(Alive(web));
+                    Assert.True(DateTime.Now - (DateTime)TrayTests.Field(tray, "ProcessRestartTimer") < TimeSpan.FromMinutes(1));
+                    TrayTests.Close(tray);
+                });
+            }
+            finally
+            {
+                // The web stand-ins keep running: each one started is ended by its id.
+                foreach (string line in File.Exists(log) ? File.ReadAllLines(log).Where(l => l.StartsWith("WEBEXE")) : new string[0])
+                {
+                    try { System.Diagnostics.Process.GetProcessById(int.Parse(line.Split(' ').Last())).Kill(); }
+                    catch (Exception) { }
+                }
+            }
+        }
+
+        [Fact]
+        public void TrayStartedAsAProgramQuitsOnTheServiceRestartCommand()
+        {
+            // A copy of the build whose resource table points the link at this test's server.
+            string root = TestPaths.NewTempDir(), bin = root + "/bin";
+            Directory.CreateDirectory(bin);
+            foreach (string file in Directory.GetFiles(TestPaths.BinDir))
+                File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
+            TCPServer server = new TCPServer(TrayTests.FreePort());
+            File.AppendAllText(Path.Combine(bin, ResourceDictionary.RESOURCEFILE), Environment.NewLine + "TCPPORT=" + server.Port + Environment.NewLine);
+            System.Collections.Concurrent.ConcurrentQueue<TCPMessage> received = new System.Collections.Concurrent.ConcurrentQueue<TCPMessage>();
+            server.MessageReceived += (s, m) => received.Enqueue(m);
+            server.Start();
+            System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + bin + "/BackupTray.exe\" min") { UseShellExecute = false };
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["XDG_DATA_HOME"] = root;
+            System.Diagnostics.Process tray = System.Diagnostics.Process.Start(psi);
+            List<int> copies = new List<int>();
+            try
+            {
+                // It subscribes 10 s after start and probes the service every 30 s: the first probe connects it.
+                Assert.True(FormDriver.WaitFor(() => received.OfType<TCPCommand>().Any(m => m.Command == Commands.REGTRAY), 60000), "REGTRAY");
+                server.SendMessage(new TCPCommand(Commands.WM_RESTART_APP, string.Empty));
+                Assert.True(tray.WaitForExit(20000), "the tray did not quit");
+                // It started itself again, in the tray ("min").
+                Func<List<int>> running = () => Directory.GetDirectories("/proc").Select(d => Path.GetFileName(d)).Where(d => d.All(char.IsDigit)).Select(int.Parse)
+                    .Where(p => p != tray.Id && Alive(p) && File.ReadAllText("/proc/" + p + "/cmdline").Contains(bin + "/BackupTray.exe\0min")).ToList();
+                Assert.True(FormDriver.WaitFor(() => (copies = running()).Count == 1, 10000), "no restarted copy");
+            }
+            finally
+            {
+                if (!tray.HasExited)
+                    tray.Kill();
+                foreach (int id in copies)
+                    System.Diagnostics.Process.GetProcessById(id).Kill();
+                server.Stop();
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            }
         }
     }
 
