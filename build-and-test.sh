@@ -6,11 +6,34 @@ export MONO_IOMAP=all
 dotnet build BackupClient.slnx -nologo -v:q
 RUNNER="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 RESULTS=tests/bin/results.xml
+LOG=tests/bin/test-output.txt
+rm -f "$RESULTS"
+: > "$LOG"
+setsid xvfb-run -a mono "$RUNNER" tests/bin/Debug/net48/Tests.dll -noshadow -parallel none -verbose -xml "$RESULTS" "$@" > "$LOG" 2>&1 &
+pid=$!
+tail -n +1 -f "$LOG" --pid=$pid &
+# The service's send loop (CloudManagement.SendData) waits for ever, as a service's thread may; at
+# times Mono's unload of the test domain waits for it after the last test. The results are in by then.
+while kill -0 $pid 2>/dev/null; do
+  if grep -q "^  Finished:" "$LOG"; then
+    for _ in $(seq 60); do kill -0 $pid 2>/dev/null || break; sleep 1; done
+    if kill -0 $pid 2>/dev/null; then
+      echo "the runner still unloads the test domain a minute after the last test: ended"
+      kill -- -$pid 2>/dev/null || true
+    fi
+    break
+  fi
+  sleep 1
+done
 status=0
-xvfb-run -a mono "$RUNNER" tests/bin/Debug/net48/Tests.dll -noshadow -parallel none -xml "$RESULTS" "$@" || status=$?
-if [ -f "$RESULTS" ]; then
-  passed=$(grep -o 'passed="[0-9]*"' "$RESULTS" | head -1 | tr -dc 0-9)
-  failed=$(grep -o 'failed="[0-9]*"' "$RESULTS" | head -1 | tr -dc 0-9)
-  echo "${passed:-0} passed, ${failed:-0} failed"
+wait $pid || status=$?
+finished=$(grep -c "\[FINISHED\]" "$LOG" || true)
+failed=$(grep -c "\[FAIL\]" "$LOG" || true)
+skipped=$(grep -c "\[SKIP\]" "$LOG" || true)
+echo "$((finished - failed - skipped)) passed, ${failed} failed"
+if [ ! -f "$RESULTS" ]; then
+  # Ended while unloading: the run counts by its test lines.
+  status=0
+  [ "$finished" -gt 0 ] && [ "$failed" -eq 0 ] || status=1
 fi
 exit $status

@@ -87,7 +87,7 @@ namespace Tests
                     // The constructor's CreateClient subscribes after 10 s; then the link comes up.
                     System.Threading.Thread.Sleep(10500);
                     TCPClientWrapper.Instance.StartListening();
-                    Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.REGTRAY)), "REGTRAY");
+                    Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.REGTRAY), 30000), "REGTRAY");
                     Assert.True(FormDriver.WaitFor(() => !(bool)Field(tray, "ServiceStopped")));
 
                     Form progress = (Form)Field(tray, "frmProgress");

@@ -1,23 +1,16 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Text;
 using System.Windows.Forms;
+using IDComponent.Localization;
 
 namespace UserControls.Utility
 {
     /// <summary>
-    /// The product's localized texts. They are read once from Localization.txt beside this
-    /// assembly: "KEY=value" lines, '#' comments, "\n" in a value stands for a line break.
-    /// An unknown key gives an empty string, so callers can fall back to their own text.
+    /// The product's localized texts, as LocalizationResourceManager reads them from
+    /// Localization.txt. An unknown key gives an empty string, so callers can fall back to
+    /// their own text.
     /// </summary>
     public static class LocalizationUtility
     {
-        public const string LOCALIZATIONFILE = "Localization.txt";
-
-        private static readonly object lockObj = new object();
-        private static Dictionary<string, string> table;
-
         /// <summary>A label, title or other short UI text.</summary>
         public static string GetLocalizationString(string key)
         {
@@ -52,45 +45,7 @@ namespace UserControls.Utility
 
         private static string Lookup(string key)
         {
-            if (string.IsNullOrEmpty(key))
-                return string.Empty;
-
-            lock (lockObj)
-            {
-                if (table == null)
-                {
-                    table = Load();
-                }
-                string value;
-                return table.TryGetValue(key, out value) ? value : string.Empty;
-            }
-        }
-
-        private static Dictionary<string, string> Load()
-        {
-            Dictionary<string, string> result = new Dictionary<string, string>();
-            try
-            {
-                string file = Path.Combine(Path.GetDirectoryName(typeof(LocalizationUtility).Assembly.Location), LOCALIZATIONFILE);
-                if (!File.Exists(file))
-                    return result;
-
-                foreach (string rawLine in File.ReadAllLines(file, Encoding.UTF8))
-                {
-                    // Only the key is trimmed: a value keeps its leading and trailing blanks,
-                    // since callers join texts such as "Quit " + name + " tray".
-                    string line = rawLine.TrimEnd('\r', '\n');
-                    if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                        continue;
-                    int pos = line.IndexOf('=');
-                    if (pos <= 0)
-                        continue;
-                    result[line.Substring(0, pos).Trim()] = line.Substring(pos + 1).Replace("\\n", "\n");
-                }
-            }
-            catch (Exception)
-            { }
-            return result;
+            return LocalizationResourceManager.GetLocalizedMessage(key);
         }
     }
 }
