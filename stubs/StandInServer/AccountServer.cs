@@ -42,7 +42,7 @@ namespace StandInServer
             r.Headers.TryGetValue("Host", out host);
             lock (sync)
             {
-                return "<tree message=\"SUCCESS\" desc=\"\" quotaserver=\"http://" + host + "\" webport=\"\" accstatus=\"A\" accblocked=\"n\" datacenter=\"\" plan=\"Paid\" tquota=\"10737418240\" keystatus=\"" +
+                return "<tree message=\"SUCCESS\" desc=\"\" quotaserver=\"http://" + host + "\" webport=\"\" accstatus=\"A\" accblocked=\"n\" datacenter=\"\" plan=\"Unpaid\" tquota=\"10737418240\" keystatus=\"" +
                     keyStatus + "\" keytype=\"" + keyType + "\" subacc=\"false\" subacc_enc_flag=\"n\" dedup=\"on\"/>";
             }
         }
