@@ -10,6 +10,8 @@
 //                 file whose name matches the pattern at the end of source (all when it ends in "/"),
 //                 paged by start and limit
 //   versions      <item restype="F" fname="" size="" mod_time="" file_ver="1" refid="1"/> for the file source
+//   lastindex     FileIndexNumber=COUNT and ServerDBRecreationTime=UNIXTIME lines: the number of files
+//                 kept for the user and the time the user's store was made (the service's dedup index)
 // Each output starts with the engine's "connection established" line. Times are
 // "yyyy/MM/dd HH:mm:ss". A missing folder or file is written to the error file.
 using System;
@@ -24,7 +26,7 @@ namespace EngineStandIn
 {
     internal partial class Program
     {
-        private static readonly string[] listings = { "getquota", "getquotafrom", "getdbtype", "getdevicelist", "authlist", "search", "versions" };
+        private static readonly string[] listings = { "getquota", "getquotafrom", "getdbtype", "getdevicelist", "authlist", "search", "versions", "lastindex" };
 
         private static bool IsListing(string optype)
         {
@@ -88,6 +90,10 @@ namespace EngineStandIn
                         return 1;
                     }
                     output.AppendLine(Entry(stored, Path.GetFileName(stored), "1"));
+                    break;
+                case "lastindex":
+                    output.AppendLine("FileIndexNumber=" + count);
+                    output.AppendLine("ServerDBRecreationTime=" + IDComponent.Utility.Util.DatetimeToLong(Directory.Exists(store) ? Directory.GetCreationTime(store) : DateTime.Now));
                     break;
             }
             File.WriteAllText(Native(Arg("outputlog")), output.ToString(), Encoding.UTF8);

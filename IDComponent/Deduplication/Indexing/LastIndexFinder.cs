@@ -9,8 +9,9 @@ namespace IDComponent.Deduplication.Indexing
 {
     /// <summary>
     /// The last file index of a dedup account. The backup engine (resource EngineExe, beside the
-    /// running program) is run as "lastindex USER OUTFILE" and writes FileIndexNumber=... and
-    /// ServerDBRecreationTime=... lines to OUTFILE, the profile's FilePath under the data path.
+    /// running program) is run with an argument file (optype=lastindex, username, outputlog) and
+    /// writes FileIndexNumber=... and ServerDBRecreationTime=... lines to the output log, the
+    /// profile's FilePath under the data path.
     /// </summary>
     public class LastIndexFinder
     {
@@ -28,7 +29,9 @@ namespace IDComponent.Deduplication.Indexing
             string outFile = Util.GetAppDataPath() + profileName + Path.DirectorySeparatorChar + FilePath;
             Util.CreateDirStructure(Path.GetDirectoryName(outFile.Replace('\\', Path.DirectorySeparatorChar)));
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.GetResource("EngineExe"));
-            using (Process p = Process.Start(new ProcessStartInfo(exe, "lastindex \"" + userName + "\" \"" + outFile + "\"") { UseShellExecute = false, CreateNoWindow = true }))
+            string argsFile = outFile + ".args";
+            File.WriteAllLines(argsFile, new[] { "optype=lastindex", "username=" + userName, "outputlog=" + outFile });
+            using (Process p = Process.Start(new ProcessStartInfo(exe, "\"" + argsFile + "\"") { UseShellExecute = false, CreateNoWindow = true }))
             {
                 if (!p.WaitForExit(ENGINETIMEOUT))
                 {
