@@ -85,14 +85,6 @@ namespace Tests
             }
         }
 
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
 
         /// <summary>Points the control's service link at port (where a test service may listen).</summary>
         private static void UseServicePort(int port)
@@ -165,7 +157,7 @@ namespace Tests
                 using (Host host = new Host())
                 using (AnswerMessages(shown))
                 {
-                    UseServicePort(FreePort());
+                    UseServicePort(TestPaths.FreePort());
                     host.Click("pnlSQLServer", "btnSQLBackup_AdvBkpfrm");
                     Assert.Equal(new[] { "ServiceStopped" }, host.Events);
                     Assert.Empty(shown);
@@ -257,7 +249,7 @@ namespace Tests
         {
             List<string> shown = new List<string>();
             List<Office365LoginCommand> logins = new List<Office365LoginCommand>();
-            TCPServer service = new TCPServer(FreePort());
+            TCPServer service = new TCPServer(TestPaths.FreePort());
             service.MessageReceived += (s, m) =>
             {
                 Office365LoginCommand login = m as Office365LoginCommand;
@@ -325,7 +317,7 @@ namespace Tests
             finally
             {
                 service.Stop();
-                UseServicePort(FreePort());
+                UseServicePort(TestPaths.FreePort());
             }
             Assert.Equal("Username cannot be blank", shown[0]);
             Assert.Equal("Enter a valid email address.", shown[1]);

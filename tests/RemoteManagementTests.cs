@@ -37,10 +37,7 @@ namespace Tests
             // (the stand-in's, which without arguments only prints its usage) gives the domain one.
             if (System.Reflection.Assembly.GetEntryAssembly() == null)
                 AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(TestPaths.BinDir, "StandInServer.exe"));
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            Port = TestPaths.FreePort();
             process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.BinDir, "StandInServer.exe") + "\" " + Port + " " + USER + " " + PASSWORD) { UseShellExecute = false, RedirectStandardOutput = true });
             if (!process.StandardOutput.ReadLine().StartsWith("listening"))
                 throw new InvalidOperationException("stand-in did not start");

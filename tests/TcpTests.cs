@@ -13,14 +13,6 @@ namespace Tests
     {
         private const int WAIT = 5000;
 
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
 
         private static BlockingCollection<TCPMessage> Inbox(TCPClient client)
         {
@@ -39,7 +31,7 @@ namespace Tests
         [Fact]
         public void ServerAndClients_ExchangeMessagesBothWays_ProfileMessagesReachOnlyTheirProfile()
         {
-            TCPServer server = new TCPServer(FreePort());
+            TCPServer server = new TCPServer(TestPaths.FreePort());
             BlockingCollection<TCPMessage> atServer = new BlockingCollection<TCPMessage>();
             List<TCPMessage> sent = new List<TCPMessage>();
             server.MessageReceived += (s, m) => atServer.Add(m);
@@ -103,7 +95,7 @@ namespace Tests
         [Fact]
         public void Client_GetsHeartbeatAnswer_AndReconnectsAfterServerRestart()
         {
-            int port = FreePort();
+            int port = TestPaths.FreePort();
             TCPServer server = new TCPServer(port);
             server.Start();
             TCPClient client = new TCPClient(port);
@@ -144,7 +136,7 @@ namespace Tests
         [Fact]
         public void Server_SkipsUnreadableAndForeignTypedLines_AndKeepsTheConnection()
         {
-            TCPServer server = new TCPServer(FreePort());
+            TCPServer server = new TCPServer(TestPaths.FreePort());
             BlockingCollection<TCPMessage> atServer = new BlockingCollection<TCPMessage>();
             server.MessageReceived += (s, m) => atServer.Add(m);
             server.Start();

@@ -14,6 +14,16 @@ namespace Tests
             return dir;
         }
 
+        /// <summary>A loopback port that is free now.</summary>
+        public static int FreePort()
+        {
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
         public static string BinDir
         {
             get { return AppDomain.CurrentDomain.BaseDirectory; }

@@ -60,19 +60,11 @@ namespace Tests
             return new ProgressResponse { Contents = contents, OpType = OpType.Remote };
         }
 
-        internal static int FreePort()
-        {
-            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
 
         [Fact]
         public void ServiceLinkCarriesRegistrationProgressAndCommands()
         {
-            TCPServer server = new TCPServer(FreePort());
+            TCPServer server = new TCPServer(TestPaths.FreePort());
             System.Collections.Concurrent.ConcurrentQueue<TCPMessage> received = new System.Collections.Concurrent.ConcurrentQueue<TCPMessage>();
             server.MessageReceived += (s, m) => received.Enqueue(m);
             server.Start();
@@ -229,7 +221,7 @@ namespace Tests
         [Fact]
         public void HoverStatusPauseCdpRemoteManagementLanguageLogsAndMainProgram()
         {
-            TCPServer server = new TCPServer(TrayTests.FreePort());
+            TCPServer server = new TCPServer(TestPaths.FreePort());
             System.Collections.Concurrent.ConcurrentQueue<TCPMessage> received = new System.Collections.Concurrent.ConcurrentQueue<TCPMessage>();
             server.MessageReceived += (s, m) => received.Enqueue(m);
             server.Start();
@@ -476,7 +468,7 @@ namespace Tests
             Directory.CreateDirectory(bin);
             foreach (string file in Directory.GetFiles(TestPaths.BinDir))
                 File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
-            TCPServer server = new TCPServer(TrayTests.FreePort());
+            TCPServer server = new TCPServer(TestPaths.FreePort());
             File.AppendAllText(Path.Combine(bin, ResourceDictionary.RESOURCEFILE), Environment.NewLine + "TCPPORT=" + server.Port + Environment.NewLine);
             System.Collections.Concurrent.ConcurrentQueue<TCPMessage> received = new System.Collections.Concurrent.ConcurrentQueue<TCPMessage>();
             server.MessageReceived += (s, m) => received.Enqueue(m);

@@ -55,11 +55,11 @@ namespace Tests
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
             ResourceDictionary.Resources.LoadResources(1);
-            int webPort = FreePort();
+            int webPort = TestPaths.FreePort();
             webServer = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.BinDir, "StandInServer.exe") + "\" " + webPort + " " + USER + " " + PASSWORD) { UseShellExecute = false, RedirectStandardOutput = true });
             webServer.StandardOutput.ReadLine();
             new Util(Util.GetLocalPath(), TestPaths.BinDir).WriteUserProfile(Util.GetLocalPath() + @"IBCOMMON\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), "Hosts", ResourceDictionary.Resources.GetResource("ServerName"), "http://127.0.0.1:" + webPort);
-            Service = new TCPServer(FreePort());
+            Service = new TCPServer(TestPaths.FreePort());
             Service.MessageReceived += (s, m) => AtService.Add(m);
             Service.Start();
             TCPClientWrapper.Instance.Port = Service.Port;
@@ -71,14 +71,6 @@ namespace Tests
             new Util(Util.GetLocalPath(), TestPaths.BinDir).WriteFile(Util.GetLocalPath() + @"IBCOMMON\" + USER + @"\", USER + ".txt", Util.EncryptPwd(PASSWORD), Encoding.Unicode);
         }
 
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
 
         /// <summary>Puts a file into the user's online backup kept by the engine stand-in.</summary>
         public string Store(string relativePath, string content)
