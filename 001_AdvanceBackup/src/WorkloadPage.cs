@@ -59,15 +59,7 @@ namespace AdvanceBackup
             lblPageMessage.AutoSize = true;
             lblPageMessage.Location = new Point(20, 60);
 
-            btnSchedule = new CustomButton();
-            btnSchedule.Name = "btnSchedule";
-            btnSchedule.Text = "Schedule";
-            btnSchedule.Size = new Size(110, 28);
-            btnSchedule.Location = new Point(20, 100);
-            btnSchedule.ForeColor = SystemColors.Window;
-            btnSchedule.CustomStyle.NormalColor = Color.FromArgb(0, 113, 188);
-            btnSchedule.CustomStyle.MouseHoverColor = Color.FromArgb(38, 134, 198);
-            btnSchedule.CustomStyle.ClickColor = Color.FromArgb(0, 73, 122);
+            btnSchedule = NewPageButton("btnSchedule", "Schedule", new Point(20, 100));
             btnSchedule.Visible = false;
             btnSchedule.Click += new EventHandler(btnSchedule_Click);
 
@@ -138,5 +130,20 @@ namespace AdvanceBackup
         }
 
         #endregion
+
+        /// <summary>A button of the page in the product's blue.</summary>
+        protected static CustomButton NewPageButton(string name, string text, Point location)
+        {
+            CustomButton button = new CustomButton();
+            button.Name = name;
+            button.Text = text;
+            button.Size = new Size(110, 28);
+            button.Location = location;
+            button.ForeColor = SystemColors.Window;
+            button.CustomStyle.NormalColor = Color.FromArgb(0, 113, 188);
+            button.CustomStyle.MouseHoverColor = Color.FromArgb(38, 134, 198);
+            button.CustomStyle.ClickColor = Color.FromArgb(0, 73, 122);
+            return button;
+        }
     }
 }

@@ -24,15 +24,7 @@ namespace AdvanceBackup.Office365
         public Office365Control()
             : base("Office 365 Exchange Mailbox", "mailboxes", BackupSetType.Office365Mailbox)
         {
-            btnLogin = new CustomButton();
-            btnLogin.Name = "btnLogin";
-            btnLogin.Text = "Login";
-            btnLogin.Size = new Size(110, 28);
-            btnLogin.Location = new Point(140, 100);
-            btnLogin.ForeColor = SystemColors.Window;
-            btnLogin.CustomStyle.NormalColor = Color.FromArgb(0, 113, 188);
-            btnLogin.CustomStyle.MouseHoverColor = Color.FromArgb(38, 134, 198);
-            btnLogin.CustomStyle.ClickColor = Color.FromArgb(0, 73, 122);
+            btnLogin = NewPageButton("btnLogin", "Login", new Point(140, 100));
             btnLogin.Click += new EventHandler(btnLogin_Click);
 
             lstMailBoxes = new ListBox();
