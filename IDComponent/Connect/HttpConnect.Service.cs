@@ -1,3 +1,4 @@
+using System.Net;
 using IDComponent.AppResource;
 
 namespace IDComponent.Connect
@@ -14,6 +15,13 @@ namespace IDComponent.Connect
             string mapped = string.Empty;
             objUtil.ReadUserProfile(m_appPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), "Hosts", server, ref mapped);
             return string.IsNullOrEmpty(mapped) ? server : mapped;
+        }
+
+        /// <summary>Saves server + path, the server mapped as for ExecutePost, to file.</summary>
+        public void DownloadFile(string server, string path, string file)
+        {
+            using (WebClient client = new WebClient())
+                client.DownloadFile(BuildUrl(MapHost(server), path), file);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the product's update server (the service's daily version check, and the setup it
 // downloads for a reinstall) and its error report server.
 //   /brivedor/app/getAppVersionAndSetup   (POST appname=...) -> {"version":..,"setupname":..}
+//   /brivedor/app/setup/<setupname>       the setup named by the version check (a small text file)
 //   /brivedor/app/errorreport             (POST username, email, subject, message, trace) -> ok
 //   /standin/update/set?version=&setupname=  sets the answer of the version check
 //   /standin/update/dump                  the version checks and error reports taken, as JSON
@@ -22,12 +23,14 @@ namespace StandInServer
         {
             Program.Routes["/brivedor/app/getAppVersionAndSetup"] = VersionCheck;
             Program.Routes["/brivedor/app/errorreport"] = ErrorReport;
+            AddSetupRoute(setupName, version);
             Program.Routes["/standin/update/set"] = r =>
             {
                 lock (sync)
                 {
                     version = r.Args["version"] ?? version;
                     setupName = r.Args["setupname"] ?? setupName;
+                    AddSetupRoute(setupName, version);
                 }
                 return "ok";
             };
@@ -36,6 +39,11 @@ namespace StandInServer
                 lock (sync)
                     return new JObject { { "updatechecks", UpdateChecks }, { "errorreports", ErrorReports } }.ToString(Newtonsoft.Json.Formatting.None);
             };
+        }
+
+        private static void AddSetupRoute(string name, string setupVersion)
+        {
+            Program.Routes["/brivedor/app/setup/" + Uri.EscapeDataString(name)] = r => "stand-in setup " + name + " " + setupVersion + "\r\n";
         }
 
         private static string VersionCheck(Request request)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using IDComponent;
@@ -203,8 +202,7 @@ namespace BrimeRel.RemoteManage
                 string dir = APPPATH + IBCOMMON + "\\Setup\\";
                 Util.CreateDirStructure(dir);
                 string file = dir + Path.GetFileName(setup);
-                using (WebClient client = new WebClient())
-                    client.DownloadFile((server.Contains("://") ? server : "https://" + server) + "/brivedor/app/setup/" + Uri.EscapeDataString(Path.GetFileName(setup)), file);
+                http.DownloadFile(server, "/brivedor/app/setup/" + Uri.EscapeDataString(Path.GetFileName(setup)), file);
                 RemoteLog.Write_Trace("ReinstallDesktopApp (" + (auto ? "auto update" : "console") + ") for " + profilename + ": running " + file);
                 Process.Start(new ProcessStartInfo(file, "/silent") { UseShellExecute = false });
             }
