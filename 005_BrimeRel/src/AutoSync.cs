@@ -9,7 +9,7 @@ namespace BrimeRel
 {
     /// <summary>
     /// Archive cleanup: for an account with AUTOSYNC "1", every AutoSyncDays days the files of
-    /// its local backup ("PortableDrive:\ELMERAIDRIVELocal\user\") whose source file is gone are
+    /// its local backup ("&lt;PortableDrive root&gt;ELMERAIDRIVELocal\user\") whose source file is gone are
     /// deleted, unless they are more than AutoSyncPercent percent of the backed-up files (then
     /// nothing is deleted and the reason is traced). The last run is kept as AutoSyncLastRun.
     /// </summary>
@@ -76,7 +76,7 @@ namespace BrimeRel
             objUtil.ReadUserProfile(strLocalPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableDrive", ref drive);
             if (string.IsNullOrEmpty(drive))
                 return 0;
-            string root = drive.TrimEnd('\\', '/') + "\\" + ELMERAIDRIVE + "Local\\" + userName + "\\";
+            string root = Util.GetLocalBackupDrive(drive) + ELMERAIDRIVE + "Local\\" + userName + "\\";
             if (!Directory.Exists(root))
                 return 0;
             int percent;

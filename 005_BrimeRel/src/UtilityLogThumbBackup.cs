@@ -64,7 +64,7 @@ namespace BrimeRel
 
         /// <summary>
         /// Copies IBCOMMON\LOGS and the user's set files (Backupset.xml, *_bkpdata.txt) to
-        /// "PortableDrive:\StrPortablePath\user\IBCOMMON\" when a local backup drive is set.
+        /// "&lt;PortableDrive root&gt;StrPortablePath\user\IBCOMMON\" when a local backup drive is set.
         /// </summary>
         internal bool UtilityBackup(string userName)
         {
@@ -72,10 +72,11 @@ namespace BrimeRel
             {
                 string drive = string.Empty;
                 objUtil.ReadUserProfile(strLocalPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableDrive", ref drive);
-                if (string.IsNullOrEmpty(drive))
+                string root = Util.GetLocalBackupDrive(drive);
+                if (string.IsNullOrEmpty(root))
                     return false;
-                string dest = drive.Substring(0, 1) + ":\\" + IDComponent.AppResource.ResourceDictionary.Resources.GetResource("StrPortablePath") + "\\" + userName + "\\" + IBCOMMON + "\\";
-                if (!Directory.Exists(drive.Substring(0, 1) + ":\\"))
+                string dest = root + IDComponent.AppResource.ResourceDictionary.Resources.GetResource("StrPortablePath") + "\\" + userName + "\\" + IBCOMMON + "\\";
+                if (!Directory.Exists(root))
                 {
                     objUtil.Write_Trace("UtilityBackup: local backup drive " + drive + " not found.");
                     return false;

@@ -393,7 +393,7 @@ namespace IDComponent.Scheduler
         private string GetBackupLocation(GlobalType.Scheduledval sv)
         {
             if (!string.IsNullOrEmpty(sv.Drive))
-                return sv.Drive.TrimEnd('\\', '/') + @"\" + ELMERAIDRIVE + @"Local\" + sv.username + @"\";
+                return Util.GetLocalBackupDrive(sv.Drive) + ELMERAIDRIVE + @"Local\" + sv.username + @"\";
             return string.IsNullOrEmpty(sv.destination) ? "/" : sv.destination;
         }
 

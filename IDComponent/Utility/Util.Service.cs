@@ -95,6 +95,19 @@ namespace IDComponent.Utility
             return new string(name.Where(c => !invalid.Contains(c) && !char.IsControl(c)).ToArray());
         }
 
+        /// <summary>
+        /// The root of the local backup on the drive the user chose (PortableDrive, a job's drive),
+        /// ending in a backslash: a drive letter ("E", "E:") gives "E:\", a rooted folder is itself.
+        /// Empty when no drive is set.
+        /// </summary>
+        public static string GetLocalBackupDrive(string drive)
+        {
+            if (string.IsNullOrEmpty(drive))
+                return string.Empty;
+            string root = drive.Trim().TrimEnd('\\', '/', ':');
+            return (root.Length == 1 && char.IsLetter(root[0]) ? root + ":" : root) + @"\";
+        }
+
         /// <summary>Profile name as the folders of the product hold it.</summary>
         public static string GetUpdatedProfileName(string profileName)
         {
@@ -886,7 +899,7 @@ namespace IDComponent.Utility
         }
 
         /// <summary>
-        /// The entries of a folder of the user's local backup ("PortableDrive:\StrPortablePath\user\path")
+        /// The entries of a folder of the user's local backup ("&lt;PortableDrive root&gt;StrPortablePath\user\path")
         /// as "&lt;item type=\"d|f\" name= size=/&gt;" lines.
         /// </summary>
         public string GetRemoteTreeLocalBackupChilds(string userName, string profileName, string path)
@@ -898,7 +911,7 @@ namespace IDComponent.Utility
                 ReadUserProfile(m_localPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + @"\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "PortableDrive", ref drive);
                 if (string.IsNullOrEmpty(drive))
                     return string.Empty;
-                string folder = drive.Substring(0, 1) + @":\" + ResourceDictionary.Resources.GetResource("StrPortablePath") + @"\" + userName + @"\" + (path ?? string.Empty).Replace('/', '\\').Trim('\\');
+                string folder = GetLocalBackupDrive(drive) + ResourceDictionary.Resources.GetResource("StrPortablePath") + @"\" + userName + @"\" + (path ?? string.Empty).Replace('/', '\\').Trim('\\');
                 DirectoryInfo dir = new DirectoryInfo(folder);
                 foreach (DirectoryInfo d in dir.GetDirectories())
                     sb.AppendLine(string.Format("<item type=\"d\" name=\"{0}\"/>", System.Security.SecurityElement.Escape(d.Name)));
