@@ -236,6 +236,14 @@ namespace IDComponent.Scheduler
         /// </summary>
         public bool ExecuteSchBackup(string sCaller, string profileName, string opType, int retryCount, bool bRunNow)
         {
+            bool result;
+            return ExecuteSchBackup(sCaller, profileName, opType, retryCount, bRunNow, out result);
+        }
+
+        /// <summary>As above; result tells whether the job that ran succeeded.</summary>
+        public bool ExecuteSchBackup(string sCaller, string profileName, string opType, int retryCount, bool bRunNow, out bool result)
+        {
+            result = false;
             GlobalType.Scheduledval sv = new GlobalType.Scheduledval();
             bool bStarted = false;
             try
@@ -254,7 +262,7 @@ namespace IDComponent.Scheduler
                     bStarted = true;
                 }
                 objUtil.Write_Trace("[Schedule Backup]: " + sCaller + " starts " + opType + " of " + sv.BackupsetName + " for " + profileName);
-                RunJob(sv, profileName, isRestore, retryCount);
+                result = RunJob(sv, profileName, isRestore, retryCount);
                 return true;
             }
             catch (Exception ex)
@@ -296,7 +304,7 @@ namespace IDComponent.Scheduler
             return any;
         }
 
-        private void RunJob(GlobalType.Scheduledval sv, string profileName, bool isRestore, int retryCount)
+        private bool RunJob(GlobalType.Scheduledval sv, string profileName, bool isRestore, int retryCount)
         {
             DateTime started = DateTime.Now;
             string tempDir = m_localPath + IBCOMMON + @"\" + sv.username + @"\" + ENGINE_TEMP + @"\";
@@ -383,6 +391,7 @@ namespace IDComponent.Scheduler
             }
             objUtil.Write_Trace("[Schedule Backup]: " + sv.BackupsetName + " ended, result " + result + (errors.Length > 0 ? ", errors: " + errors : string.Empty));
             TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = sv.username, OpType = isRestore ? "schrestore" : "schbackup", Result = result, Errors = errors, IsLocalBackup = !string.IsNullOrEmpty(sv.Drive), ProfileName = profileName, IsProfileSpecific = true });
+            return result;
         }
 
         /// <summary>

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using IDComponent.AppResource;
 using IDComponent.Utility;
 using Newtonsoft.Json.Linq;
@@ -13,7 +13,7 @@ namespace BrimeRel.RemoteManage
     /// <summary>
     /// A restore asked for from the web console: the paths to restore ("files", separated by
     /// "&lt;&lt;") become the user's "Restore ItemSet", and the scheduler runs the profile's restore
-    /// job at once. The answer tells whether the restore was started.
+    /// job at once. The answer is the job's outcome.
     /// </summary>
     internal class RestoreProcess
     {
@@ -28,18 +28,18 @@ namespace BrimeRel.RemoteManage
 
         public string ProcessRestoreRequest(WebsockRequest request, bool isWebsock)
         {
-            bool started = Start(request, Util.GetAttributeValue("files=\"", request.request ?? string.Empty));
-            return isWebsock ? (started ? "success" : "failed") : string.Format("<item restore=\"{0}\"/>", started ? "started" : "failed");
+            bool restored = Restore(request, Util.GetAttributeValue("files=\"", request.request ?? string.Empty));
+            return isWebsock ? (restored ? "success" : "failed") : string.Format("<item restore=\"{0}\"/>", restored ? "success" : "failed");
         }
 
         public object ProcessJsonRestoreRequest(WebsockRequest request)
         {
             Dictionary<string, string> values = RemoteUtil.ConvertFromJObject(request.JObjectContent);
-            bool started = Start(request, values.ContainsKey("files") ? values["files"] : string.Empty);
-            return new JObject { { "restore", started ? "started" : "failed" } };
+            bool restored = Restore(request, values.ContainsKey("files") ? values["files"] : string.Empty);
+            return new JObject { { "restore", restored ? "success" : "failed" } };
         }
 
-        private bool Start(WebsockRequest request, string files)
+        private bool Restore(WebsockRequest request, string files)
         {
             try
             {
@@ -50,10 +50,12 @@ namespace BrimeRel.RemoteManage
                 string dir = APPPATH + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\" + request.username + "\\";
                 if (!util.WriteFile(dir, util.GetBackupsetFilename(RESTORESET, request.username, false) + "_bkpdata.txt", string.Join(Environment.NewLine, paths), Encoding.Unicode))
                     return false;
-                IDComponent.Scheduler.SchBackup scheduler = new IDComponent.Scheduler.SchBackup(APPPATH, EXEPATH);
-                new Thread(() => scheduler.ExecuteSchBackup("Remote", request.profilename, "restore", 100, true)) { IsBackground = true }.Start();
-                RemoteLog.Write_Trace("Restore of " + paths.Count + " path(s) asked for " + request.profilename);
-                return true;
+                // The exe folder with its closing separator, as the service gives it to its scheduler.
+                IDComponent.Scheduler.SchBackup scheduler = new IDComponent.Scheduler.SchBackup(APPPATH, EXEPATH.TrimEnd('\\', '/') + Path.DirectorySeparatorChar);
+                bool result;
+                scheduler.ExecuteSchBackup("Remote", request.profilename, "restore", 100, true, out result);
+                RemoteLog.Write_Trace("Restore of " + paths.Count + " path(s) asked for " + request.profilename + ": " + (result ? "done" : "failed"));
+                return result;
             }
             catch (Exception ex)
             {
