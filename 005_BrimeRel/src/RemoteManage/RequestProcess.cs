@@ -106,20 +106,36 @@ namespace BrimeRel.RemoteManage
             }
         }
 
+        /// <summary>
+        /// Polling: "&lt;item channel= backupsetname=/&gt;" and the set's paths, a line each. Websocket:
+        /// [{bkpsetname, bkpcontent: [{path}]}] (from the console or a policy), or [{path}] of the set named in Data (adoption).
+        /// </summary>
         private void WriteBackupset(WebManageDataDetails details)
         {
-            string setName;
-            List<string> paths;
+            Dictionary<string, List<string>> sets = new Dictionary<string, List<string>>();
             if (isWebsock)
             {
-                setName = details.Data;
-                paths = (details.content as JArray ?? new JArray()).Select(x => (string)x["path"]).Where(x => !string.IsNullOrEmpty(x)).ToList();
+                foreach (JToken item in details.content as JArray ?? new JArray())
+                {
+                    string name = item["bkpsetname"] != null ? (string)item["bkpsetname"] : details.Data;
+                    JArray paths = item["bkpcontent"] != null ? JArray.Parse(item["bkpcontent"].ToString()) : new JArray(item);
+                    if (!sets.ContainsKey(name))
+                        sets[name] = new List<string>();
+                    sets[name].AddRange(paths.Select(x => (string)x["path"]).Where(x => !string.IsNullOrEmpty(x)));
+                }
             }
             else
             {
-                setName = "Default BackupSet_" + Util.StripSpecialChars(details.ProfileName);
-                paths = (details.Data ?? string.Empty).Split(new string[] { Environment.NewLine, "\n" }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToList();
+                List<string> lines = (details.Data ?? string.Empty).Split(new string[] { Environment.NewLine, "\n" }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToList();
+                string name = Util.GetAttributeValue("backupsetname=\"", lines.FirstOrDefault(x => x.StartsWith("<item")));
+                sets[string.IsNullOrEmpty(name) ? "Default BackupSet_" + Util.StripSpecialChars(details.ProfileName) : name] = lines.Where(x => x.Length > 0 && !x.StartsWith("<item")).ToList();
             }
+            foreach (KeyValuePair<string, List<string>> set in sets)
+                WriteBackupset(details, set.Key, set.Value);
+        }
+
+        private void WriteBackupset(WebManageDataDetails details, string setName, List<string> paths)
+        {
             Util util = new Util(APPPATH, EXEPATH, details.ProfileName);
             if (util.GetBackupsetType(setName, details.Username) == null)
                 util.WriteBackupSetXML(setName, details.Username, setName.StartsWith("LocalBackupSet", StringComparison.OrdinalIgnoreCase) ? BackupSetType.LocalBackupset : BackupSetType.DEFAULT);
