@@ -90,7 +90,8 @@ namespace BrimeRel.RemoteManage
                         WriteSettings(details.Username, details.ProfileName, isWebsock ? ToDictionary(details.content) : Attributes(details.Data));
                         break;
                     case ChannelType.scheduler:
-                        TCPIP.Instance.SendMessage(new RemoteManageSchCommand { UserName = details.Username, SchContent = isWebsock ? Convert.ToString(details.content) : details.Data, ProfileName = details.ProfileName, IsProfileSpecific = true });
+                        // Marked for the main GUI, so the service does not send it back to the console.
+                        TCPIP.Instance.SendMessage(new RemoteManageSchCommand { UserName = details.Username, SchContent = isWebsock ? Convert.ToString(details.content) : details.Data, Contents = "SchCmdtoMainUI", ProfileName = details.ProfileName, IsProfileSpecific = true });
                         break;
                     case ChannelType.archivecleanup:
                         WriteArchiveCleanup(details);
