@@ -18,16 +18,19 @@ using IDComponent.Utility;
 using TalmeLin.EVSOperations;
 using TalmeLin.LoginProcess;
 using TalmeLin.Models;
+using TalmeLin.TCP;
 using TalmeLin.Utility;
 using TalmeLin.ViewModels;
+using TalmeLin.ViewModels.RestoreViewModels;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
     /// The GUI's world for one test class: a data folder of its own, the web stand-in
-    /// (stubs/StandInServer) reached through the [Hosts] mapping, the service's TCP server on a free
-    /// port and the engine stand-in (stubs/EngineStandIn) beside the tests.
+    /// (stubs/StandInServer) reached through the [Hosts] mapping, the service's TCP server
+    /// (TCPIP.Instance, with its ServerOperationsManager) on a free port and the engine stand-in
+    /// (stubs/EngineStandIn) beside the tests.
     /// </summary>
     public sealed class WpfFixture : IDisposable
     {
@@ -59,8 +62,10 @@ namespace Tests
             webServer = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestPaths.BinDir, "StandInServer.exe") + "\" " + webPort + " " + USER + " " + PASSWORD) { UseShellExecute = false, RedirectStandardOutput = true });
             webServer.StandardOutput.ReadLine();
             new Util(Util.GetLocalPath(), TestPaths.BinDir).WriteUserProfile(Util.GetLocalPath() + @"IBCOMMON\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), "Hosts", ResourceDictionary.Resources.GetResource("ServerName"), "http://127.0.0.1:" + webPort);
-            Service = new TCPServer(TestPaths.FreePort());
+            Service = IDComponent.TCPIP.Instance;
+            Service.Port = TestPaths.FreePort();
             Service.MessageReceived += (s, m) => AtService.Add(m);
+            Assert.False(ServerOperationsManager.Instance.IsBackupRestoreRunning());
             Service.Start();
             TCPClientWrapper.Instance.Port = Service.Port;
             CurrentUserData.Username = USER;
@@ -245,24 +250,69 @@ namespace Tests
             Assert.Equal("set1", TalmeLin.ProgressParser.GetAttributeDetailsFromXml(new[] { "1", "<item desc=\"MSG\" bkpSetName=\"set1\"/>" }, "backup").fBackUpsetName);
         }
 
-        [Fact]
-        public void BackupAndRestoreRequests_ReachTheService_AndItsResultEndsTheRestore()
+        /// <summary>Writes the backup screen's set (Default BackupSet) with a folder of count files.</summary>
+        private string WriteSet(int count)
         {
-            new IxteZo.BackupModel.BackupModel().BackupNow("params", TCPClientWrapper.Instance, "Default BackupSet");
-            ApplicationCommand backup = (ApplicationCommand)Next(m => m is ApplicationCommand);
-            Assert.Equal(new[] { "MAINUI", "BackupNow", "params", "Default BackupSet" }, new[] { backup.Source, backup.Command.ToString(), backup.Contents, backup.BackupSetName });
+            string folder = Path.Combine(fx.Home, "docs" + count);
+            Directory.CreateDirectory(folder);
+            for (int i = 0; i < count; i++)
+                File.WriteAllText(Path.Combine(folder, i + ".txt"), "file " + i);
+            new Util(Util.GetLocalPath(), TestPaths.BinDir).WriteBackupSetContent(ViewModelUtility.DefaultBackupSetName, WpfFixture.USER, folder);
+            return folder;
+        }
 
-            GlobalOperation restore = new GlobalOperation() { OpType = "Restore", sDestPath = fx.Home + @"\restored", sBkpsetFile = "RestoreSetData.txt" };
-            var task = new ExecuteThread().ThreadInterfaceAsync(restore, new GlobalType.SearchMethods(), new GlobalType.RenameDetail(), true);
-            ApplicationCommand command = (ApplicationCommand)Next(m => m is ApplicationCommand);
-            Assert.Equal(ApplicationCommands.Restore, command.Command);
-            Assert.Contains("sOpType=Restore\n", command.Contents);
-            Assert.Contains("sDestination=" + fx.Home + @"\restored" + "\n", command.Contents);
-            Assert.Contains("sUsername=" + WpfFixture.USER + "\n", command.Contents);
-            Assert.False(task.IsCompleted);
-            fx.Service.SendMessage(new BackupRestoreResult() { UserName = WpfFixture.USER, OpType = "Restore", Result = true });
-            Assert.True(task.Wait(WAIT));
-            Assert.True(task.Result.isExecuted);
+        /// <summary>A backup now as BackupViewModel.GetDefaultBackupParameters sets it up.</summary>
+        private static GlobalOperation BackupNowJob()
+        {
+            GlobalOperation job = new GlobalOperation() { OpType = "Backup", OpName = "backup", sArgsFile = "BackupArgs.txt", sOutputLog = "OutputFile_Backup.txt", sErrorLog = "ErrorFile_Backup.txt", sSourcePath = "/", sDestPath = "/", nTotRetryCount = 100 };
+            job.sTerminateFile = "backup_term_" + job.sUsername + ".txt";
+            job.sLocalTemp = Util.CurrentUser(job.sLogPath) + @"\BackupTemp";
+            job.sBkpsetFile = job.sAppPath + @"IBCOMMON\" + job.sUsername + @"\" + ViewModelUtility.DefaultBackupSetName + ".txt";
+            Util.CreateTimeStampFile(ref job.sSessionFile);
+            return job;
+        }
+
+        [Fact]
+        public void BackupAndRestore_RunByTheService_ItsResultEndsTheWait()
+        {
+            string folder = WriteSet(3);
+            List<ProgressResponse> progress = new List<ProgressResponse>();
+            List<BackupRestoreResult> results = new List<BackupRestoreResult>();
+            TCPClientOperations.Instance.BackupProgressResponseReceived += (s, p) => progress.Add(p);
+            TCPClientOperations.Instance.BackupCompletedMessageReceived += (s, r) => results.Add(r);
+
+            var backup = new ExecuteThread().ThreadInterfaceAsync(BackupNowJob(), new GlobalType.SearchMethods(), new GlobalType.RenameDetail());
+            Assert.True(backup.Wait(WAIT) && backup.Result.isExecuted, "backup did not end well");
+            Assert.Equal("file 2", File.ReadAllText(Path.Combine(fx.Home, "EngineStore", WpfFixture.USER, folder.TrimStart('/'), "2.txt")));
+            Assert.Contains(progress, p => p.OpType == OpType.Default && p.Contents.StartsWith("1::<item fname="));
+            Assert.False(ServerOperationsManager.Instance.IsBackupRestoreRunning());
+
+            // The folder, checked in the online tree, restored into an empty folder.
+            RestoreOnlineTreeViewModel tree = new RestoreOnlineTreeViewModel();
+            tree._treeList.Root.Nodes.Add(new TreeNode(new TreeDetails() { FullPath = "/" + folder.TrimStart('/'), ResType = TreeDetails.ResourceType.Folder }) { IsChecked = true });
+            string target = Path.Combine(fx.Home, "restored");
+            tree.RestoreNow(target, false);
+            WaitFor(() => results.Count == 2, "the restore did not end");
+            Assert.True(results[1].Result, results[1].Errors);
+            Assert.Equal("file 1", File.ReadAllText(Path.Combine(target, folder.TrimStart('/'), "1.txt")));
+        }
+
+        [Fact]
+        public void StopDuringABackup_EndsItWithAFailedResult()
+        {
+            string folder = WriteSet(3000);
+            bool stopped = false;
+            TCPClientOperations.Instance.BackupProgressResponseReceived += (s, p) =>
+            {
+                if (!stopped)
+                    TCPClientWrapper.Instance.SendMessage(new BkpRestStopCommand(WpfFixture.USER, true, "1"));
+                stopped = true;
+            };
+            var backup = new ExecuteThread().ThreadInterfaceAsync(BackupNowJob(), new GlobalType.SearchMethods(), new GlobalType.RenameDetail());
+            Assert.True(backup.Wait(WAIT));
+            Assert.False(backup.Result.isExecuted);
+            Assert.True(stopped);
+            Assert.True(Directory.GetFiles(Path.Combine(fx.Home, "EngineStore", WpfFixture.USER, folder.TrimStart('/'))).Length < 3000);
         }
     }
 }

@@ -18,6 +18,8 @@ namespace IDComponent.Scheduler
     /// engine's progress to the clients, and afterwards moves the job to its next run. The file's
     /// status is 1 while the engine runs. The stop file of scheduled jobs (resource SchTermFile,
     /// SchRestoreTermFile for restores) is in the local path; "3" there stops the engine.
+    /// The backups and restores that clients ask the service for run through the same engine
+    /// code (ExecuteJob).
     /// </summary>
     public class SchBackup
     {
@@ -39,6 +41,8 @@ namespace IDComponent.Scheduler
         private Timer progressTimer = null;
         private string sProgressFile = string.Empty;
         private string sProgressProfile = string.Empty;
+        private OpType sProgressType = OpType.SCHBACKUP;
+        private string sProgressOp = "1";
         private string sLastProgress = string.Empty;
         #endregion
 
@@ -189,14 +193,13 @@ namespace IDComponent.Scheduler
         {
             try
             {
-                string file, profile;
+                string file;
                 lock (runLock)
                 {
                     file = sProgressFile;
-                    profile = sProgressProfile;
                 }
                 if (!string.IsNullOrEmpty(file))
-                    SendProgress(file, profile);
+                    SendProgress(file);
             }
             catch (Exception ex)
             {
@@ -204,8 +207,11 @@ namespace IDComponent.Scheduler
             }
         }
 
-        /// <summary>Sends the engine's latest progress line, when it changed, as "1::&lt;item .../&gt;".</summary>
-        private void SendProgress(string file, string profile)
+        /// <summary>
+        /// Sends the engine's latest progress line, when it changed, as "op::&lt;item .../&gt;"
+        /// (1 backup, 2 restore, 5 local backup, as the tray reads it) to the job's profile.
+        /// </summary>
+        private void SendProgress(string file)
         {
             if (!File.Exists(file))
                 return;
@@ -214,17 +220,22 @@ namespace IDComponent.Scheduler
                 line = reader.ReadToEnd().Trim();
             if (!line.StartsWith("<item") || !line.EndsWith("/>"))
                 return;
+            OpType type;
+            string op, profile;
             lock (runLock)
             {
                 if (line == sLastProgress)
                     return;
                 sLastProgress = line;
+                type = sProgressType;
+                op = sProgressOp;
+                profile = sProgressProfile;
             }
 
             Dictionary<string, string> values = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(line, "(\\w+)=\"([^\"]*)\""))
                 values[m.Groups[1].Value] = m.Groups[2].Value;
-            TCPIP.Instance.SendMessage(new ProgressResponse { OpType = OpType.SCHBACKUP, Contents = "1::" + line, JObjectContent = values, ProfileName = profile, IsProfileSpecific = true });
+            TCPIP.Instance.SendMessage(new ProgressResponse { OpType = type, Contents = op + "::" + line, JObjectContent = values, ProfileName = profile, IsProfileSpecific = true });
         }
         #endregion
 
@@ -303,20 +314,11 @@ namespace IDComponent.Scheduler
             string termFile = m_localPath + ResourceDictionary.Resources.GetResource(isRestore ? "SchRestoreTermFile" : "SchTermFile");
             string errors = string.Empty;
             bool result = false;
-            Util.CreateDirStructure(tempDir);
-            foreach (string old in new string[] { "OutputFile_SchBackup.txt", "ErrorFile_SchBackup.txt", "Progress_SchBackup.txt" })
-                File.Delete(tempDir + old);
-            File.WriteAllText(termFile, "0", Encoding.UTF8);
+            PrepareEngine(tempDir, "SchBackup", termFile, profileName, OpType.SCHBACKUP, "1");
 
             objUtil.ChangeSchFileData("1", string.Empty);
             objUtil.WriteUserProfile(m_localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastSchBkpset", sv.BackupsetName);
             TCPIP.Instance.SendMessage(new TCPCommand(Commands.SCHJOBSTARTED, sv.BackupsetName) { ProfileName = profileName });
-            lock (runLock)
-            {
-                sProgressFile = tempDir + "Progress_SchBackup.txt";
-                sProgressProfile = profileName;
-                sLastProgress = string.Empty;
-            }
 
             try
             {
@@ -325,45 +327,15 @@ namespace IDComponent.Scheduler
                 args.AppendLine("optype=" + (isRestore ? "restore" : "backup"));
                 args.AppendLine("username=" + sv.username);
                 args.AppendLine("bksetname=" + sv.BackupsetName);
-                args.AppendLine("filesfrom=" + m_localPath + IBCOMMON + @"\" + sv.username + @"\" + objUtil.GetBackupsetFilename(sv.BackupsetName, sv.username, false) + "_bkpdata.txt");
+                args.AppendLine("filesfrom=" + SetListFile(m_localPath, sv.username, sv.BackupsetName));
                 args.AppendLine("source=" + (isRestore ? backupLocation : string.Empty));
                 args.AppendLine("dest=" + (isRestore ? string.Empty : backupLocation));
-                args.AppendLine("outputlog=" + tempDir + "OutputFile_SchBackup.txt");
-                args.AppendLine("errorlog=" + tempDir + "ErrorFile_SchBackup.txt");
-                args.AppendLine("progress=" + tempDir + "Progress_SchBackup.txt");
-                args.AppendLine("terminate=" + termFile);
                 args.AppendLine("localbackup=" + (string.IsNullOrEmpty(sv.Drive) ? "0" : "1"));
                 args.AppendLine("retry=" + retryCount);
-                File.WriteAllText(tempDir + "SchBackupArgs.txt", args.ToString(), Encoding.UTF8);
-
-                // Under Mono a program started from a path with backslashes can't find the
-                // assemblies beside it, so the path takes the system's separator.
-                string engineExe = (m_exePath + ResourceDictionary.Resources.GetResource("EngineExe")).Replace('\\', Path.DirectorySeparatorChar);
-                ProcessStartInfo psi = new ProcessStartInfo(engineExe, "\"" + tempDir + "SchBackupArgs.txt\"")
-                {
-                    UseShellExecute = false,
-                    CreateNoWindow = true
-                };
-                using (Process engine = Process.Start(psi))
-                {
-                    engine.WaitForExit();
-                    result = engine.ExitCode == 0;
-                }
-                if (File.Exists(tempDir + "ErrorFile_SchBackup.txt"))
-                    errors = File.ReadAllText(tempDir + "ErrorFile_SchBackup.txt", Encoding.UTF8).Trim();
-                SendProgress(tempDir + "Progress_SchBackup.txt", profileName);
-            }
-            catch (Exception ex)
-            {
-                errors = ex.Message;
-                objUtil.Write_Trace("Error in SchBackup.RunJob: " + ex.ToString());
+                result = RunEngine(args, tempDir, "SchBackup", termFile, out errors);
             }
             finally
             {
-                lock (runLock)
-                {
-                    sProgressFile = string.Empty;
-                }
                 // A job that was due moves to its next day at the same time of day, whatever the
                 // result; one run early (bRunNow, e.g. for CDP) keeps its time.
                 DateTime planned;
@@ -383,6 +355,108 @@ namespace IDComponent.Scheduler
             }
             objUtil.Write_Trace("[Schedule Backup]: " + sv.BackupsetName + " ended, result " + result + (errors.Length > 0 ? ", errors: " + errors : string.Empty));
             TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = sv.username, OpType = isRestore ? "schrestore" : "schbackup", Result = result, Errors = errors, IsLocalBackup = !string.IsNullOrEmpty(sv.Drive), ProfileName = profileName, IsProfileSpecific = true });
+        }
+
+        /// <summary>
+        /// Runs a backup or restore that a client asked for (the fields of its CommandBuilder text)
+        /// through the engine and waits for it, sending its progress to the profile's clients. A
+        /// backup copies the paths of its set (sBksetName) to sDestination; a restore copies the
+        /// paths of its set file (sBksetFile) from sSourcePath to sDestination (the original
+        /// places when empty). The engine's files go to its temp folder (sCLUTempPath, under
+        /// sAppDataPath); "3" in termFile stops it. True when the engine finished the job.
+        /// </summary>
+        public bool ExecuteJob(GlobalType.StructParams job, string profileName, string termFile, out string errors)
+        {
+            bool isRestore = string.Equals(job.sOpType, "restore", StringComparison.OrdinalIgnoreCase);
+            string tempDir = job.sAppDataPath + job.sCLUTempPath + @"\";
+            objUtil.Write_Trace("[Backup]: client starts " + job.sOpType + " of " + job.sBksetName + " for " + profileName);
+            PrepareEngine(tempDir, job.sOpType, termFile, profileName, isRestore ? OpType.Local : OpType.Default, isRestore ? "2" : (job.bIsLocalBackup ? "5" : "1"));
+            StringBuilder args = new StringBuilder();
+            args.AppendLine("optype=" + (isRestore ? "restore" : "backup"));
+            args.AppendLine("username=" + job.sUsername);
+            args.AppendLine("bksetname=" + job.sBksetName);
+            args.AppendLine("filesfrom=" + (isRestore ? job.sBksetFile : SetListFile(job.sAppDataPath, job.sUsername, job.sBksetName)));
+            args.AppendLine("source=" + (isRestore ? job.sSourcePath : string.Empty));
+            args.AppendLine("dest=" + job.sDestination);
+            args.AppendLine("localbackup=" + (job.bIsLocalBackup ? "1" : "0"));
+            args.AppendLine("retry=" + job.nRetryCnt);
+            return RunEngine(args, tempDir, job.sOpType, termFile, out errors);
+        }
+
+        /// <summary>The list of a set's paths: &lt;local path&gt;IBCOMMON\&lt;user&gt;\&lt;set&gt;_bkpdata.txt.</summary>
+        private string SetListFile(string localPath, string userName, string setName)
+        {
+            return localPath + IBCOMMON + @"\" + userName + @"\" + objUtil.GetBackupsetFilename(setName, userName, false) + "_bkpdata.txt";
+        }
+
+        /// <summary>
+        /// Makes a job's engine files in tempDir ready (output, error and progress file named
+        /// after the job, none left from before; the terminate file "0"), and has the job's
+        /// progress sent from now on, as type with op before each line.
+        /// </summary>
+        private void PrepareEngine(string tempDir, string name, string termFile, string profileName, OpType type, string op)
+        {
+            Util.CreateDirStructure(tempDir);
+            foreach (string old in new string[] { "OutputFile_", "ErrorFile_", "Progress_" })
+                File.Delete(tempDir + old + name + ".txt");
+            File.WriteAllText(termFile, "0", Encoding.UTF8);
+            lock (runLock)
+            {
+                sProgressFile = tempDir + "Progress_" + name + ".txt";
+                sProgressProfile = profileName;
+                sProgressType = type;
+                sProgressOp = op;
+                sLastProgress = string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Starts the engine (resource EngineExe, beside the service) with an argument file of the
+        /// job's lines and the files PrepareEngine made ready, and waits for it; its progress is
+        /// sent until it ends. True when it ended with 0; errors holds its error file.
+        /// </summary>
+        private bool RunEngine(StringBuilder args, string tempDir, string name, string termFile, out string errors)
+        {
+            bool result = false;
+            errors = string.Empty;
+            try
+            {
+                args.AppendLine("outputlog=" + tempDir + "OutputFile_" + name + ".txt");
+                args.AppendLine("errorlog=" + tempDir + "ErrorFile_" + name + ".txt");
+                args.AppendLine("progress=" + tempDir + "Progress_" + name + ".txt");
+                args.AppendLine("terminate=" + termFile);
+                File.WriteAllText(tempDir + name + "Args.txt", args.ToString(), Encoding.UTF8);
+
+                // Under Mono a program started from a path with backslashes can't find the
+                // assemblies beside it, so the path takes the system's separator.
+                string engineExe = (m_exePath + ResourceDictionary.Resources.GetResource("EngineExe")).Replace('\\', Path.DirectorySeparatorChar);
+                ProcessStartInfo psi = new ProcessStartInfo(engineExe, "\"" + tempDir + name + "Args.txt\"")
+                {
+                    UseShellExecute = false,
+                    CreateNoWindow = true
+                };
+                using (Process engine = Process.Start(psi))
+                {
+                    engine.WaitForExit();
+                    result = engine.ExitCode == 0;
+                }
+                if (File.Exists(tempDir + "ErrorFile_" + name + ".txt"))
+                    errors = File.ReadAllText(tempDir + "ErrorFile_" + name + ".txt", Encoding.UTF8).Trim();
+                SendProgress(tempDir + "Progress_" + name + ".txt");
+            }
+            catch (Exception ex)
+            {
+                errors = ex.Message;
+                objUtil.Write_Trace("Error in SchBackup.RunEngine: " + ex.ToString());
+            }
+            finally
+            {
+                lock (runLock)
+                {
+                    sProgressFile = string.Empty;
+                }
+            }
+            return result;
         }
 
         /// <summary>

@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
+using IDComponent.Scheduler;
 using IDComponent.Utility;
 
 namespace IDComponent.TCP
@@ -13,6 +17,10 @@ namespace IDComponent.TCP
     /// the set's name, ProgressOff / ProgressOffRemote "1" for a backup, ProgressOffRestore "1"
     /// for a restore), and ends with
     /// OperationEnded or the BackupRestoreResult the service sends.
+    /// It runs the backups and restores the clients ask for (ApplicationCommand Backup, BackupNow,
+    /// Restore, whose Contents is CommandBuilder text) through the scheduler's engine code, one
+    /// operation at a time as the scheduler does, and stops them (BkpRestStopCommand "1",
+    /// KILL_APP) with "3" in their terminate file.
     /// </summary>
     public class ServerOperationsManager
     {
@@ -21,6 +29,7 @@ namespace IDComponent.TCP
         private static ServerOperationsManager instance;
         private readonly object lockObj = new object();
         private readonly List<RunningOperation> running = new List<RunningOperation>();
+        private SchBackup jobRunner;
 
         public event BackupSetTotalStatsReceivedHandler BackupSetTotalStatsReceived;
 
@@ -34,6 +43,7 @@ namespace IDComponent.TCP
                     {
                         instance = new ServerOperationsManager();
                         IDComponent.TCPIP.Instance.ServerMessageSent += instance.Server_MessageSent;
+                        IDComponent.TCPIP.Instance.MessageReceived += instance.Server_MessageReceived;
                     }
                     return instance;
                 }
@@ -46,15 +56,16 @@ namespace IDComponent.TCP
             public string ProfileName;
             public string OpType;
             public string BackupSetName;
+            public string TerminateFile;
         }
 
-        /// <summary>Records a running "backup" or "restore" of the user and profile.</summary>
-        public void OperationStarted(string userName, string profileName, string opType, string backupSetName)
+        /// <summary>Records a running "backup" or "restore" of the user and profile (and the file that stops it).</summary>
+        public void OperationStarted(string userName, string profileName, string opType, string backupSetName, string terminateFile = "")
         {
             lock (lockObj)
             {
                 running.RemoveAll(x => Same(x, userName, profileName, opType));
-                running.Add(new RunningOperation { UserName = userName ?? string.Empty, ProfileName = profileName ?? string.Empty, OpType = Kind(opType), BackupSetName = backupSetName ?? string.Empty });
+                running.Add(new RunningOperation { UserName = userName ?? string.Empty, ProfileName = profileName ?? string.Empty, OpType = Kind(opType), BackupSetName = backupSetName ?? string.Empty, TerminateFile = terminateFile });
             }
         }
 
@@ -123,6 +134,74 @@ namespace IDComponent.TCP
             }
             catch (Exception)
             { }
+        }
+
+        private void Server_MessageReceived(object sender, TCPMessage message)
+        {
+            try
+            {
+                ApplicationCommand command = message as ApplicationCommand;
+                BkpRestStopCommand stop = message as BkpRestStopCommand;
+                if (command != null && command.Command == ApplicationCommands.KILL_APP)
+                    StopOperation(Util.GetAttributeValue("username=\"", command.Contents), Util.GetAttributeValue("optype=\"", command.Contents));
+                else if (command != null)
+                {
+                    // The client's reader thread goes on reading its messages (a stop among them).
+                    GlobalType.StructParams job = CommandBuilder.Parse(command.Contents);
+                    new Thread(() => RunOperation(job, command.ProfileName)) { IsBackground = true }.Start();
+                }
+                else if (stop != null && stop.Contents == "1")
+                    StopOperation(stop.UserName, stop.IsBackup ? "backup" : "restore");
+            }
+            catch (Exception ex)
+            {
+                TCPServer.WriteTrace("ServerOperationsManager.Server_MessageReceived: " + ex.Message);
+            }
+        }
+
+        /// <summary>Runs a client's job unless an operation runs already; its BackupRestoreResult ends it.</summary>
+        private void RunOperation(GlobalType.StructParams job, string profileName)
+        {
+            string opType = Kind(job.sOpType);
+            string termFile = job.sAppDataPath + job.sCLUCloseFile;
+            lock (lockObj)
+            {
+                if (IsBackupRestoreRunning())
+                {
+                    TCPServer.WriteTrace("ServerOperationsManager: " + opType + " of " + job.sUsername + " not started, an operation runs");
+                    return;
+                }
+                OperationStarted(job.sUsername, profileName, opType, job.sBksetName, termFile);
+                if (jobRunner == null)
+                {
+                    jobRunner = new SchBackup(Util.GetLocalPath(), Path.GetDirectoryName(typeof(ServerOperationsManager).Assembly.Location) + @"\");
+                    jobRunner.CreateTimerObject();
+                }
+            }
+            bool result = false;
+            string errors;
+            try
+            {
+                result = jobRunner.ExecuteJob(job, profileName, termFile, out errors);
+            }
+            catch (Exception ex)
+            {
+                errors = ex.Message;
+            }
+            OperationEnded(job.sUsername, profileName, opType);
+            IDComponent.TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = job.sUsername, ProfileName = profileName, OpType = opType, Result = result, Errors = errors, IsLocalBackup = job.bIsLocalBackup, SessionFile = job.sSessionFile, IsProfileSpecific = true });
+        }
+
+        /// <summary>Writes "3" into the terminate file of the user's running operation of that kind.</summary>
+        private void StopOperation(string userName, string opType)
+        {
+            List<RunningOperation> stopped;
+            lock (lockObj)
+            {
+                stopped = running.Where(x => x.OpType == Kind(opType) && !string.IsNullOrEmpty(x.TerminateFile) && string.Equals(x.UserName, userName, StringComparison.OrdinalIgnoreCase)).ToList();
+            }
+            foreach (RunningOperation op in stopped)
+                File.WriteAllText(op.TerminateFile, "3", Encoding.UTF8);
         }
 
         private static string Kind(string opType)

@@ -29,5 +29,21 @@ namespace IDComponent.Utility
             }
             return sbCommand.ToString();
         }
+
+        /// <summary>The parameters back from the command text (the service's side).</summary>
+        public static GlobalType.StructParams Parse(string command)
+        {
+            object stParams = new GlobalType.StructParams();
+            foreach (string line in (command ?? string.Empty).Split('\n'))
+            {
+                int pos = line.IndexOf('=');
+                FieldInfo field = pos > 0 ? typeof(GlobalType.StructParams).GetField(line.Substring(0, pos)) : null;
+                if (field == null)
+                    continue;
+                string sValue = line.Substring(pos + 1);
+                field.SetValue(stParams, field.FieldType == typeof(bool) ? (object)(sValue == "1") : Convert.ChangeType(sValue, field.FieldType));
+            }
+            return (GlobalType.StructParams)stParams;
+        }
     }
 }

@@ -125,6 +125,8 @@ namespace TalmeLin.ViewModels.RestoreViewModels
                 globalOp.OpName = Path.GetFileNameWithoutExtension(setFile);
                 globalOp.sBkpsetFile = userDir + setFile;
                 globalOp.sFilesFrom = userDir + setFile;
+                globalOp.sSourcePath = "/";
+                globalOp.sTerminateFile = "restore_term_" + globalOp.sUsername + ".txt";
                 globalOp.sDestPath = toOriginal ? string.Empty : restoreLocation;
                 globalOp.org_loc_restore = toOriginal;
                 globalOp.bIsLocalBackup = treeType == AuthListType.LocalTreeview;
