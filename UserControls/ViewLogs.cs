@@ -11,8 +11,8 @@ using UserControls.Utility;
 namespace UserControls
 {
     /// <summary>
-    /// The "ViewLogs" window: lists the log files of UserName (LOCALPATH\IBCOMMON\user\Log\,
-    /// newest first) and shows the one picked.
+    /// The "ViewLogs" window: lists the session logs (LOCALPATH\IBCOMMON\LOGS\*.txt, where
+    /// Util.CreateTimeStampFile puts them, newest first) once UserName is set, and shows the one picked.
     /// </summary>
     public class ViewLogs : Form
     {
@@ -70,7 +70,7 @@ namespace UserControls
             this.Controls.Add(lblTitle);
         }
 
-        /// <summary>The profile whose logs are listed; setting it lists them again.</summary>
+        /// <summary>The signed-in user; setting it lists the logs again.</summary>
         public string UserName
         {
             get { return m_UserName; }
@@ -92,7 +92,7 @@ namespace UserControls
         {
             get
             {
-                return m_LocalPath.TrimEnd('\\') + "\\" + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\" + m_UserName + "\\Log\\";
+                return m_LocalPath.TrimEnd('\\') + "\\" + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\LOGS\\";
             }
         }
 
@@ -105,7 +105,7 @@ namespace UserControls
                 if (string.IsNullOrEmpty(m_UserName) || !Directory.Exists(LogFolder))
                     return;
 
-                foreach (FileInfo file in new DirectoryInfo(LogFolder).GetFiles().OrderByDescending(f => f.LastWriteTime))
+                foreach (FileInfo file in new DirectoryInfo(LogFolder).GetFiles("*.txt").OrderByDescending(f => f.LastWriteTime))
                 {
                     lstLogs.Items.Add(file.Name);
                 }

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Text;
 using IDComponent;
 using IDComponent.AppResource;
+using IDComponent.Log;
 using IDComponent.Scheduler;
 using IDComponent.TCP;
 using IDComponent.Utility;
@@ -201,6 +203,37 @@ namespace Tests
             Assert.True(sch.WriteSchData(sv, USER, false, true, false));
             Assert.Equal("status=\"0\"", File.ReadAllText(local + @"IBCOMMON\" + ResourceDictionary.Resources.GetResource("schDataFile")));
             Assert.False(sch.WriteSchData(sv, USER, true, false, false));
+        }
+
+        [Fact]
+        public void Job_LeavesItsSessionLog_IndexedInItsFolder_AndNamedInTheAppIni()
+        {
+            string home = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", root);
+            try
+            {
+                // A path of the set that is not there: the job ends with an error.
+                string missing = Path.Combine(root, "missing.txt");
+                File.AppendAllText(local + @"IBCOMMON\" + USER + @"\" + SET + "_bkpdata.txt", missing + "\r\n", Encoding.Unicode);
+                SchBackup sch = NewScheduler();
+                WriteJob(sch, "1", DateTime.Now.AddMinutes(-1), "1234567");
+                Assert.True(sch.ExecuteSchBackup("Service", PROFILE, "backup", 100, false));
+
+                string log = Last<BackupRestoreResult>().SessionFile;
+                Assert.StartsWith(Util.GetLocalPath() + @"IBCOMMON\LOGS\", log);
+                string summary = LogManager.Instance.GetLogSummarySection(log);
+                Assert.True(summary.Contains("Backup set: " + SET) && summary.Contains("Files done: 2") && summary.Contains("Files failed: 1") && summary.Contains("Status: Failure"), summary);
+                Assert.Contains("[ERROR] " + missing, LogManager.Instance.GetLogDetailsSection(log));
+                DataRow row = LogManager.Instance.GetLogDetails(Path.GetDirectoryName(log.Replace('\\', Path.DirectorySeparatorChar)), DateTime.Today, true).Rows[0];
+                Assert.Equal(new object[] { log, "Backup", "Failure", 2, 0 }, new[] { row["LogFilePath"], row["Operation"], row["Status"], row["Files"], row["OperationIndex"] });
+                string iniValue = string.Empty;
+                new Util(local, TestPaths.BinDir).ReadUserProfile(local + @"IBCOMMON\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "SessionFile", ref iniValue);
+                Assert.Equal(log, iniValue);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+            }
         }
 
         [Fact]

@@ -360,11 +360,11 @@ namespace Tests
                         System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
                     }
 
-                    // View logs lists the account's log files, newest first.
-                    Directory.CreateDirectory(localPath + "IBCOMMON/" + USER + "/Log");
-                    File.WriteAllText(localPath + "IBCOMMON/" + USER + "/Log/backup_1.txt", "one");
-                    File.WriteAllText(localPath + "IBCOMMON/" + USER + "/Log/backup_2.txt", "two");
-                    File.SetLastWriteTime(localPath + "IBCOMMON/" + USER + "/Log/backup_1.txt", DateTime.Now.AddHours(-1));
+                    // View logs lists the session logs, newest first.
+                    Directory.CreateDirectory(localPath + "IBCOMMON/LOGS");
+                    File.WriteAllText(localPath + "IBCOMMON/LOGS/backup_1.txt", "one");
+                    File.WriteAllText(localPath + "IBCOMMON/LOGS/backup_2.txt", "two");
+                    File.SetLastWriteTime(localPath + "IBCOMMON/LOGS/backup_1.txt", DateTime.Now.AddHours(-1));
                     TrayTests.Call(tray, "mnuViewLogs_Click", null, EventArgs.Empty);
                     ListBox logs = (ListBox)FormDriver.Find((Form)TrayTests.Field(tray, "frmViewLogs"), "lstLogs");
                     Assert.Equal(new[] { "backup_2.txt", "backup_1.txt" }, logs.Items.Cast<string>());

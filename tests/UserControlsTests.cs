@@ -78,17 +78,18 @@ namespace Tests
             Assert.Equal("keep", unknown.Text);
         }
 
-        /// <summary>ViewLogs lists the user's log files newest first and shows the newest one.</summary>
+        /// <summary>ViewLogs lists the session logs newest first and shows the newest one.</summary>
         [Fact]
-        public void ViewLogs_ListsAndShowsUserLogs()
+        public void ViewLogs_ListsAndShowsSessionLogs()
         {
             ResourceDictionary.Resources.LoadResources(1);
             string local = TestPaths.NewTempDir();
-            string logDir = Path.Combine(local, "IBCOMMON", "alice", "Log");
+            string logDir = Path.Combine(local, "IBCOMMON", "LOGS");
             Directory.CreateDirectory(logDir);
             File.WriteAllText(Path.Combine(logDir, "old.txt"), "old run");
             File.SetLastWriteTime(Path.Combine(logDir, "old.txt"), System.DateTime.Now.AddDays(-1));
             File.WriteAllText(Path.Combine(logDir, "log.txt"), "backup done");
+            File.WriteAllText(Path.Combine(logDir, "LogIndex.xml"), "<records/>");
             FormDriver.RunSta(() =>
             {
                 using (ViewLogs frm = new ViewLogs(local + "/", local))
@@ -97,8 +98,6 @@ namespace Tests
                     ListBox list = (ListBox)FormDriver.Find(frm, "lstLogs");
                     Assert.Equal(new object[] { "log.txt", "old.txt" }, list.Items.Cast<object>());
                     Assert.Equal("backup done", FormDriver.Find(frm, "txtLog").Text);
-                    frm.UserName = "bob";
-                    Assert.Empty(list.Items);
                 }
             });
             Directory.Delete(local, true);

@@ -10,7 +10,8 @@ namespace IDComponent.Log
     /// <summary>
     /// The activity logs: session files with a "[SUMMARY:]" and a "[DETAILS:]" section, and index
     /// files in the log folder whose /records/record entries (DateTime "MM-dd-yyyy H:mm:ss",
-    /// optype, logfile, duration, status, files) list the sessions.
+    /// optype: the operation's index, 0 backup or 1 restore, as the activity log deletes by it;
+    /// logfile, duration, status, files) list the sessions.
     /// </summary>
     public class LogManager
     {
@@ -74,8 +75,8 @@ namespace IDComponent.Log
                     string optype = Text(record, "optype");
                     int files;
                     int.TryParse(Text(record, "files"), out files);
-                    table.Rows.Add(Text(record, "logfile"), optype, time, Text(record, "duration"), Text(record, "status"), files,
-                        optype.StartsWith("Backup", StringComparison.OrdinalIgnoreCase) ? 0 : optype.StartsWith("Restore", StringComparison.OrdinalIgnoreCase) ? 1 : 2);
+                    int index = optype == "0" ? 0 : optype == "1" ? 1 : 2;
+                    table.Rows.Add(Text(record, "logfile"), index == 0 ? "Backup" : index == 1 ? "Restore" : optype, time, Text(record, "duration"), Text(record, "status"), files, index);
                 }
             }
             table.DefaultView.Sort = "DateTime " + (sortDescending ? "DESC" : "ASC");

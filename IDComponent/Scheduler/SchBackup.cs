@@ -6,7 +6,9 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Xml;
 using IDComponent.AppResource;
+using IDComponent.Log;
 using IDComponent.TCP;
 using IDComponent.Utility;
 
@@ -19,12 +21,13 @@ namespace IDComponent.Scheduler
     /// status is 1 while the engine runs. The stop file of scheduled jobs (resource SchTermFile,
     /// SchRestoreTermFile for restores) is in the local path; "3" there stops the engine.
     /// The backups and restores that clients ask the service for run through the same engine
-    /// code (ExecuteJob).
+    /// code (ExecuteJob). Each job leaves its session log in the log folder (WriteSessionLog).
     /// </summary>
     public class SchBackup
     {
         #region Constants
         private const string ENGINE_TEMP = "SchBackupTemp";
+        private const string LOGINDEX = "LogIndex.xml";
         #endregion
 
         #region Fields
@@ -313,6 +316,7 @@ namespace IDComponent.Scheduler
             string tempDir = m_localPath + IBCOMMON + @"\" + sv.username + @"\" + ENGINE_TEMP + @"\";
             string termFile = m_localPath + ResourceDictionary.Resources.GetResource(isRestore ? "SchRestoreTermFile" : "SchTermFile");
             string errors = string.Empty;
+            string sessionFile = string.Empty;
             bool result = false;
             PrepareEngine(tempDir, "SchBackup", termFile, profileName, OpType.SCHBACKUP, "1");
 
@@ -333,6 +337,7 @@ namespace IDComponent.Scheduler
                 args.AppendLine("localbackup=" + (string.IsNullOrEmpty(sv.Drive) ? "0" : "1"));
                 args.AppendLine("retry=" + retryCount);
                 result = RunEngine(args, tempDir, "SchBackup", termFile, out errors);
+                WriteSessionLog(ref sessionFile, m_localPath, sv.BackupsetName, isRestore, started, tempDir + "OutputFile_SchBackup.txt", errors, result);
             }
             finally
             {
@@ -354,7 +359,7 @@ namespace IDComponent.Scheduler
                 objUtil.WriteUserProfile(m_localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastBackupMonitor-" + sv.username, string.Format("{0}/{1}/{2}/{3}/{4}/{5}", now.Month, now.Day, now.Year, now.Hour, now.Minute, now.Second));
             }
             objUtil.Write_Trace("[Schedule Backup]: " + sv.BackupsetName + " ended, result " + result + (errors.Length > 0 ? ", errors: " + errors : string.Empty));
-            TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = sv.username, OpType = isRestore ? "schrestore" : "schbackup", Result = result, Errors = errors, IsLocalBackup = !string.IsNullOrEmpty(sv.Drive), ProfileName = profileName, IsProfileSpecific = true });
+            TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = sv.username, OpType = isRestore ? "schrestore" : "schbackup", Result = result, Errors = errors, IsLocalBackup = !string.IsNullOrEmpty(sv.Drive), SessionFile = sessionFile, ProfileName = profileName, IsProfileSpecific = true });
         }
 
         /// <summary>
@@ -363,10 +368,12 @@ namespace IDComponent.Scheduler
         /// backup copies the paths of its set (sBksetName) to sDestination; a restore copies the
         /// paths of its set file (sBksetFile) from sSourcePath to sDestination (the original
         /// places when empty). The engine's files go to its temp folder (sCLUTempPath, under
-        /// sAppDataPath); "3" in termFile stops it. True when the engine finished the job.
+        /// sAppDataPath); "3" in termFile stops it. True when the engine finished the job;
+        /// sessionFile is its session log (the job's sSessionFile, else a new one).
         /// </summary>
-        public bool ExecuteJob(GlobalType.StructParams job, string profileName, string termFile, out string errors)
+        public bool ExecuteJob(GlobalType.StructParams job, string profileName, string termFile, out string errors, out string sessionFile)
         {
+            DateTime started = DateTime.Now;
             bool isRestore = string.Equals(job.sOpType, "restore", StringComparison.OrdinalIgnoreCase);
             string tempDir = job.sAppDataPath + job.sCLUTempPath + @"\";
             objUtil.Write_Trace("[Backup]: client starts " + job.sOpType + " of " + job.sBksetName + " for " + profileName);
@@ -380,7 +387,58 @@ namespace IDComponent.Scheduler
             args.AppendLine("dest=" + job.sDestination);
             args.AppendLine("localbackup=" + (job.bIsLocalBackup ? "1" : "0"));
             args.AppendLine("retry=" + job.nRetryCnt);
-            return RunEngine(args, tempDir, job.sOpType, termFile, out errors);
+            bool result = RunEngine(args, tempDir, job.sOpType, termFile, out errors);
+            sessionFile = job.sSessionFile;
+            WriteSessionLog(ref sessionFile, job.sAppDataPath, job.sBksetName, isRestore, started, tempDir + "OutputFile_" + job.sOpType + ".txt", errors, result);
+            return result;
+        }
+
+        /// <summary>
+        /// Writes a job's session log (sessionFile, a new one of Util.CreateTimeStampFile when
+        /// empty): the [SUMMARY:] (set, start and end, files done and failed, status) and the
+        /// [DETAILS:] (the engine's output lines, then its errors). The app INI's SessionFile names
+        /// it, and a record (DateTime, optype 0 backup or 1 restore, logfile, duration, status,
+        /// files) in the LogIndex.xml of its folder lists it for the activity log.
+        /// </summary>
+        private void WriteSessionLog(ref string sessionFile, string localPath, string setName, bool isRestore, DateTime started, string outputLog, string errors, bool result)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(sessionFile))
+                    Util.CreateTimeStampFile(ref sessionFile);
+                string[] done = File.Exists(outputLog) ? File.ReadAllLines(outputLog, Encoding.UTF8) : new string[0];
+                string[] failed = errors.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                DateTime ended = DateTime.Now;
+                string status = result ? "Success" : "Failure";
+                foreach (string line in new string[] { LogManager.SUMMARYTAG, (isRestore ? "Restore" : "Backup") + " set: " + setName,
+                    "Start time: " + started.ToString(SchUtil.SCHDATEFORMAT, CultureInfo.InvariantCulture), "End time: " + ended.ToString(SchUtil.SCHDATEFORMAT, CultureInfo.InvariantCulture),
+                    "Files done: " + done.Length, "Files failed: " + failed.Length, "Status: " + status, LogManager.DETAILSTAG })
+                    objUtil.Write_Log(sessionFile, line, 0);
+                foreach (string line in done)
+                    objUtil.Write_Log(sessionFile, line, 1);
+                foreach (string line in failed)
+                    objUtil.Write_Log(sessionFile, line, 2);
+                objUtil.WriteUserProfile(localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "SessionFile", sessionFile);
+
+                string index = Path.Combine(Path.GetDirectoryName(sessionFile.Replace('\\', Path.DirectorySeparatorChar)), LOGINDEX);
+                XmlDocument doc = new XmlDocument();
+                doc.XmlResolver = null;
+                if (File.Exists(index))
+                    doc.Load(index);
+                else
+                    doc.AppendChild(doc.CreateElement("records"));
+                XmlElement record = doc.CreateElement("record");
+                string[] names = { "DateTime", "optype", "logfile", "duration", "status", "files" };
+                string[] values = { started.ToString(SchUtil.SCHDATEFORMAT, CultureInfo.InvariantCulture), isRestore ? "1" : "0", sessionFile, (ended - started).ToString(@"hh\:mm\:ss"), status, done.Length.ToString() };
+                for (int i = 0; i < names.Length; i++)
+                    record.AppendChild(doc.CreateElement(names[i])).InnerText = values[i];
+                doc.DocumentElement.AppendChild(record);
+                doc.Save(index);
+            }
+            catch (Exception ex)
+            {
+                objUtil.Write_Trace("Error in SchBackup.WriteSessionLog: " + ex.Message);
+            }
         }
 
         /// <summary>The list of a set's paths: &lt;local path&gt;IBCOMMON\&lt;user&gt;\&lt;set&gt;_bkpdata.txt.</summary>

@@ -179,17 +179,17 @@ namespace IDComponent.TCP
                 }
             }
             bool result = false;
-            string errors;
+            string errors, sessionFile = job.sSessionFile;
             try
             {
-                result = jobRunner.ExecuteJob(job, profileName, termFile, out errors);
+                result = jobRunner.ExecuteJob(job, profileName, termFile, out errors, out sessionFile);
             }
             catch (Exception ex)
             {
                 errors = ex.Message;
             }
             OperationEnded(job.sUsername, profileName, opType);
-            IDComponent.TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = job.sUsername, ProfileName = profileName, OpType = opType, Result = result, Errors = errors, IsLocalBackup = job.bIsLocalBackup, SessionFile = job.sSessionFile, IsProfileSpecific = true });
+            IDComponent.TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = job.sUsername, ProfileName = profileName, OpType = opType, Result = result, Errors = errors, IsLocalBackup = job.bIsLocalBackup, SessionFile = sessionFile, IsProfileSpecific = true });
         }
 
         /// <summary>Writes "3" into the terminate file of the user's running operation of that kind.</summary>

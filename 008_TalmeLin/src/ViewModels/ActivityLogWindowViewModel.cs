@@ -453,7 +453,7 @@ namespace TalmeLin.ViewModels
 
                 if (Directory.Exists(logFolder))
                 {
-                    string[] files = Directory.GetFiles(logFolder);
+                    string[] files = Directory.GetFiles(logFolder, "*.xml");
 
                     bool fIsDelete = false;
                     foreach (string file in files)
