@@ -6,7 +6,9 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Xml;
 using IDComponent.AppResource;
+using IDComponent.Log;
 using IDComponent.TCP;
 using IDComponent.Utility;
 
@@ -18,11 +20,14 @@ namespace IDComponent.Scheduler
     /// engine's progress to the clients, and afterwards moves the job to its next run. The file's
     /// status is 1 while the engine runs. The stop file of scheduled jobs (resource SchTermFile,
     /// SchRestoreTermFile for restores) is in the local path; "3" there stops the engine.
+    /// The backups and restores that clients ask the service for run through the same engine
+    /// code (ExecuteJob). Each job leaves its session log in the log folder (WriteSessionLog).
     /// </summary>
     public class SchBackup
     {
         #region Constants
         private const string ENGINE_TEMP = "SchBackupTemp";
+        private const string LOGINDEX = "LogIndex.xml";
         #endregion
 
         #region Fields
@@ -39,6 +44,8 @@ namespace IDComponent.Scheduler
         private Timer progressTimer = null;
         private string sProgressFile = string.Empty;
         private string sProgressProfile = string.Empty;
+        private OpType sProgressType = OpType.SCHBACKUP;
+        private string sProgressOp = "1";
         private string sLastProgress = string.Empty;
         #endregion
 
@@ -189,14 +196,13 @@ namespace IDComponent.Scheduler
         {
             try
             {
-                string file, profile;
+                string file;
                 lock (runLock)
                 {
                     file = sProgressFile;
-                    profile = sProgressProfile;
                 }
                 if (!string.IsNullOrEmpty(file))
-                    SendProgress(file, profile);
+                    SendProgress(file);
             }
             catch (Exception ex)
             {
@@ -204,8 +210,11 @@ namespace IDComponent.Scheduler
             }
         }
 
-        /// <summary>Sends the engine's latest progress line, when it changed, as "1::&lt;item .../&gt;".</summary>
-        private void SendProgress(string file, string profile)
+        /// <summary>
+        /// Sends the engine's latest progress line, when it changed, as "op::&lt;item .../&gt;"
+        /// (1 backup, 2 restore, 5 local backup, as the tray reads it) to the job's profile.
+        /// </summary>
+        private void SendProgress(string file)
         {
             if (!File.Exists(file))
                 return;
@@ -214,17 +223,22 @@ namespace IDComponent.Scheduler
                 line = reader.ReadToEnd().Trim();
             if (!line.StartsWith("<item") || !line.EndsWith("/>"))
                 return;
+            OpType type;
+            string op, profile;
             lock (runLock)
             {
                 if (line == sLastProgress)
                     return;
                 sLastProgress = line;
+                type = sProgressType;
+                op = sProgressOp;
+                profile = sProgressProfile;
             }
 
             Dictionary<string, string> values = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(line, "(\\w+)=\"([^\"]*)\""))
                 values[m.Groups[1].Value] = m.Groups[2].Value;
-            TCPIP.Instance.SendMessage(new ProgressResponse { OpType = OpType.SCHBACKUP, Contents = "1::" + line, JObjectContent = values, ProfileName = profile, IsProfileSpecific = true });
+            TCPIP.Instance.SendMessage(new ProgressResponse { OpType = type, Contents = op + "::" + line, JObjectContent = values, ProfileName = profile, IsProfileSpecific = true });
         }
         #endregion
 
@@ -310,21 +324,13 @@ namespace IDComponent.Scheduler
             string tempDir = m_localPath + IBCOMMON + @"\" + sv.username + @"\" + ENGINE_TEMP + @"\";
             string termFile = m_localPath + ResourceDictionary.Resources.GetResource(isRestore ? "SchRestoreTermFile" : "SchTermFile");
             string errors = string.Empty;
+            string sessionFile = string.Empty;
             bool result = false;
-            Util.CreateDirStructure(tempDir);
-            foreach (string old in new string[] { "OutputFile_SchBackup.txt", "ErrorFile_SchBackup.txt", "Progress_SchBackup.txt" })
-                File.Delete(tempDir + old);
-            File.WriteAllText(termFile, "0", Encoding.UTF8);
+            PrepareEngine(tempDir, "SchBackup", termFile, profileName, OpType.SCHBACKUP, "1");
 
             objUtil.ChangeSchFileData("1", string.Empty);
             objUtil.WriteUserProfile(m_localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastSchBkpset", sv.BackupsetName);
             TCPIP.Instance.SendMessage(new TCPCommand(Commands.SCHJOBSTARTED, sv.BackupsetName) { ProfileName = profileName });
-            lock (runLock)
-            {
-                sProgressFile = tempDir + "Progress_SchBackup.txt";
-                sProgressProfile = profileName;
-                sLastProgress = string.Empty;
-            }
 
             try
             {
@@ -333,45 +339,16 @@ namespace IDComponent.Scheduler
                 args.AppendLine("optype=" + (isRestore ? "restore" : "backup"));
                 args.AppendLine("username=" + sv.username);
                 args.AppendLine("bksetname=" + sv.BackupsetName);
-                args.AppendLine("filesfrom=" + m_localPath + IBCOMMON + @"\" + sv.username + @"\" + objUtil.GetBackupsetFilename(sv.BackupsetName, sv.username, false) + "_bkpdata.txt");
+                args.AppendLine("filesfrom=" + SetListFile(m_localPath, sv.username, sv.BackupsetName));
                 args.AppendLine("source=" + (isRestore ? backupLocation : string.Empty));
                 args.AppendLine("dest=" + (isRestore ? string.Empty : backupLocation));
-                args.AppendLine("outputlog=" + tempDir + "OutputFile_SchBackup.txt");
-                args.AppendLine("errorlog=" + tempDir + "ErrorFile_SchBackup.txt");
-                args.AppendLine("progress=" + tempDir + "Progress_SchBackup.txt");
-                args.AppendLine("terminate=" + termFile);
                 args.AppendLine("localbackup=" + (string.IsNullOrEmpty(sv.Drive) ? "0" : "1"));
                 args.AppendLine("retry=" + retryCount);
-                File.WriteAllText(tempDir + "SchBackupArgs.txt", args.ToString(), Encoding.UTF8);
-
-                // Under Mono a program started from a path with backslashes can't find the
-                // assemblies beside it, so the path takes the system's separator.
-                string engineExe = (m_exePath + ResourceDictionary.Resources.GetResource("EngineExe")).Replace('\\', Path.DirectorySeparatorChar);
-                ProcessStartInfo psi = new ProcessStartInfo(engineExe, "\"" + tempDir + "SchBackupArgs.txt\"")
-                {
-                    UseShellExecute = false,
-                    CreateNoWindow = true
-                };
-                using (Process engine = Process.Start(psi))
-                {
-                    engine.WaitForExit();
-                    result = engine.ExitCode == 0;
-                }
-                if (File.Exists(tempDir + "ErrorFile_SchBackup.txt"))
-                    errors = File.ReadAllText(tempDir + "ErrorFile_SchBackup.txt", Encoding.UTF8).Trim();
-                SendProgress(tempDir + "Progress_SchBackup.txt", profileName);
-            }
-            catch (Exception ex)
-            {
-                errors = ex.Message;
-                objUtil.Write_Trace("Error in SchBackup.RunJob: " + ex.ToString());
+                result = RunEngine(args, tempDir, "SchBackup", termFile, out errors);
+                WriteSessionLog(ref sessionFile, m_localPath, sv.BackupsetName, isRestore, started, tempDir + "OutputFile_SchBackup.txt", errors, result);
             }
             finally
             {
-                lock (runLock)
-                {
-                    sProgressFile = string.Empty;
-                }
                 // A job that was due moves to its next day at the same time of day, whatever the
                 // result; one run early (bRunNow, e.g. for CDP) keeps its time.
                 DateTime planned;
@@ -390,7 +367,162 @@ namespace IDComponent.Scheduler
                 objUtil.WriteUserProfile(m_localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastBackupMonitor-" + sv.username, string.Format("{0}/{1}/{2}/{3}/{4}/{5}", now.Month, now.Day, now.Year, now.Hour, now.Minute, now.Second));
             }
             objUtil.Write_Trace("[Schedule Backup]: " + sv.BackupsetName + " ended, result " + result + (errors.Length > 0 ? ", errors: " + errors : string.Empty));
-            TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = sv.username, OpType = isRestore ? "schrestore" : "schbackup", Result = result, Errors = errors, IsLocalBackup = !string.IsNullOrEmpty(sv.Drive), ProfileName = profileName, IsProfileSpecific = true });
+            TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = sv.username, OpType = isRestore ? "schrestore" : "schbackup", Result = result, Errors = errors, IsLocalBackup = !string.IsNullOrEmpty(sv.Drive), SessionFile = sessionFile, ProfileName = profileName, IsProfileSpecific = true });
+            return result;
+        }
+
+        /// <summary>
+        /// Runs a backup or restore that a client asked for (the fields of its CommandBuilder text)
+        /// through the engine and waits for it, sending its progress to the profile's clients. A
+        /// backup copies the paths of its set (sBksetName) to sDestination; a restore copies the
+        /// paths of its set file (sBksetFile) from sSourcePath to sDestination (the original
+        /// places when empty). The engine's files go to its temp folder (sCLUTempPath, under
+        /// sAppDataPath); "3" in termFile stops it. True when the engine finished the job;
+        /// sessionFile is its session log (the job's sSessionFile, else a new one).
+        /// </summary>
+        public bool ExecuteJob(GlobalType.StructParams job, string profileName, string termFile, out string errors, out string sessionFile)
+        {
+            DateTime started = DateTime.Now;
+            bool isRestore = string.Equals(job.sOpType, "restore", StringComparison.OrdinalIgnoreCase);
+            string tempDir = job.sAppDataPath + job.sCLUTempPath + @"\";
+            objUtil.Write_Trace("[Backup]: client starts " + job.sOpType + " of " + job.sBksetName + " for " + profileName);
+            PrepareEngine(tempDir, job.sOpType, termFile, profileName, isRestore ? OpType.Local : OpType.Default, isRestore ? "2" : (job.bIsLocalBackup ? "5" : "1"));
+            StringBuilder args = new StringBuilder();
+            args.AppendLine("optype=" + (isRestore ? "restore" : "backup"));
+            args.AppendLine("username=" + job.sUsername);
+            args.AppendLine("bksetname=" + job.sBksetName);
+            args.AppendLine("filesfrom=" + (isRestore ? job.sBksetFile : SetListFile(job.sAppDataPath, job.sUsername, job.sBksetName)));
+            args.AppendLine("source=" + (isRestore ? job.sSourcePath : string.Empty));
+            args.AppendLine("dest=" + job.sDestination);
+            args.AppendLine("localbackup=" + (job.bIsLocalBackup ? "1" : "0"));
+            args.AppendLine("retry=" + job.nRetryCnt);
+            bool result = RunEngine(args, tempDir, job.sOpType, termFile, out errors);
+            sessionFile = job.sSessionFile;
+            WriteSessionLog(ref sessionFile, job.sAppDataPath, job.sBksetName, isRestore, started, tempDir + "OutputFile_" + job.sOpType + ".txt", errors, result);
+            return result;
+        }
+
+        /// <summary>
+        /// Writes a job's session log (sessionFile, a new one of Util.CreateTimeStampFile when
+        /// empty): the [SUMMARY:] (set, start and end, files done and failed, status) and the
+        /// [DETAILS:] (the engine's output lines, then its errors). The app INI's SessionFile names
+        /// it, and a record (DateTime, optype 0 backup or 1 restore, logfile, duration, status,
+        /// files) in the LogIndex.xml of its folder lists it for the activity log.
+        /// </summary>
+        private void WriteSessionLog(ref string sessionFile, string localPath, string setName, bool isRestore, DateTime started, string outputLog, string errors, bool result)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(sessionFile))
+                    Util.CreateTimeStampFile(ref sessionFile);
+                string[] done = File.Exists(outputLog) ? File.ReadAllLines(outputLog, Encoding.UTF8) : new string[0];
+                string[] failed = errors.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                DateTime ended = DateTime.Now;
+                string status = result ? "Success" : "Failure";
+                foreach (string line in new string[] { LogManager.SUMMARYTAG, (isRestore ? "Restore" : "Backup") + " set: " + setName,
+                    "Start time: " + started.ToString(SchUtil.SCHDATEFORMAT, CultureInfo.InvariantCulture), "End time: " + ended.ToString(SchUtil.SCHDATEFORMAT, CultureInfo.InvariantCulture),
+                    "Files done: " + done.Length, "Files failed: " + failed.Length, "Status: " + status, LogManager.DETAILSTAG })
+                    objUtil.Write_Log(sessionFile, line, 0);
+                foreach (string line in done)
+                    objUtil.Write_Log(sessionFile, line, 1);
+                foreach (string line in failed)
+                    objUtil.Write_Log(sessionFile, line, 2);
+                objUtil.WriteUserProfile(localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "SessionFile", sessionFile);
+
+                string index = Path.Combine(Path.GetDirectoryName(sessionFile.Replace('\\', Path.DirectorySeparatorChar)), LOGINDEX);
+                XmlDocument doc = new XmlDocument();
+                doc.XmlResolver = null;
+                if (File.Exists(index))
+                    doc.Load(index);
+                else
+                    doc.AppendChild(doc.CreateElement("records"));
+                XmlElement record = doc.CreateElement("record");
+                string[] names = { "DateTime", "optype", "logfile", "duration", "status", "files" };
+                string[] values = { started.ToString(SchUtil.SCHDATEFORMAT, CultureInfo.InvariantCulture), isRestore ? "1" : "0", sessionFile, (ended - started).ToString(@"hh\:mm\:ss"), status, done.Length.ToString() };
+                for (int i = 0; i < names.Length; i++)
+                    record.AppendChild(doc.CreateElement(names[i])).InnerText = values[i];
+                doc.DocumentElement.AppendChild(record);
+                doc.Save(index);
+            }
+            catch (Exception ex)
+            {
+                objUtil.Write_Trace("Error in SchBackup.WriteSessionLog: " + ex.Message);
+            }
+        }
+
+        /// <summary>The list of a set's paths: &lt;local path&gt;IBCOMMON\&lt;user&gt;\&lt;set&gt;_bkpdata.txt.</summary>
+        private string SetListFile(string localPath, string userName, string setName)
+        {
+            return localPath + IBCOMMON + @"\" + userName + @"\" + objUtil.GetBackupsetFilename(setName, userName, false) + "_bkpdata.txt";
+        }
+
+        /// <summary>
+        /// Makes a job's engine files in tempDir ready (output, error and progress file named
+        /// after the job, none left from before; the terminate file "0"), and has the job's
+        /// progress sent from now on, as type with op before each line.
+        /// </summary>
+        private void PrepareEngine(string tempDir, string name, string termFile, string profileName, OpType type, string op)
+        {
+            Util.CreateDirStructure(tempDir);
+            foreach (string old in new string[] { "OutputFile_", "ErrorFile_", "Progress_" })
+                File.Delete(tempDir + old + name + ".txt");
+            File.WriteAllText(termFile, "0", Encoding.UTF8);
+            lock (runLock)
+            {
+                sProgressFile = tempDir + "Progress_" + name + ".txt";
+                sProgressProfile = profileName;
+                sProgressType = type;
+                sProgressOp = op;
+                sLastProgress = string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Starts the engine (resource EngineExe, beside the service) with an argument file of the
+        /// job's lines and the files PrepareEngine made ready, and waits for it; its progress is
+        /// sent until it ends. True when it ended with 0; errors holds its error file.
+        /// </summary>
+        private bool RunEngine(StringBuilder args, string tempDir, string name, string termFile, out string errors)
+        {
+            bool result = false;
+            errors = string.Empty;
+            try
+            {
+                args.AppendLine("outputlog=" + tempDir + "OutputFile_" + name + ".txt");
+                args.AppendLine("errorlog=" + tempDir + "ErrorFile_" + name + ".txt");
+                args.AppendLine("progress=" + tempDir + "Progress_" + name + ".txt");
+                args.AppendLine("terminate=" + termFile);
+                File.WriteAllText(tempDir + name + "Args.txt", args.ToString(), Encoding.UTF8);
+
+                // Under Mono a program started from a path with backslashes can't find the
+                // assemblies beside it, so the path takes the system's separator.
+                string engineExe = (m_exePath + ResourceDictionary.Resources.GetResource("EngineExe")).Replace('\\', Path.DirectorySeparatorChar);
+                ProcessStartInfo psi = new ProcessStartInfo(engineExe, "\"" + tempDir + name + "Args.txt\"")
+                {
+                    UseShellExecute = false,
+                    CreateNoWindow = true
+                };
+                using (Process engine = Process.Start(psi))
+                {
+                    engine.WaitForExit();
+                    result = engine.ExitCode == 0;
+                }
+                if (File.Exists(tempDir + "ErrorFile_" + name + ".txt"))
+                    errors = File.ReadAllText(tempDir + "ErrorFile_" + name + ".txt", Encoding.UTF8).Trim();
+                SendProgress(tempDir + "Progress_" + name + ".txt");
+            }
+            catch (Exception ex)
+            {
+                errors = ex.Message;
+                objUtil.Write_Trace("Error in SchBackup.RunEngine: " + ex.ToString());
+            }
+            finally
+            {
+                lock (runLock)
+                {
+                    sProgressFile = string.Empty;
+                }
+            }
             return result;
         }
 
