@@ -110,6 +110,10 @@ namespace Tests
                 TCPCommand answer = Next<TCPCommand>(inbox);
                 Assert.Equal(Commands.WM_SERVICEACTIVE, answer.Command);
                 Assert.Equal("10:00:01", answer.Contents);
+                // A handler added while the link is up learns that it is up.
+                System.Threading.ManualResetEvent late = new System.Threading.ManualResetEvent(false);
+                client.clientConnected += (s, e) => late.Set();
+                Assert.True(late.WaitOne(WAIT), "late clientConnected subscriber");
                 server.SendMessage(new TCPCommand(Commands.CMD_KILL_PROCESS, "MainAppMin"));
                 Next<TCPCommand>(inbox);
 

@@ -76,11 +76,11 @@ namespace Tests
                     TCPClientWrapper.Instance.StopListening();
                     TCPClientWrapper.Instance.Port = server.Port;
                     Preferences tray = NewTray(out localPath);
-                    // The constructor's CreateClient subscribes after 10 s and starts the heartbeat
-                    // last; once it is done, the link comes up.
-                    Assert.True(FormDriver.WaitFor(() => ((System.Timers.Timer)Field(tray, "servicetestertimer")).Enabled, 30000), "CreateClient");
-                    System.Threading.Thread.Sleep(200);
-                    TCPClientWrapper.Instance.StartListening();
+                    // The form's load asks the running service for the last backup, which opens the
+                    // link before CreateClient subscribes (10 s later); the tray still registers.
+                    SetField(tray, "sUserName", "jdoe");
+                    Call(tray, "LoadIniDetails");
+                    Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.LASTBACKUP)), "LASTBACKUP");
                     Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.REGTRAY), 30000), "REGTRAY");
                     Assert.True(FormDriver.WaitFor(() => !(bool)Field(tray, "ServiceStopped")));
 

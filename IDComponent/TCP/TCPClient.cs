@@ -10,8 +10,8 @@ namespace IDComponent.TCP
     /// A client's end of the local link to the service (TCPServer). The first SendMessage (or
     /// StartListening) connects to 127.0.0.1 at the TCPPORT resource value; a lost or refused
     /// connection is tried again every RETRYINTERVAL ms until StopListening. Events come on the
-    /// link's own threads: clientConnected on each connect, clientDisconnected and ServerStopped
-    /// when the service goes away, MessageReceived for each message, and CloseApp when the
+    /// link's own threads: clientConnected on each connect (and to a handler added while the link
+    /// is up), clientDisconnected and ServerStopped when the service goes away, MessageReceived for each message, and CloseApp when the
     /// service sends CMD_KILL_PROCESS. A message sent while the service can't be reached is dropped.
     /// </summary>
     public class TCPClient
@@ -23,8 +23,28 @@ namespace IDComponent.TCP
         private StreamWriter writer;
         private bool listening;
         private bool retrying;
+        private EventHandler<EventArgs> connectedHandlers;
 
-        public event EventHandler<EventArgs> clientConnected;
+        /// <summary>Raised on each connect; a handler added while the link is up is raised at once, on a thread of its own.</summary>
+        public event EventHandler<EventArgs> clientConnected
+        {
+            add
+            {
+                bool up;
+                lock (clientLock)
+                {
+                    connectedHandlers += value;
+                    up = tcpClient != null;
+                }
+                if (up)
+                    new Thread(() => Raise(value)) { IsBackground = true, Name = "TCPClient connected" }.Start();
+            }
+            remove
+            {
+                lock (clientLock)
+                    connectedHandlers -= value;
+            }
+        }
         public event EventHandler<EventArgs> clientDisconnected;
         public event EventHandler<EventArgs> ServerStopped;
         public event EventHandler<EventArgs> CloseApp;
@@ -73,6 +93,7 @@ namespace IDComponent.TCP
         private bool Connect()
         {
             TcpClient connected;
+            EventHandler<EventArgs> handlers;
             lock (clientLock)
             {
                 if (!listening || tcpClient != null)
@@ -89,10 +110,11 @@ namespace IDComponent.TCP
                 }
                 tcpClient = connected;
                 writer = new StreamWriter(connected.GetStream(), TCPWire.LineEncoding) { AutoFlush = true, NewLine = "\n" };
+                handlers = connectedHandlers;
             }
             Thread reader = new Thread(Read) { IsBackground = true, Name = "TCPClient" };
             reader.Start(connected);
-            Raise(clientConnected);
+            Raise(handlers);
             return true;
         }
 
