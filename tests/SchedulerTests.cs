@@ -116,11 +116,23 @@ namespace Tests
             Assert.Equal(SET, sv.BackupsetName);
             Assert.Equal(3, weekinfo);
             sch.CreateTimerObject();
-            string statusWhileRunning = null;
-            onSent = m => { if (m is TCPCommand && ((TCPCommand)m).Command == Commands.SCHJOBSTARTED) statusWhileRunning = Status(); };
+            string statusWhileRunning = null, started = null;
+            onSent = m =>
+            {
+                if (m is TCPCommand && ((TCPCommand)m).Command == Commands.SCHJOBSTARTED)
+                {
+                    statusWhileRunning = Status();
+                    started = m.Contents;
+                    ServerOperationsManager.Instance.ChangeBackupStatus(Actions.SendBackupSetToClient);
+                }
+            };
             Assert.True(sch.ExecuteSchBackup("Service", PROFILE, "backup", 100, false));
 
+            // The clients are told the schedule status; the service knows the running set.
             Assert.Equal("1", statusWhileRunning);
+            Assert.Equal("1", started);
+            Assert.Equal(SET, sent.FindLast(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.RunningBackupsetName).Contents);
+            Assert.False(ServerOperationsManager.Instance.IsBackupRunning(USER, PROFILE, "backup"));
             Assert.Equal("alpha", BackedUp("a.txt"));
             Assert.Equal("beta", BackedUp(Path.Combine("sub", "b.txt")));
             Assert.Equal("0", Status());

@@ -310,7 +310,8 @@ namespace IDComponent.Scheduler
 
             objUtil.ChangeSchFileData("1", string.Empty);
             objUtil.WriteUserProfile(m_localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastSchBkpset", sv.BackupsetName);
-            TCPIP.Instance.SendMessage(new TCPCommand(Commands.SCHJOBSTARTED, sv.BackupsetName) { ProfileName = profileName });
+            ServerOperationsManager.Instance.OperationStarted(sv.username, profileName, isRestore ? "restore" : "backup", sv.BackupsetName);
+            TCPIP.Instance.SendMessage(new TCPCommand(Commands.SCHJOBSTARTED, "1") { ProfileName = profileName });
             lock (runLock)
             {
                 sProgressFile = tempDir + "Progress_SchBackup.txt";

@@ -9,14 +9,13 @@ namespace IDComponent.TCP
 
     /// <summary>
     /// The service's record of the backups and restores that run. An operation starts with
-    /// OperationStarted, or when the service tells its clients so (TCPCommand SCHJOBSTARTED with
-    /// the set's name, ProgressOff / ProgressOffRemote "1" for a backup, ProgressOffRestore "1"
+    /// OperationStarted (the scheduler's jobs, with the set's name), or when the service tells its
+    /// clients so (ProgressOff / ProgressOffRemote "1" for a backup, ProgressOffRestore "1"
     /// for a restore), and ends with
     /// OperationEnded or the BackupRestoreResult the service sends.
     /// </summary>
     public class ServerOperationsManager
     {
-        private const string RESTORESET = "Restore ItemSet";
         private static readonly object instanceLock = new object();
         private static ServerOperationsManager instance;
         private readonly object lockObj = new object();
@@ -112,9 +111,7 @@ namespace IDComponent.TCP
             {
                 TCPCommand command = e.Message as TCPCommand;
                 BackupRestoreResult result = e.Message as BackupRestoreResult;
-                if (command != null && command.Command == Commands.SCHJOBSTARTED)
-                    OperationStarted(string.Empty, command.ProfileName, command.Contents == RESTORESET ? "restore" : "backup", command.Contents);
-                else if (command != null && command.Contents == "1" && (command.Command == Commands.ProgressOff || command.Command == Commands.ProgressOffRemote))
+                if (command != null && command.Contents == "1" && (command.Command == Commands.ProgressOff || command.Command == Commands.ProgressOffRemote))
                     OperationStarted(string.Empty, command.ProfileName, "backup", string.Empty);
                 else if (command != null && command.Contents == "1" && command.Command == Commands.ProgressOffRestore)
                     OperationStarted(string.Empty, command.ProfileName, "restore", string.Empty);
