@@ -143,6 +143,7 @@ namespace Tests
             Assert.Equal(OpType.SCHBACKUP, progress.OpType);
             Assert.Equal("2", progress.JObjectContent["backedupFilesCount"]);
             Assert.Equal("100", progress.JObjectContent["totpers"]);
+            Assert.Equal("0", progress.JObjectContent["bckstart"]);
 
             // Moved to tomorrow at the same time; not due again.
             DateTime next;

@@ -15,7 +15,8 @@
 // folder), in a folder per user. A file is stored under the location at its
 // full path without the colon of its drive ("C:\a\b.txt" as "C\a\b.txt").
 // Output: one line <item fname="" size="" mod_time="" file_ver=""/> per file copied. Progress: the
-// latest <item .../> line as the clients' progress parser reads it. Errors: one line each.
+// latest <item .../> line as the clients' progress parser reads it, bckstart "1" while the files
+// are listed and "0" while they are copied. Errors: one line each.
 // Exit code: 0 done, 1 some files failed, 2 bad arguments, 3 stopped by the terminate file.
 using System;
 using System.Collections.Generic;
@@ -55,7 +56,7 @@ namespace EngineStandIn
                 WriteError("Missing backup location or files-from list");
                 return 2;
             }
-            WriteProgress("<item desc=\"MSG_PREP_FILE_LIST\" username=\"" + Xml(Arg("username")) + "\" bkpSetName=\"" + Xml(Arg("bksetname")) + "\"/>");
+            WriteProgress("<item desc=\"MSG_PREP_FILE_LIST\" bckstart=\"1\" username=\"" + Xml(Arg("username")) + "\" bkpSetName=\"" + Xml(Arg("bksetname")) + "\"/>");
 
             // Every file of the job as (from, to).
             List<KeyValuePair<string, string>> files = new List<KeyValuePair<string, string>>();
@@ -73,7 +74,6 @@ namespace EngineStandIn
             foreach (KeyValuePair<string, string> f in files)
                 total += new FileInfo(f.Key).Length;
             Stopwatch watch = Stopwatch.StartNew();
-            string started = DateTime.Now.ToString("MM-dd-yyyy H:mm:ss", CultureInfo.InvariantCulture);
             int retry = 0;
             int.TryParse(Arg("retry"), out retry);
 
@@ -96,7 +96,7 @@ namespace EngineStandIn
                 WriteProgress("<item fname=\"" + Xml(f.Key) + "\" size=\"" + from.Length + "\" file_ver=\"1\" cumsize=\"" + done + "\" totrfsize=\"" + total +
                     "\" totpers=\"" + (total == 0 ? 100 : done * 100 / total) + "\" telapse=\"" + watch.Elapsed.ToString(@"hh\:mm\:ss") +
                     "\" tleft=\"" + TimeSpan.FromSeconds(rate == 0 ? 0 : (total - done) / rate).ToString(@"hh\:mm\:ss") + "\" trfrate=\"" + rate +
-                    "\" bckstart=\"" + started + "\" type=\"" + (restore ? "3" : "1") + "\" username=\"" + Xml(Arg("username")) + "\" bkpSetName=\"" + Xml(Arg("bksetname")) +
+                    "\" bckstart=\"0\" type=\"" + (restore ? "3" : "1") + "\" username=\"" + Xml(Arg("username")) + "\" bkpSetName=\"" + Xml(Arg("bksetname")) +
                     "\" backedupFilesCount=\"" + count + "\" remainingFilesCount=\"" + (files.Count - count) + "\"/>");
             }
             return errors.Count == 0 ? 0 : 1;
