@@ -42,8 +42,6 @@ namespace UserControls
 
             lblMessage = new Label();
             lblMessage.Name = "lblMessage";
-            lblMessage.AutoSize = true;
-            lblMessage.MaximumSize = new Size(FORMWIDTH - 2 * MARGIN, 0);
             lblMessage.Font = new Font("Arial", 13F, FontStyle.Regular, GraphicsUnit.Pixel);
 
             lnkMessage = new LinkLabel();
@@ -191,6 +189,7 @@ namespace UserControls
             // The height follows the wrapped message: caption, message, link, buttons.
             int top = lblCaption.Bottom + 14;
             lblMessage.Location = new Point(MARGIN, top);
+            lblMessage.Size = new Size(FORMWIDTH - 2 * MARGIN, TextRenderer.MeasureText(lblMessage.Text, lblMessage.Font, new Size(FORMWIDTH - 2 * MARGIN, 0), TextFormatFlags.WordBreak).Height);
             top = lblMessage.Bottom + 10;
             if (lnkMessage.Visible)
             {

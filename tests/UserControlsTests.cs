@@ -38,7 +38,7 @@ namespace Tests
             });
         }
 
-        /// <summary>The link under the message calls the caller's handler.</summary>
+        /// <summary>A long message shows all its lines above the link, and the link calls the caller's handler.</summary>
         [Fact]
         public void MessageBoxForm_LinkCallsHandler()
         {
@@ -48,13 +48,16 @@ namespace Tests
                 using (FormDriver.Answer<MessageBoxForm>(f =>
                 {
                     LinkLabel link = (LinkLabel)FormDriver.Find(f, "lnkMessage");
+                    Label message = (Label)FormDriver.Find(f, "lblMessage");
+                    Assert.True(message.Height >= 4 * message.Font.Height && message.Right <= f.ClientSize.Width, message.Bounds.ToString());
+                    Assert.True(link.Top >= message.Bottom);
                     Assert.Equal("Click here", link.Text);
                     link.GetType().GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                         .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
                     ((Button)FormDriver.Find(f, "btnOK")).PerformClick();
                 }))
                 {
-                    Assert.Equal(DialogResult.OK, MessageBoxForm.Show("Service stopped.", "Click here", true, (s, e) => clicked = true));
+                    Assert.Equal(DialogResult.OK, MessageBoxForm.Show(string.Concat(Enumerable.Repeat("The service stopped; start it again from the services list. ", 5)), "Click here", true, (s, e) => clicked = true));
                 }
                 Assert.True(clicked);
             });
