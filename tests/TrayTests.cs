@@ -583,6 +583,18 @@ namespace Tests
                 JArray calls = (JArray)JObject.Parse(standIn.Get("/standin/web/dump"))["weblinks"];
                 Assert.Equal(new[] { "home:True", "pwd_chng:True", "upgrade:False" }, calls.Select(c => c["op_type"] + ":" + c["valid"]));
 
+                // The daily notice shows only when the site holds one.
+                password(StandInFixture.PASSWORD);
+                TrayTests.Call(tray, "timer_NotificMsg_Tick", null, EventArgs.Empty);
+                Assert.False(((Form)TrayTests.Field(tray, "frmNotifyArea")).Visible);
+                standIn.Get("/standin/web/notice?text=Maintenance%20tonight");
+                TrayTests.Call(tray, "timer_NotificMsg_Tick", null, EventArgs.Empty);
+                standIn.Get("/standin/web/notice?text=");
+                Form notice = (Form)TrayTests.Field(tray, "frmNotifyArea");
+                Assert.True(notice.Visible);
+                Assert.Equal("Maintenance tonight", FormDriver.Find(notice, "lblMessage").Text);
+                notice.Close();
+
                 // Help: the FAQ page and the proxy page of the help site.
                 marker = Expect("https://www.backupvendor.example/basicclient-faq");
                 TrayTests.Call(tray, "mnuHelp_Click", null, EventArgs.Empty);
