@@ -110,10 +110,12 @@ namespace Tests
                 TCPCommand answer = Next<TCPCommand>(inbox);
                 Assert.Equal(Commands.WM_SERVICEACTIVE, answer.Command);
                 Assert.Equal("10:00:01", answer.Contents);
-                // A handler added while the link is up learns that it is up.
-                System.Threading.ManualResetEvent late = new System.Threading.ManualResetEvent(false);
-                client.clientConnected += (s, e) => late.Set();
-                Assert.True(late.WaitOne(WAIT), "late clientConnected subscriber");
+                // A handler added while the link is up learns it with the next message sent.
+                bool late = false;
+                client.clientConnected += (s, e) => late = true;
+                client.SendMessage(new TCPCommand(Commands.ACTIVETEST, "10:00:02"));
+                Assert.True(late, "late clientConnected subscriber");
+                Next<TCPCommand>(inbox);
                 server.SendMessage(new TCPCommand(Commands.CMD_KILL_PROCESS, "MainAppMin"));
                 Next<TCPCommand>(inbox);
 

@@ -77,11 +77,15 @@ namespace Tests
                     TCPClientWrapper.Instance.Port = server.Port;
                     Preferences tray = NewTray(out localPath);
                     // The form's load asks the running service for the last backup, which opens the
-                    // link before CreateClient subscribes (10 s later); the tray still registers.
+                    // link before CreateClient subscribes (10 s later, starting the heartbeat last);
+                    // the tray registers with its next heartbeat.
                     SetField(tray, "sUserName", "jdoe");
                     Call(tray, "LoadIniDetails");
                     Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.LASTBACKUP)), "LASTBACKUP");
-                    Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.REGTRAY), 30000), "REGTRAY");
+                    Assert.True(FormDriver.WaitFor(() => ((System.Timers.Timer)Field(tray, "servicetestertimer")).Enabled, 30000), "CreateClient");
+                    System.Threading.Thread.Sleep(200);
+                    Call(tray, "servicetestertimer_Elapsed", null, null);
+                    Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.REGTRAY)), "REGTRAY");
                     Assert.True(FormDriver.WaitFor(() => !(bool)Field(tray, "ServiceStopped")));
 
                     Form progress = (Form)Field(tray, "frmProgress");

@@ -10,8 +10,8 @@ namespace IDComponent.TCP
     /// A client's end of the local link to the service (TCPServer). The first SendMessage (or
     /// StartListening) connects to 127.0.0.1 at the TCPPORT resource value; a lost or refused
     /// connection is tried again every RETRYINTERVAL ms until StopListening. Events come on the
-    /// link's own threads: clientConnected on each connect (and to a handler added while the link
-    /// is up), clientDisconnected and ServerStopped when the service goes away, MessageReceived for each message, and CloseApp when the
+    /// link's own threads: clientConnected on each connect, clientDisconnected and ServerStopped
+    /// when the service goes away, MessageReceived for each message, and CloseApp when the
     /// service sends CMD_KILL_PROCESS. A message sent while the service can't be reached is dropped.
     /// </summary>
     public class TCPClient
@@ -24,25 +24,30 @@ namespace IDComponent.TCP
         private bool listening;
         private bool retrying;
         private EventHandler<EventArgs> connectedHandlers;
+        private EventHandler<EventArgs> lateConnectedHandlers;
 
-        /// <summary>Raised on each connect; a handler added while the link is up is raised at once, on a thread of its own.</summary>
+        /// <summary>
+        /// Raised on each connect. A handler added while the link is up is raised by the next
+        /// SendMessage, before its message goes out, as SendMessage raises it when it connects.
+        /// </summary>
         public event EventHandler<EventArgs> clientConnected
         {
             add
             {
-                bool up;
                 lock (clientLock)
                 {
                     connectedHandlers += value;
-                    up = tcpClient != null;
+                    if (tcpClient != null)
+                        lateConnectedHandlers += value;
                 }
-                if (up)
-                    new Thread(() => Raise(value)) { IsBackground = true, Name = "TCPClient connected" }.Start();
             }
             remove
             {
                 lock (clientLock)
+                {
                     connectedHandlers -= value;
+                    lateConnectedHandlers -= value;
+                }
             }
         }
         public event EventHandler<EventArgs> clientDisconnected;
@@ -111,6 +116,7 @@ namespace IDComponent.TCP
                 tcpClient = connected;
                 writer = new StreamWriter(connected.GetStream(), TCPWire.LineEncoding) { AutoFlush = true, NewLine = "\n" };
                 handlers = connectedHandlers;
+                lateConnectedHandlers = null;
             }
             Thread reader = new Thread(Read) { IsBackground = true, Name = "TCPClient" };
             reader.Start(connected);
@@ -153,6 +159,14 @@ namespace IDComponent.TCP
             {
                 StartListening();
                 Connect();
+                EventHandler<EventArgs> late;
+                lock (clientLock)
+                {
+                    late = tcpClient != null ? lateConnectedHandlers : null;
+                    if (late != null)
+                        lateConnectedHandlers = null;
+                }
+                Raise(late);
                 if (string.IsNullOrEmpty(message.ProfileName))
                     message.ProfileName = Environment.UserName;
                 string line = TCPWire.Serialize(message);
