@@ -76,12 +76,16 @@ namespace Tests
                     TCPClientWrapper.Instance.StopListening();
                     TCPClientWrapper.Instance.Port = server.Port;
                     Preferences tray = NewTray(out localPath);
-                    // The constructor's CreateClient subscribes after 10 s and starts the heartbeat
-                    // last; once it is done, the link comes up.
+                    // The form's load asks the running service for the last backup, which opens the
+                    // link before CreateClient subscribes (10 s later, starting the heartbeat last);
+                    // the tray registers with its next heartbeat.
+                    SetField(tray, "sUserName", "jdoe");
+                    Call(tray, "LoadIniDetails");
+                    Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.LASTBACKUP)), "LASTBACKUP");
                     Assert.True(FormDriver.WaitFor(() => ((System.Timers.Timer)Field(tray, "servicetestertimer")).Enabled, 30000), "CreateClient");
                     System.Threading.Thread.Sleep(200);
-                    TCPClientWrapper.Instance.StartListening();
-                    Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.REGTRAY), 30000), "REGTRAY");
+                    Call(tray, "servicetestertimer_Elapsed", null, null);
+                    Assert.True(FormDriver.WaitFor(() => received.ToArray().Any(m => m is TCPCommand && ((TCPCommand)m).Command == Commands.REGTRAY)), "REGTRAY");
                     Assert.True(FormDriver.WaitFor(() => !(bool)Field(tray, "ServiceStopped")));
 
                     Form progress = (Form)Field(tray, "frmProgress");
@@ -582,6 +586,18 @@ namespace Tests
                 Opened(linkDir + "/" + home + ".opened");
                 JArray calls = (JArray)JObject.Parse(standIn.Get("/standin/web/dump"))["weblinks"];
                 Assert.Equal(new[] { "home:True", "pwd_chng:True", "upgrade:False" }, calls.Select(c => c["op_type"] + ":" + c["valid"]));
+
+                // The daily notice shows only when the site holds one.
+                password(StandInFixture.PASSWORD);
+                TrayTests.Call(tray, "timer_NotificMsg_Tick", null, EventArgs.Empty);
+                Assert.False(((Form)TrayTests.Field(tray, "frmNotifyArea")).Visible);
+                standIn.Get("/standin/web/notice?text=Maintenance%20tonight");
+                TrayTests.Call(tray, "timer_NotificMsg_Tick", null, EventArgs.Empty);
+                standIn.Get("/standin/web/notice?text=");
+                Form notice = (Form)TrayTests.Field(tray, "frmNotifyArea");
+                Assert.True(notice.Visible);
+                Assert.Equal("Maintenance tonight", FormDriver.Find(notice, "lblMessage").Text);
+                notice.Close();
 
                 // Help: the FAQ page and the proxy page of the help site.
                 marker = Expect("https://www.backupvendor.example/basicclient-faq");

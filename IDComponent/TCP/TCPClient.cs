@@ -23,8 +23,33 @@ namespace IDComponent.TCP
         private StreamWriter writer;
         private bool listening;
         private bool retrying;
+        private EventHandler<EventArgs> connectedHandlers;
+        private EventHandler<EventArgs> lateConnectedHandlers;
 
-        public event EventHandler<EventArgs> clientConnected;
+        /// <summary>
+        /// Raised on each connect. A handler added while the link is up is raised by the next
+        /// SendMessage, before its message goes out, as SendMessage raises it when it connects.
+        /// </summary>
+        public event EventHandler<EventArgs> clientConnected
+        {
+            add
+            {
+                lock (clientLock)
+                {
+                    connectedHandlers += value;
+                    if (tcpClient != null)
+                        lateConnectedHandlers += value;
+                }
+            }
+            remove
+            {
+                lock (clientLock)
+                {
+                    connectedHandlers -= value;
+                    lateConnectedHandlers -= value;
+                }
+            }
+        }
         public event EventHandler<EventArgs> clientDisconnected;
         public event EventHandler<EventArgs> ServerStopped;
         public event EventHandler<EventArgs> CloseApp;
@@ -73,6 +98,7 @@ namespace IDComponent.TCP
         private bool Connect()
         {
             TcpClient connected;
+            EventHandler<EventArgs> handlers;
             lock (clientLock)
             {
                 if (!listening || tcpClient != null)
@@ -89,10 +115,12 @@ namespace IDComponent.TCP
                 }
                 tcpClient = connected;
                 writer = new StreamWriter(connected.GetStream(), TCPWire.LineEncoding) { AutoFlush = true, NewLine = "\n" };
+                handlers = connectedHandlers;
+                lateConnectedHandlers = null;
             }
             Thread reader = new Thread(Read) { IsBackground = true, Name = "TCPClient" };
             reader.Start(connected);
-            Raise(clientConnected);
+            Raise(handlers);
             return true;
         }
 
@@ -131,6 +159,14 @@ namespace IDComponent.TCP
             {
                 StartListening();
                 Connect();
+                EventHandler<EventArgs> late;
+                lock (clientLock)
+                {
+                    late = tcpClient != null ? lateConnectedHandlers : null;
+                    if (late != null)
+                        lateConnectedHandlers = null;
+                }
+                Raise(late);
                 if (string.IsNullOrEmpty(message.ProfileName))
                     message.ProfileName = Environment.UserName;
                 string line = TCPWire.Serialize(message);
