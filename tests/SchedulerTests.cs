@@ -141,7 +141,9 @@ namespace Tests
             BackupRestoreResult result = Last<BackupRestoreResult>();
             Assert.True(result.Result, result.Errors);
             Assert.Equal("schbackup", result.OpType);
-            ProgressResponse progress = Last<ProgressResponse>();
+            // The engine's last progress line, then "stop" for the progress window.
+            Assert.Equal("1::stop", Last<ProgressResponse>().Contents);
+            ProgressResponse progress = (ProgressResponse)sent.FindLast(m => m is ProgressResponse && m.Contents != "1::stop");
             Assert.Equal(OpType.SCHBACKUP, progress.OpType);
             Assert.Equal("2", progress.JObjectContent["backedupFilesCount"]);
             Assert.Equal("100", progress.JObjectContent["totpers"]);

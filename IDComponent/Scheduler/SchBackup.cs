@@ -481,7 +481,7 @@ namespace IDComponent.Scheduler
         /// <summary>
         /// Starts the engine (resource EngineExe, beside the service) with an argument file of the
         /// job's lines and the files PrepareEngine made ready, and waits for it; its progress is
-        /// sent until it ends. True when it ended with 0; errors holds its error file.
+        /// sent until it ends, then "stop". True when it ended with 0; errors holds its error file.
         /// </summary>
         private bool RunEngine(StringBuilder args, string tempDir, string name, string termFile, out string errors)
         {
@@ -519,10 +519,17 @@ namespace IDComponent.Scheduler
             }
             finally
             {
+                OpType type;
+                string op, profile;
                 lock (runLock)
                 {
                     sProgressFile = string.Empty;
+                    type = sProgressType;
+                    op = sProgressOp;
+                    profile = sProgressProfile;
                 }
+                // "stop" closes the clients' progress window.
+                TCPIP.Instance.SendMessage(new ProgressResponse { OpType = type, Contents = op + "::stop", ProfileName = profile, IsProfileSpecific = true });
             }
             return result;
         }
