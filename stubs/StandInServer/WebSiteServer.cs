@@ -1,7 +1,7 @@
 // Stand-in for the product's web site as the tray reaches it: the account web-link server (the
 // tray posts the stored login and an op_type; the site answers SUCCESS:<token> and the tray opens
 // the account page with that token) and the support mail gateway that takes error reports.
-//   /app/weblinks            (username, pwd, op_type) -> SUCCESS:<token> for the account, else invalid login;
+//   /app/weblinks            (uid, pwd, op_type) -> SUCCESS:<token> for the account, else invalid login;
 //                            op_type=notification -> SUCCESS:<the notice set>, none unless set
 //   /standin/web/notice?text= sets the account's notice (empty: none)
 //   /cgi-bin/Notify_unicode  (POST EMAIL, SUBJECT, CONTENT, user_email) -> ok
@@ -39,10 +39,10 @@ namespace StandInServer
 
         private static string WebLink(Request request)
         {
-            bool valid = request.Args["username"] == Program.User && request.Args["pwd"] == Program.Password;
+            bool valid = request.Args["uid"] == Program.User && request.Args["pwd"] == Program.Password;
             lock (sync)
             {
-                webLinks.Add(new JObject { { "username", request.Args["username"] }, { "op_type", request.Args["op_type"] }, { "rsync", request.Args["rsync"] }, { "valid", valid } });
+                webLinks.Add(new JObject { { "uid", request.Args["uid"] }, { "op_type", request.Args["op_type"] }, { "rsync", request.Args["rsync"] }, { "valid", valid } });
                 if (valid && request.Args["op_type"] == "notification")
                     return "SUCCESS:" + notice;
             }
