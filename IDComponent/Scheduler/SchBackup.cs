@@ -420,14 +420,11 @@ namespace IDComponent.Scheduler
                 string[] failed = errors.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
                 DateTime ended = DateTime.Now;
                 string status = result ? "Success" : "Failure";
-                foreach (string line in new string[] { LogManager.SUMMARYTAG, (isRestore ? "Restore" : "Backup") + " set: " + setName,
+                objUtil.Write_Log(sessionFile, new string[] { LogManager.SUMMARYTAG, (isRestore ? "Restore" : "Backup") + " set: " + setName,
                     "Start time: " + started.ToString(SchUtil.SCHDATEFORMAT, CultureInfo.InvariantCulture), "End time: " + ended.ToString(SchUtil.SCHDATEFORMAT, CultureInfo.InvariantCulture),
-                    "Files done: " + done.Length, "Files failed: " + failed.Length, "Status: " + status, LogManager.DETAILSTAG })
-                    objUtil.Write_Log(sessionFile, line, 0);
-                foreach (string line in done)
-                    objUtil.Write_Log(sessionFile, line, 1);
-                foreach (string line in failed)
-                    objUtil.Write_Log(sessionFile, line, 2);
+                    "Files done: " + done.Length, "Files failed: " + failed.Length, "Status: " + status, LogManager.DETAILSTAG }, 0);
+                objUtil.Write_Log(sessionFile, done, 1);
+                objUtil.Write_Log(sessionFile, failed, 2);
                 objUtil.WriteUserProfile(localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "SessionFile", sessionFile);
 
                 string index = Path.Combine(Path.GetDirectoryName(sessionFile.Replace('\\', Path.DirectorySeparatorChar)), LOGINDEX);

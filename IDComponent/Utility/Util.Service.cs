@@ -212,16 +212,24 @@ namespace IDComponent.Utility
         /// </summary>
         public void Write_Log(string logFile, string message, int type)
         {
+            Write_Log(logFile, new string[] { message }, type);
+        }
+
+        /// <summary>Appends the messages, a line each as Write_Log writes one, in one write.</summary>
+        public void Write_Log(string logFile, IEnumerable<string> messages, int type)
+        {
             try
             {
                 if (string.IsNullOrEmpty(logFile))
                     return;
                 string tag = type == 0 ? string.Empty : type == 1 ? "[SUCCESS] " : type == 2 ? "[ERROR] " : "[INFO] ";
-                string line = type == 0 ? message : string.Format("[{0}] {1}{2}", DateTime.Now.ToString(DATEFORMAT), tag, message);
+                StringBuilder lines = new StringBuilder();
+                foreach (string message in messages)
+                    lines.AppendLine(type == 0 ? message : string.Format("[{0}] {1}{2}", DateTime.Now.ToString(DATEFORMAT), tag, message));
                 CreateDirStructure(Path.GetDirectoryName(logFile.Replace('\\', Path.DirectorySeparatorChar)));
                 lock (traceLock)
                 {
-                    File.AppendAllText(logFile, line + Environment.NewLine, Encoding.Unicode);
+                    File.AppendAllText(logFile, lines.ToString(), Encoding.Unicode);
                 }
             }
             catch (Exception ex)
