@@ -187,6 +187,25 @@ namespace Tests
         }
 
         [Fact]
+        public void DueJob_WaitsWhileAClientsOperationRuns_AndRunsAfterIt()
+        {
+            SchBackup sch = NewScheduler();
+            WriteJob(sch, "1", DateTime.Now.AddMinutes(-1), "1234567");
+            ServerOperationsManager.Instance.OperationStarted("gui@example.com", "guiprofile", "backup", "GuiSet");
+            try
+            {
+                Assert.False(sch.ExecuteSchBackup("Service", PROFILE, "backup", 100, false));
+                Assert.Null(BackedUp("a.txt"));
+            }
+            finally
+            {
+                ServerOperationsManager.Instance.OperationEnded("gui@example.com", "guiprofile", "backup");
+            }
+            Assert.True(sch.ExecuteSchBackup("Service", PROFILE, "backup", 100, false));
+            Assert.Equal("alpha", BackedUp("a.txt"));
+        }
+
+        [Fact]
         public void NextRun_FallsOnTheNextListedDay_AtTheJobsTime()
         {
             SchUtil schUtil = new SchUtil(local);

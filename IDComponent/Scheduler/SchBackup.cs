@@ -246,7 +246,8 @@ namespace IDComponent.Scheduler
         /// <summary>
         /// Runs the due job of the profile (opType "backup" or "restore"; with bRunNow its next job
         /// even when not yet due) through the engine and waits for it. False when nothing ran:
-        /// no job is due, all schedulers are disabled or paused, or a job is already running.
+        /// no job is due, all schedulers are disabled or paused, or a job (the scheduler's or one
+        /// ServerOperationsManager runs for a client) is already running; a due job then stays due.
         /// </summary>
         public bool ExecuteSchBackup(string sCaller, string profileName, string opType, int retryCount, bool bRunNow)
         {
@@ -270,7 +271,7 @@ namespace IDComponent.Scheduler
                 bool isRestore = string.Equals(opType, "restore", StringComparison.OrdinalIgnoreCase);
                 lock (runLock)
                 {
-                    if (bJobRunning || !FindProfileJob(profileName, isRestore, bRunNow, ref sv))
+                    if (bJobRunning || ServerOperationsManager.Instance.IsBackupRestoreRunning() || !FindProfileJob(profileName, isRestore, bRunNow, ref sv))
                         return false;
                     bJobRunning = true;
                     bStarted = true;
