@@ -8,7 +8,7 @@ namespace BrimeRel
 {
     /// <summary>
     /// Rebuilds the local backup catalogue (LDB) of each signed-in account from its local backup
-    /// folder ("PortableDrive:\StrPortablePath\user") when the catalogue is missing; the file
+    /// folder ("&lt;PortableDrive root&gt;StrPortablePath\user") when the catalogue is missing; the file
     /// IBCOMMON\user\LDB\rsyncterm.txt with "2" stops a running rebuild.
     /// </summary>
     internal class RsyncLDB
@@ -42,7 +42,7 @@ namespace BrimeRel
                     string dbPath = ManageDBWrapper.GetDBPath(strLocalPath, user.Value);
                     if (File.Exists(dbPath + user.Value))
                         continue;
-                    string portable = drive.Substring(0, 1) + ":\\" + IDComponent.AppResource.ResourceDictionary.Resources.GetResource("StrPortablePath") + "\\" + user.Value + "\\";
+                    string portable = Util.GetLocalBackupDrive(drive) + IDComponent.AppResource.ResourceDictionary.Resources.GetResource("StrPortablePath") + "\\" + user.Value + "\\";
                     bool ok = ManageDBWrapper.Instance.RecreateFromPortable(strLocalPath, user.Value, portable, dbPath + "rsyncterm.txt");
                     objUtil.Write_Trace("RsyncLDB: catalogue of " + user.Value + (ok ? " rebuilt from " : " not rebuilt from ") + portable);
                 }
