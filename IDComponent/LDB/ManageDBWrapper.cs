@@ -39,11 +39,13 @@ namespace IDComponent.LDB
             return db.CleanupDataBase(userName, dir, userName, cdp);
         }
 
-        /// <summary>Builds the account's catalogue again from its local (portable) backup folder.</summary>
+        /// <summary>Builds the account's catalogue again from its local (portable) backup folder; termFile
+        /// starts as "0", and "2" written into it stops the walk.</summary>
         public bool RecreateFromPortable(string localPath, string userName, string portablePath, string termFile)
         {
             string dir = GetDBPath(localPath, userName).Replace('\\', Path.DirectorySeparatorChar);
             Util.CreateDirStructure(dir);
+            File.WriteAllText(termFile, "0");
             int error = 0;
             DatabaseInterface db = new DatabaseInterface(dir, userName, localPath);
             return db.ReCreateDataBase(userName, dir, portablePath, userName, termFile, ref error);
