@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using IDComponent.AppResource;
+using IDComponent.Utility;
 using SqliteDatabase;
 using Xunit;
 
@@ -271,6 +273,24 @@ namespace Tests
             Assert.Equal(Sorted("D|/D/|0|" + d1 + "|", "D|/D/docs/|0|" + d1 + "|", "F|D/docs/big.bin|12345|" + d1 + "|4",
                                 "F|D/docs/small.txt|42|" + d2 + "|2", "F|D/pic.jpg|777|" + d1 + "|1"),
                          Search(db, dir, "/", "*", 1));
+        }
+
+        [Fact]
+        public void RsyncLDB_RebuildsAMissingCatalogueFromThePortableDrive()
+        {
+            ResourceDictionary.Resources.LoadResources(1);
+            string root = TestPaths.NewTempDir() + "/", local = root + "local/", dir = local + "IBCOMMON/user/LDB/";
+            Util util = new Util(local, TestPaths.BinDir);
+            util.WriteUserProfile(local + @"IBCOMMON\", "appsettings.ini", "Brivedor", "AppProfileUser", "winuser");
+            util.WriteUserProfile(local + @"IBCOMMON\", "appsettings.ini", "Brivedor", "UserName", "user");
+            util.WriteUserProfile(local + @"IBCOMMON\", "appsettings.ini", "Brivedor", "PortableDrive", root + "drive");
+            Directory.CreateDirectory(root + "drive/BriveDor/user/D/docs");
+            PortableFile(root + "drive/BriveDor/user/D/docs/a.txt", 2, 42, false, new DateTime(2023, 3, 4, 5, 6, 7));
+
+            new BrimeRel.RsyncLDB("BrimeRel", local, TestPaths.BinDir).StartRsyncLDB();
+            DatabaseInterface db = new DatabaseInterface(dir, "user", dir);
+            Assert.True(db.OpenDatabase(dir, "user"));
+            Assert.Equal(Sorted("F|D/docs/a.txt|42|2023/03/04 05:06:07|2"), Search(db, dir, "/", "*", 0));
         }
 
         [Fact]
