@@ -458,6 +458,8 @@ namespace BrimeRel
                 new Thread(GetLastIndexAndSave).Start();
                 new Thread(VerifySelectionForAllUsersThreadProc).Start();
                 new Thread(() => BrimeRel.RemoteManage.CloudManagement.Instance.StartWebManagement()).Start();
+                new Thread(() => StartRsyncLDBRecreation(guid)).Start();
+                StartLDBMergeThread(guid);
 
 
                 StartBackUpThread(guid);
