@@ -577,6 +577,10 @@ namespace AdvanceBackup
 
                 // These handlers are attached on every click before Launch. Launch may raise these
                 // events, so the attachment has to happen first.
+                sqlServerControl.LaunchSchedulerScreen -= Control_LaunchSchedulerScreen;
+                sqlServerControl.RefreshSchedulerScreen -= Control_RefreshSchedulerScreen;
+                sqlServerControl.VersionInfoVisibleChanged -= Control_VersionInfoVisibleChanged;
+                sqlServerControl.StopServicePolling -= Control1_StopServicePolling;
                 sqlServerControl.LaunchSchedulerScreen += Control_LaunchSchedulerScreen;
                 sqlServerControl.RefreshSchedulerScreen += Control_RefreshSchedulerScreen;
                 sqlServerControl.VersionInfoVisibleChanged += Control_VersionInfoVisibleChanged;
@@ -663,6 +667,9 @@ namespace AdvanceBackup
 
                 // These handlers are attached before Launch for the same reason as in the SQL
                 // click. This click attaches no StopServicePolling handler.
+                exchangeServerControl.LaunchSchedulerScreen -= Control_LaunchSchedulerScreen;
+                exchangeServerControl.RefreshSchedulerScreen -= Control_RefreshSchedulerScreen;
+                exchangeServerControl.VersionInfoVisibleChanged -= Control_VersionInfoVisibleChanged;
                 exchangeServerControl.LaunchSchedulerScreen += Control_LaunchSchedulerScreen;
                 exchangeServerControl.RefreshSchedulerScreen += Control_RefreshSchedulerScreen;
                 exchangeServerControl.VersionInfoVisibleChanged += Control_VersionInfoVisibleChanged;
