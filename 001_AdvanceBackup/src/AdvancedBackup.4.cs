@@ -65,6 +65,9 @@ namespace AdvanceBackup
 
                 // Child screen events are wired to this control's handlers on each click before
                 // Launch, so they are connected when the screen starts.
+                oracleServerControl1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
+                oracleServerControl1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
+                oracleServerControl1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
                 oracleServerControl1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 oracleServerControl1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 oracleServerControl1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
@@ -150,6 +153,9 @@ namespace AdvanceBackup
                 bool isBackupButton = sender.Equals(btnExchBrickBackup_AdvBkpfrm);
                 CurrentScreen = isBackupButton ? AdvanceScreen.ExchBrickBackup : AdvanceScreen.ExchBrickRestore;
 
+                exchBrickControl1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
+                exchBrickControl1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
+                exchBrickControl1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
                 exchBrickControl1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 exchBrickControl1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 exchBrickControl1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
@@ -223,6 +229,9 @@ namespace AdvanceBackup
                 bool isBackupButton = sender.Equals(btnSharePtBackup_AdvBkpfrm);
                 CurrentScreen = isBackupButton ? AdvanceScreen.SharePointBackup : AdvanceScreen.SharePointRestore;
 
+                sharePointControl1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
+                sharePointControl1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
+                sharePointControl1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
                 sharePointControl1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 sharePointControl1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 sharePointControl1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
@@ -294,6 +303,9 @@ namespace AdvanceBackup
                 bool isBackupButton = sender.Equals(btnSysStateBackup_AdvBkpfrm);
                 CurrentScreen = isBackupButton ? AdvanceScreen.SysStateBackup : AdvanceScreen.SysStateRestore;
 
+                systemStateControl1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
+                systemStateControl1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
+                systemStateControl1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
                 systemStateControl1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 systemStateControl1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 systemStateControl1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
@@ -659,6 +671,10 @@ namespace AdvanceBackup
                 bool isBackupButton = sender.Equals(btnHyperVBackup_AdvBkpfrm);
                 CurrentScreen = isBackupButton ? AdvanceScreen.HyperVBackup : AdvanceScreen.HyperVRestore;
 
+                hyperVControl1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
+                hyperVControl1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
+                hyperVControl1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
+                hyperVControl1.StopServicePolling -= new EventHandler<Util.StatusEventArgs>(Control1_StopServicePolling);
                 hyperVControl1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 hyperVControl1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 hyperVControl1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
@@ -808,6 +824,10 @@ namespace AdvanceBackup
                 bool isBackupButton = sender.Equals(btnVMWareBackup_AdvBkpfrm);
                 CurrentScreen = isBackupButton ? AdvanceScreen.VMWareBackup : AdvanceScreen.VMWareRestore;
 
+                vMwareControl1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
+                vMwareControl1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
+                vMwareControl1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
+                vMwareControl1.StopServicePolling -= new EventHandler<Util.StatusEventArgs>(Control1_StopServicePolling);
                 vMwareControl1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 vMwareControl1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 vMwareControl1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
@@ -892,6 +912,10 @@ namespace AdvanceBackup
                 bool isBackupButton = sender.Equals(btnOffice365Backup_AdvBkpfrm);
                 CurrentScreen = isBackupButton ? AdvanceScreen.Office365Backup : AdvanceScreen.Office365Restore;
 
+                office365Control1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
+                office365Control1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
+                office365Control1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
+                office365Control1.StopServicePolling -= new EventHandler<Util.StatusEventArgs>(Control1_StopServicePolling);
                 office365Control1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 office365Control1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 office365Control1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
