@@ -303,7 +303,13 @@ namespace AdvanceBackup.Office365
                 }
                 
             }
-            catch { }
+            catch (Exception ex)
+            {
+                pnlConnecting.Hide();
+                txtUserName.Enabled = txtPassword.Enabled = btnOffice365Login.Enabled = true;
+                objUtil.Write_Trace("Office365Login - Error Message: " + ex.Message);
+                UserControls.MessageBoxForm.Show(ex.Message);
+            }
         }
 
         private void pictLoginClose_Click(object sender, EventArgs e)
