@@ -66,6 +66,11 @@ namespace Tests
             foreach (string suffix in new[] { "_THTIN", "_THSML", "_THINT" })
                 Assert.Equal(new Size(30, 20), JpegSize(Path.Combine(dest, "photos", "sub", "small.png" + suffix)));
 
+            // The resource id and the dedup flag may be left out.
+            string shortDest = Path.Combine(dir, "short");
+            Assert.Equal(0, TestPaths.RunExe("ThumbnailsGen.exe", Path.Combine(dir, "home"), 60000, list, shortDest));
+            Assert.Equal(new Size(40, 40), JpegSize(Path.Combine(shortDest, "photos", "big.jpg_THTIN")));
+
             string missingDest = Path.Combine(dir, "none");
             Assert.Equal(0, TestPaths.RunExe("ThumbnailsGen.exe", Path.Combine(dir, "home"), 60000, Path.Combine(dir, "nolist.txt"), missingDest, "1", "false"));
             Assert.False(Directory.Exists(missingDest));

@@ -20,9 +20,9 @@ namespace ThumbnailsGen
                 {
                     string _srcImageFilePath = args[0].Trim();
                     string _destRootDirPath = args[1].Trim();
-                    // The flag is read from the fourth argument, so a run with fewer than four
-                    // arguments throws here and only reaches the catch below.
-                    string _isDedupServer = args[3].Trim();
+                    // The flag is read from the fourth argument; when it is absent the
+                    // non-dedup layout is used.
+                    string _isDedupServer = args.Length > 3 ? args[3].Trim() : bool.FalseString;
 
                     int _guid = 0;
 
@@ -61,10 +61,13 @@ namespace ThumbnailsGen
             }
             catch (Exception Ex)
             {
-                // ObjUtil is null for any failure before it is assigned, so such errors are not
-                // logged at all.
+                // ObjUtil is null for any failure before it is assigned, so such errors are
+                // written to standard error instead.
                 if (ThumbnailGenerator.ObjUtil != null)
                     ThumbnailGenerator.ObjUtil.Write_Trace("Error in ThumbnailCreation - Main(). Reason: " + Ex.Message);
+                else
+                    Console.Error.WriteLine("Error in ThumbnailCreation - Main(). Reason: " + Ex.Message);
+                Environment.ExitCode = 1;
             }
         }
     }
