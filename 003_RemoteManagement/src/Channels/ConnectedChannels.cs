@@ -247,6 +247,10 @@ namespace RemoteManagement.Channels
                     wsClient.WebsockPropagationDataReceived += WsClient_WebsockPropagationDataReceived;
                     wsClient.WebsockPolicyPropagationDataReceived += WsClient_WebsockPolicyPropagationDataReceived;
                     wsClient.UpdateWebsockServerToken += WsClient_UpdateWebsockServerToken;
+                    DBReadWrite.Instance.UpdateWebsockServerToken -= Instance_UpdateWebsockServerToken;
+                    DBReadWrite.Instance.UpdateWebsockServerToken += Instance_UpdateWebsockServerToken;
+                    timer_websock_alert_update.Elapsed -= Timer_websock_alert_update_Elapsed;
+                    timer_websock_alert_update.Elapsed += Timer_websock_alert_update_Elapsed;
                     // Alerts are pushed on the minute timer only while a websocket channel has
                     // been started.
                     timer_websock_alert_update.Start();
@@ -257,6 +261,8 @@ namespace RemoteManagement.Channels
             }
             catch (Exception e)
             {
+                if (System.Threading.Monitor.IsEntered(lockwebsockcall))
+                    Monitor.Exit(lockwebsockcall);
                 RemoteLog.Write_Trace("StartWebsockChannel: " + e.Message);
             }
         }
@@ -772,8 +778,8 @@ namespace RemoteManagement.Channels
                     if (wsClient != null)
                     {
                         // The client is stopped and dropped, and the token and alert hooks are
-                        // removed. A later StartWebsockChannel builds a new client but does not
-                        // hook the alert timer again.
+                        // removed. A later StartWebsockChannel builds a new client and hooks
+                        // them again.
                         wsClient.StopWebsock();
                         wsClient = null;
                         DBReadWrite.Instance.UpdateWebsockServerToken -= Instance_UpdateWebsockServerToken;
@@ -1579,9 +1585,12 @@ namespace RemoteManagement.Channels
 
                     if (RemoveBrowserList.Count > 0)
                     {
-                        // Only the values of the last entry read in the loop are sent, whichever
-                        // entry was stale.
-                        RemoveBrowserDetails(browserid, stage, servertokentime, profilename);
+                        // Each stale entry is sent with its own values.
+                        foreach (string removebrowser in RemoveBrowserList)
+                        {
+                            JToken staleinfo = JToken.Parse(removebrowser);
+                            RemoveBrowserDetails(staleinfo["bid"].ToString(), staleinfo["stage"].ToString(), staleinfo["time"].ToString(), profilename);
+                        }
                     }
                 }
                 else
@@ -1704,9 +1713,8 @@ namespace RemoteManagement.Channels
                     if (channelParam.IsWebSock)
                     {
                         // Backup status is never sent as a live message here; it only goes to the
-                        // database write below. wsClient is used without a null check, so a send
-                        // before the channel starts throws into the catch.
-                        if (datatosend.JObjectContent != null && wsClient.IsConnected && datatosend.channeltype != ChannelType.backupstatus)
+                        // database write below. Without a client, no live message is sent.
+                        if (datatosend.JObjectContent != null && wsClient != null && wsClient.IsConnected && datatosend.channeltype != ChannelType.backupstatus)
                             wsClient.SendMessage(datatosend.JObjectContent, datatosend.channeltype, null);
                         if (datatosend.datatowrite != null)
                             if (datatosend.channeltype == ChannelType.schedulerdelete)
