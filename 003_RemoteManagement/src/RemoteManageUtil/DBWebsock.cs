@@ -44,6 +44,7 @@ namespace RemoteManagement.RemoteManageUtil
 
                 this.websocket = new WebSocket4Net.WebSocket(endpoint, string.Empty, null, cookies, null, "https://www.remote-portal.example", WebSocketVersion.None, null, SslProtocols.Tls12 | SslProtocols.Tls11 | SslProtocols.Tls, 0);
 
+                this.websocket.Opened += new EventHandler(Websocket_Opened);
                 this.websocket.MessageReceived += new EventHandler<WebSocket4Net.MessageReceivedEventArgs>(Websocket_MessageReceived);
                 this.websocket.Closed += new EventHandler(Websocket_Closed);
                 this.websocket.Error += new EventHandler<SuperSocket.ClientEngine.ErrorEventArgs>(Websocket_Error);
