@@ -72,7 +72,11 @@ namespace RemoteManagement.RemoteManageUtil
         }
         public void stop()
         {
-            timer_servertime.Dispose();
+            if (timer_servertime != null)
+            {
+                timer_servertime.Dispose();
+                timer_servertime = null;
+            }
         }
 
         public bool StartServerTime(string serverIP, string portno, bool IsWebsock = false)
