@@ -66,10 +66,10 @@ namespace SQLWrapperdll
             {
                string conn = "";
                 // Credentials are put in the string only when both username and password are
-                // non-empty. Integrated Security=SSPI is present in both forms.
+                // non-empty. Otherwise Integrated Security=SSPI is used.
                 if (username.Length >= 1 && password.Length >= 1)
                 {
-                    conn = string.Format("server={0};uid={1};pwd={2};Integrated Security=SSPI", servername, username, password);
+                    conn = string.Format("server={0};uid={1};pwd={2}", servername, username, password);
                     writetrace("Connection string with username  " + username, sApploc ); 
                 }
                 else
@@ -211,7 +211,7 @@ namespace SQLWrapperdll
                 string conn = "";
                 if (username.Length >= 1 && password.Length >= 1)
                 {
-                    conn = string.Format("server={0};uid={1};pwd={2};Integrated Security=SSPI", servername, username, password);
+                    conn = string.Format("server={0};uid={1};pwd={2}", servername, username, password);
                     writetrace("Connection string with username  " + username, sApploc); 
                 }
                 else
@@ -307,7 +307,7 @@ namespace SQLWrapperdll
                 string conn = "";
                 if (username.Length >= 1 && password.Length >= 1)
                 {
-                    conn = string.Format("server={0};uid={1};pwd={2};Integrated Security=SSPI", servername, username, password);
+                    conn = string.Format("server={0};uid={1};pwd={2}", servername, username, password);
                     writetrace("Connection string with username  " + username, sApploc); 
                 }
                 else
@@ -2698,13 +2698,12 @@ namespace SQLWrapperdll
                 writetrace("Entered  DoFullBackup SQL commands:: " + sArgs, sApploc); 
                 sdecrptyinifilepath = "\"" + sdecrptyinifilepath + "\"";
                 ExecuteShellforSQLExchange(sdecrptyinifilepath, sArgs);
-                // sArgs is quoted, so this File.Exists is always false and SQLcmd.txt, with the
-                // password, stays on disk.
-                if (File.Exists(sArgs))
+                // SQLcmd.txt holds the password, so it is removed once the helper has exited.
+                if (File.Exists(sApploc + "\\IBCOMMON\\SQLcmd.txt"))
                 {
                     try
                     {
-                        File.Delete(sArgs);
+                        File.Delete(sApploc + "\\IBCOMMON\\SQLcmd.txt");
                     }
                     catch (Exception )
                     {
