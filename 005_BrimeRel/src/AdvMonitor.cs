@@ -298,7 +298,7 @@ namespace BrimeRel
             finally
             {
                 // The finally block runs on every exit, including the early returns above.
-                if (destpath.StartsWith(@"\\"))
+                if (destpath.StartsWith(@"\\") || !string.IsNullOrEmpty(drive))
                 {
                     string unusedCompName = string.Empty;
                     objUtil.CheckNetUse_Delete(drive, ref unusedCompName, "");
