@@ -252,8 +252,8 @@ namespace BrimeRel
                 // that user's hive under HKEY_USERS, keyed by SID. If the value is absent,
                 // Path.Combine throws on null. The catch below then runs while objUtil is still
                 // null, so nothing is logged.
-                localPath = (IDComponent.Utility.Util.ReadFromRegistry("HKEY_USERS", objPermInfo.UserDetailInfo.SID + "\\Volatile Environment", "LOCALAPPDATA"))?.ToString();
-                localPath = Path.Combine(localPath, "Brivedor\\");
+                string strUserLocal = (IDComponent.Utility.Util.ReadFromRegistry("HKEY_USERS", objPermInfo.UserDetailInfo.SID + "\\Volatile Environment", "LOCALAPPDATA"))?.ToString();
+                localPath = Path.Combine(strUserLocal, "Brivedor\\");
 
                 objUtil = new IDComponent.Utility.Util(localPath, ExePath);
 
