@@ -317,7 +317,7 @@ namespace BrimeRel.RemoteManage
                         if (accType.ToLowerInvariant() == "ibwin")
                         {
                             RemoteLog.Write_Trace(user.Value + " old user");
-                            return;
+                            continue;
                         }
                     }
                     var newChannel = GetChannelParams(user.Value.ToLowerInvariant(), user.Key);
@@ -361,7 +361,7 @@ namespace BrimeRel.RemoteManage
                         if (accType.ToLowerInvariant() == "ibwin")
                         {
                             RemoteLog.Write_Trace(user.Value + " old user");
-                            return;
+                            continue;
                         }
                     }
                     CheckandRestartChannels(user.Value, user.Key);
@@ -672,8 +672,7 @@ namespace BrimeRel.RemoteManage
                                     RemoteLog.Write_Trace("[AFTER-COMPRESSION] : " + writeContent);
                                     if (!string.IsNullOrEmpty(writeContent) && status)
                                     {
-                                        JObject.FromObject(writeContent);
-                                        writeContent = "";
+                                        // the decompressed content is used as the backup set content
                                     }
                                     else
                                     {
@@ -1652,7 +1651,7 @@ namespace BrimeRel.RemoteManage
                         if (accType.ToLowerInvariant() == "ibwin")
                         {
                             RemoteLog.Write_Trace(user.Value + " old user");
-                            return;
+                            continue;
                         }
                     }
                     var newChannel = GetChannelParams(user.Value.ToLowerInvariant(), user.Key);
@@ -1982,9 +1981,11 @@ namespace BrimeRel.RemoteManage
 
                 if (channel == ChannelType.all || channel == ChannelType.settings)
                 {
-                    object settingdata = IsWebSock ? new JArray(GetJsonSettingsContent(username, profilename, forceupdate)) : GetSettingsContent(username, profilename, forceupdate);
+                    object settingdata = IsWebSock ? GetJsonSettingsContent(username, profilename, forceupdate) : GetSettingsContent(username, profilename, forceupdate);
                     if (settingdata != null | forceupdate)
                     {
+                        if (IsWebSock)
+                            settingdata = new JArray(settingdata);
                         if (IsWebSock || (!IsWebSock && !string.IsNullOrEmpty(settingdata.ToString())))
                             response.Add(ChannelType.settings, new ServerWriteResponse { BackupsetDetails = null, content = settingdata });
                     }
@@ -2915,7 +2916,7 @@ namespace BrimeRel.RemoteManage
                                 if (items.Count() > 0)
                                 {
                                     var arrBkpSetSize = File.ReadAllLines(APPPATH + IBCOMMON + "\\" + username.Trim() + "\\" + item.Value.Replace("xml", "txt")).Select(x => AppendSizeAndCount(x, items)).ToArray();
-                                    compressedStats = "";
+                                    compressedStats = JsonConvert.SerializeObject(arrBkpSetSize);
                                     lst.Add(item.Key, Util.CompressString(compressedStats));
                                 }
                             }    
@@ -3091,13 +3092,13 @@ namespace BrimeRel.RemoteManage
                 {
                     if (DateTime.Now.Subtract(lastprogressTime).TotalSeconds >= 5.0)
                     {
-                        SendataQueue.Enqueue(data);
+                        lock (SendataQueue) SendataQueue.Enqueue(data);
                         lastprogressTime = DateTime.Now;
                     }
                 }
                 else
                 {
-                    SendataQueue.Enqueue(data);
+                    lock (SendataQueue) SendataQueue.Enqueue(data);
                 }
                 SendDataProcessStartSignal.Set();
             }
@@ -3117,7 +3118,8 @@ namespace BrimeRel.RemoteManage
                     {
                         if (SendataQueue.Count > 0)
                         {
-                            SendDataDetails data = SendataQueue.Dequeue();
+                            SendDataDetails data;
+                            lock (SendataQueue) data = SendataQueue.Dequeue();
                             if (profileChannelList.ContainsKey(data.profilename))
                                 profileChannelList[data.profilename].SendData(data);
                             else
