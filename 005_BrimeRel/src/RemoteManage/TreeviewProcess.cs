@@ -440,7 +440,7 @@ namespace BrimeRel.RemoteManage
         }
 
         /// <summary>
-        /// JSON twin of GetLocalFolderContents. path holds only the escaped entry name, not the
+        /// JSON twin of GetLocalFolderContents. path holds only the entry name, not the
         /// full path, and parent holds the requested folder; it returns null on error.
         /// </summary>
         private static JArray GetJsonLocalFolderContents(string parentpath)
@@ -491,7 +491,7 @@ namespace BrimeRel.RemoteManage
                             {
                                 if ((data.dwFileAttributes & FileAttributes.Directory) != 0)
                                 {
-                                    string item = SecurityElement.Escape(data.cFileName);
+                                    string item = data.cFileName;
                                     objList.Add(new TreeViewStructure()
                                     {
                                         children = true,
@@ -503,7 +503,7 @@ namespace BrimeRel.RemoteManage
                                 }
                                 else
                                 {
-                                    string item = SecurityElement.Escape(data.cFileName);
+                                    string item = data.cFileName;
                                     objList.Add(new TreeViewStructure()
                                     {
                                         children = false,
