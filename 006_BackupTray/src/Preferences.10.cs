@@ -488,7 +488,7 @@ namespace BackupTray
                 RunDialogHandler);
         }
 
-        private void mnu_ViewProgress_Click(object sender, EventArgs e)
+        private async void mnu_ViewProgress_Click(object sender, EventArgs e)
         {
             try
             {
@@ -515,16 +515,16 @@ namespace BackupTray
                     IsSettingsCall = false;
                     LaunchBriveDor();
 
-                    // Polls once a second on the UI thread and ends only when a GUI process owned
-                    // by the current profile appears.
+                    // Polls once a second without blocking the UI thread and ends only when a GUI
+                    // process owned by the current profile appears.
                     while (!users.Contains(Util.GetCurrentProfilename())) // wait till GUI exe starts.
                     {
                         users.Clear();
                         users = Util.GetProcessOwners(BRIVEDOR_GUI_EXE_NAME);
-                        Thread.Sleep(1000);
+                        await Task.Delay(1000);
                     }
                     // Extra pause before sending ShowProgress to the newly started GUI.
-                    Thread.Sleep(3000);
+                    await Task.Delay(3000);
                     TCPClientWrapper.Instance.SendMessage(new TCPCommand(Commands.ShowProgress, "ShowProgress"));
                 }
                 else
