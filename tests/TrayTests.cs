@@ -197,6 +197,30 @@ namespace Tests
                 tray.Dispose();
             });
         }
+
+        [Fact]
+        public void ScheduleWithAJobIsNotEmptyWhenALaterJobHasNoDays()
+        {
+            FormDriver.RunSta(() =>
+            {
+                string localPath;
+                Preferences tray = NewTray(out localPath);
+                IDComponent.Scheduler.SchBackup sch = new IDComponent.Scheduler.SchBackup(localPath, localPath);
+                // A job with its days, then a second one whose days were all cleared.
+                foreach (string days in new[] { "1234567", "" })
+                {
+                    Assert.True(sch.WriteSchData(new IDComponent.Utility.GlobalType.Scheduledval
+                    {
+                        recordno = days == "" ? "2" : "1", username = "jdoe", ProfileUser = IDComponent.Utility.Util.GetCurrentProfilename(), BackupsetName = "Set" + days,
+                        ScheduledForDay = days, Nexttransfer = "01-02-2030 9:00:00", Mirroring = "1", destination = "/"
+                    }, "jdoe", false, false, false));
+                }
+                Call(tray, "LoadIniDetails");
+                Assert.Equal("0", ((Dictionary<string, string>)Field(tray, "IniParams"))["ScheduleEmpty"]);
+                Assert.False((bool)Call(tray, "CheckforEmptySchJob", "jdoe"));
+                Close(tray);
+            });
+        }
     }
 
     /// <summary>The tray's menu jobs with the service link up: hover text, status, pause, CDP, remote management, language, logs, the main program, the watchdog and quit.</summary>

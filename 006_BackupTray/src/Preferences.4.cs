@@ -316,6 +316,7 @@ namespace BackupTray
                                 {
                                     AddToIniParams("ScheduleEmpty", "0");
                                     bEmptySch = false;
+                                    break;
                                 }
                                 else
                                 {
@@ -802,6 +803,7 @@ namespace BackupTray
                                     if (!string.IsNullOrEmpty(Schedule.BackupsetName) && !string.IsNullOrEmpty(Schedule.username) && Schedule.username == sUserName && !string.IsNullOrEmpty(Schedule.ScheduledForDay))
                                     {
                                         bflag = false;
+                                        break;
                                     }
                                     else
                                     {
