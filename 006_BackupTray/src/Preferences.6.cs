@@ -398,8 +398,8 @@ namespace BackupTray
         {
             //read the bit (1/2 bit) which is empty
             string sBitInWideCharFormat = "";
-            // If the file exists but is empty, sBitInWideCharFormat stays "" and Substring(2)
-            // below throws, so the catch returns false.
+            // If the file exists but is empty, sBitInWideCharFormat stays "" and only the new
+            // bit text is written below.
             string sReadBitInfo = "";
             System.IO.FileStream fs = null;
             byte[] sAscChar = null;
@@ -438,7 +438,7 @@ namespace BackupTray
 
                 // Substring(2) drops the first two characters of the existing text, and the new
                 // bit text is placed in front of the rest.
-                sReadBitInfo = sBitInfo + sBitInWideCharFormat.Substring(2);
+                sReadBitInfo = sBitInfo + (sBitInWideCharFormat.Length >= 2 ? sBitInWideCharFormat.Substring(2) : "");
                 // The read path and this write path are built differently: the write adds a
                 // backslash between LOCALPATH and IBCOMMON.
                 objUtil.WriteFile(LOCALPATH + "\\" + IBCOMMON + "\\", sFileName, sReadBitInfo, System.Text.Encoding.Unicode);
