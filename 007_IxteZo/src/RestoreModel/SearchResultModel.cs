@@ -1,5 +1,5 @@
 using System;
-using System.Threading;
+using System.Globalization;
 using IDComponent.Utility;
 using Util = IDComponent.Utility.Util;
 
@@ -108,10 +108,10 @@ namespace IxteZo.RestoreModel
                 // when parsing fails.
                 ushort.TryParse(version, out _version);
                 ulong.TryParse(size,out _origSize);
-                // '/' and ':' in DateFormat mean the current culture's separators; only this parse
+                // '/' and ':' in DateFormat mean the invariant culture's separators; only this parse
                 // can reach the catch.
                 ConvertedDate =
-                    DateTime.ParseExact(Modified, DateFormat, Thread.CurrentThread.CurrentCulture);
+                    DateTime.ParseExact(Modified, DateFormat, CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
