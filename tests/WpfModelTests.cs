@@ -225,6 +225,15 @@ namespace Tests
             Assert.Equal(new[] { "sub|Folder|/C/list/sub/", "a.txt|File|/C/list/a.txt" }, tree.Root.Nodes.Select(n => n.Tag.Name + "|" + n.Tag.ResType + "|" + n.Tag.FullPath));
             Assert.Equal("4.00 B", tree.Root.Nodes[1].Tag.Size);
 
+            // A folder the backup does not hold: the engine reports an error, and the listing still ends.
+            TreeList goneTree = new TreeList();
+            AuthList gone = new AuthList(device, goneTree, goneTree.Root);
+            bool goneListed = false;
+            gone.AuthlistCompleted += () => goneListed = true;
+            gone.GetAuthlistData(AuthListType.OnlineTreeview, "/C/gone/");
+            WaitFor(() => goneListed, "listing of a missing folder did not end");
+            Assert.Empty(goneTree.Root.Nodes);
+
             List<TreeDetails> found = new Search(SearchType.Server, device).cont_Search(0).Result;
             Assert.Contains("/C/list/sub/b.log", found.Select(f => f.FullPath));
 

@@ -391,11 +391,14 @@ namespace TalmeLin.EVSOperations
         {
             try
             {
-                // When the command-line tool reports errors, nothing is added to the tree and
-                // AuthlistCompleted is not raised. The buffers also keep whatever was parsed.
+                // When the command-line tool reports errors, nothing is added to the tree, but
+                // AuthlistCompleted is still raised and the buffers are emptied.
                 if (!string.IsNullOrEmpty(sVerificationCheck.errors))
                 {
                     objUtil.Write_Trace("AuthListCompleted sverify: " + sVerificationCheck.errors);
+                    lstfolderitems.Clear();
+                    lstfileitems.Clear();
+                    AuthlistCompleted?.Invoke();
                 }
                 else
                 {
