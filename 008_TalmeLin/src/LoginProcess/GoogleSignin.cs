@@ -158,6 +158,7 @@ namespace TalmeLin.LoginProcess
                 string tempUserName = "";
                 string tempPassword = "";
                 byte[] password_key_iv = null;
+                byte[] del_token_key_iv = null;
                 Client.Utility.GlobalOperation objGlobalOperation = new Client.Utility.GlobalOperation();
                 bProxy = objGlobalOperation.GetProxyStatus();
 
@@ -167,11 +168,11 @@ namespace TalmeLin.LoginProcess
 
                 byte[] utf8Message = Encoding.UTF8.GetBytes(objUtil.GetUUID(true) + Util.GetCurrentProfilename());
                 // Both bodies carry the same machine id, made from the UUID and profile name, and
-                // the same auth value. The delete body only adds "delete":"yes". password_key_iv
-                // ends up as the IV from the second call, and that IV is the one later used to
-                // decrypt the returned password.
+                // the same text as auth, each encrypted with its own IV. The delete body only adds
+                // "delete":"yes". password_key_iv keeps the IV from the first call, and that IV is
+                // the one later used to decrypt the returned password.
                 postBody = "{ \"machineId\":\"" + objUtil.GetUUID(true) + Util.GetCurrentProfilename() + "\",\"auth\":\"" + Util.AESEncrypt(utf8Message, Encoding.UTF8.GetBytes("PLACEHOLDER_KEY!"), out password_key_iv) + "\"}";
-                sPostDelToken = "{ \"machineId\":\"" + objUtil.GetUUID(true) + Util.GetCurrentProfilename() + "\",\"auth\":\"" + Util.AESEncrypt(utf8Message, Encoding.UTF8.GetBytes("PLACEHOLDER_KEY!"), out password_key_iv) + "\",\"delete\":\"yes\"}";
+                sPostDelToken = "{ \"machineId\":\"" + objUtil.GetUUID(true) + Util.GetCurrentProfilename() + "\",\"auth\":\"" + Util.AESEncrypt(utf8Message, Encoding.UTF8.GetBytes("PLACEHOLDER_KEY!"), out del_token_key_iv) + "\",\"delete\":\"yes\"}";
 
                 status = false;
                 objUtil.Write_Trace("[LoginWithGoogleAccount] : Running Google Login Script with MachineDetails");
