@@ -310,7 +310,7 @@ namespace TalmeLin.LoginProcess
                     }
                 }
 
-                objUtil.WriteUserProfile(objOper.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "LTRYTIME_" + sUsername, DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00") + "/" + DateTime.Now.Year.ToString("0000") + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
+                objUtil.WriteUserProfile(objOper.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, (bIsPvtKey ? "PTRYTIME_" : "LTRYTIME_") + sUsername, DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00") + "/" + DateTime.Now.Year.ToString("0000") + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
                 return 0;
             }
             catch (Exception ex)
@@ -460,7 +460,6 @@ namespace TalmeLin.LoginProcess
                     if (((!string.IsNullOrEmpty(prevuser)) && prevuser.ToLowerInvariant() != CurrentUserData.Username.Trim().ToLowerInvariant()))
                     {
                         user = Util.StripSpecialChars(Environment.UserName);
-                        prevuser = CurrentUserData.Username;
                         IsUserChanged = true;
                     }
                     else if ((string.IsNullOrEmpty(prevuser)) && (!string.IsNullOrEmpty(CurrentUserData.Username)))
@@ -671,6 +670,7 @@ namespace TalmeLin.LoginProcess
                         {
                             res = "4"; // Set as 4 for registering the user with password
                             LoginErrorMessageReceived(res);
+                            return;
                         }
                         else
                         {   //SSO Login
@@ -683,6 +683,7 @@ namespace TalmeLin.LoginProcess
                             }
                             res = "2";
                             LoginErrorMessageReceived(res);
+                            return;
                         }
                     }
                     else//for success
