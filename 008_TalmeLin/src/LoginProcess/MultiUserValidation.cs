@@ -93,10 +93,10 @@ namespace TalmeLin.LoginProcess
                     return false;
                 }
 
-                // CR and LF are removed before the prefix checks below, so a reply that starts
-                // with a line break still matches them.
-                strMailUserName = strMailUserName.Replace("\n", "").Trim();
-                strMailUserName = strMailUserName.Replace("\r", "").Trim();
+                // CR and LF become spaces and the ends are trimmed before the prefix checks below,
+                // so a reply that starts with a line break still matches them.
+                strMailUserName = strMailUserName.Replace("\n", " ").Trim();
+                strMailUserName = strMailUserName.Replace("\r", " ").Trim();
 
                 if (strMailUserName.ToLower().StartsWith("an unknown error occured"))
                 {
