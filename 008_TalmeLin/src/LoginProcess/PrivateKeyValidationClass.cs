@@ -153,9 +153,11 @@ namespace TalmeLin.LoginProcess
             catch (Exception Ex)
             {
                 objUtil.Write_Trace("Error in PrivateKeyValidationClass.AssignPrivateKey: " + Ex.Message.ToString());
+                IsprivateKeyConfigurationRequired = true;
+                return false;
             }
 
-            // Also reached when KEYSTATUS is set but KEYTYPE is neither private nor default;
+            // Reached when KEYSTATUS is set but KEYTYPE is neither private nor default;
             // PrivateKey is then left unchanged.
             return true;
         }
