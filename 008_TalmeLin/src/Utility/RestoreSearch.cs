@@ -304,6 +304,7 @@ namespace TalmeLin.Utility
             Util objUtil = new Util(GlobalOp.sAppPath, GlobalOp.sEXEPath);
 
             string strSearchPath = string.Empty;
+            SearchList = new ObservableCollection<SearchResultModel>();
 
             try
             {
@@ -618,6 +619,7 @@ namespace TalmeLin.Utility
                 {
                     arrItem.fName = "/"+arrItem.fName;
                 }
+                SearchList.Add(CreateSearchObj(arrItem));
             }
             catch (Exception ex)
             {
