@@ -21,9 +21,8 @@ namespace TalmeLin.Utility.TrayUtility
             objFileWrite.GetLocalandAppDataPath(ref LOCALPATH, ref FILEPATHNAME);
             if (LOCALPATH == "")
             {
-                // Path.GetDirectoryName on an empty string throws on .NET Framework 4.5, so this
-                // fallback does not produce a path.
-                LOCALPATH = Path.GetDirectoryName(string.Empty) + "\\";
+                // Fall back to the directory of the running assembly.
+                LOCALPATH = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\";
             }
         }
 
