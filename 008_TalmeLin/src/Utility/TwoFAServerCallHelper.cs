@@ -89,8 +89,8 @@ namespace TalmeLin.Utility
             {
                 objUtil.Write_Trace("Exception in Validate2FAEnable ");
 
-                // Not validating for exceptions and just returns true because normal backup / restore started working for some exception issues.
-                return true;
+                // Validation is treated as failed when an exception occurs.
+                return false;
             }
         }
 
