@@ -508,8 +508,16 @@ namespace TalmeLin.ViewModelServices
             set
             {
                 isTrashVisible = value;
-                TrashViewOpened?.Invoke();
-                RaisePropertyChanged("IsTrashVisibile");
+                if (value)
+                {
+                    TrashViewOpened?.Invoke();
+                }
+                else
+                {
+                    TrashViewClosed?.Invoke();
+                }
+
+                RaisePropertyChanged("IsTrashVisible");
             }
         }
 
@@ -793,7 +801,8 @@ namespace TalmeLin.ViewModelServices
         {
             if (IsSchedulerVisible != status)
             {
-                IsSchedulerVisible = status;
+                isSchedulerVisible = status;
+                RaisePropertyChanged("IsSchedulerVisible");
 
                 {
                     string BackupSetChoosen = backupSetName;
