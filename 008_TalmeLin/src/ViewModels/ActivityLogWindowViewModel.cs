@@ -140,9 +140,9 @@ namespace TalmeLin.ViewModels
                 if (this.selectedLogItem != value)
                 {
                     this.selectedLogItem = value;
-                    // The name raised here is "SelectedItem", not the property name, so bindings
-                    // on SelectedLogItem are not told of the change.
-                    RaisePropertyChanged("SelectedItem");
+                    // The property name is raised so bindings on SelectedLogItem are told of the
+                    // change.
+                    RaisePropertyChanged("SelectedLogItem");
 
                     if (this.selectedLogItem != null)
                     {
