@@ -133,14 +133,14 @@ namespace TalmeLin.ViewModels.AdoptPC
                    
                 }).ContinueWith((Task<BucketCreationError> err) =>
                 {
-                    LocationCreated(bucketInfo,bucketInfoResponse,err.Result);
+                    LocationCreated(bucketInfo,bucketInfoResponse,err.IsFaulted ? BucketCreationError.OTHERS : err.Result);
                 });
             }
             catch (Exception) { throw; }
         }
         /// <summary>
         /// The field is passed in as a parameter; a null bucketInfo throws here, and that surfaces
-        /// as a faulted task at err.Result in the continuation.
+        /// as a faulted task, which the continuation reports as OTHERS.
         /// </summary>
         private BucketCreationError AdoptPCLocation(BucketInfo bucketInfo, out BucketInfo bucketInfoResponse)
         {
