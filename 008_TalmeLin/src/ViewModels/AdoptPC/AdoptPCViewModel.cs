@@ -205,9 +205,9 @@ namespace TalmeLin.ViewModels.AdoptPC
                         return AdoptPCLocation(bucketInfo, out bucketInfoResponse);
                     }).ContinueWith((err) =>
                     {
-                        // err.Result rethrows, wrapped in an AggregateException, if the task
-                        // faulted; nothing here catches that.
-                        LocationCreated(bucketInfo, bucketInfoResponse, err.Result);
+                        // A faulted task is reported as a failed connection instead of reading
+                        // err.Result, which would rethrow.
+                        LocationCreated(bucketInfo, bucketInfoResponse, err.IsFaulted ? BucketCreationError.APIConnctionFailed : err.Result);
                     });
                 }
                 else
@@ -217,7 +217,7 @@ namespace TalmeLin.ViewModels.AdoptPC
                         return CreateNewLocation(nickName);
                     }).ContinueWith((err) =>
                     {
-                        LocationCreated(bucketInfo, error: err.Result);
+                        LocationCreated(bucketInfo, error: err.IsFaulted ? BucketCreationError.APIConnctionFailed : err.Result);
                     });
                 }
             }
