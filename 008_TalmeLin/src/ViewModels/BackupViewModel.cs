@@ -718,11 +718,10 @@ namespace TalmeLin.ViewModels
                             }
                         }
                     }
-                    // The shared in-progress flags are cleared only on this path; for a failed run
-                    // or one without a summary, only the local flag is reset.
-                    ViewModelService.Instance.OnGoingBackupProcess = string.Empty;
-                    ViewModelService.Instance.IsBackupInProgress = false;
                 }
+                // The shared in-progress flags are cleared for every completed run.
+                ViewModelService.Instance.OnGoingBackupProcess = string.Empty;
+                ViewModelService.Instance.IsBackupInProgress = false;
                 this.NextScheduleTime = this.GetNextScheduleTime();
                 this.SetLastBackupStatus();
             }
@@ -1468,10 +1467,9 @@ namespace TalmeLin.ViewModels
                     this.IsBackupInProgress = true;
 
                     this.BackupProgressPercentage = String.IsNullOrEmpty(fAttributes.FileTotalPercentage) ? "0%" : fAttributes.FileTotalPercentage + "%";
-                    // Double.Parse uses the current culture, so a percentage such as "42.5" only
-                    // parses where '.' is the decimal separator; otherwise the exception is caught
-                    // below and this update is dropped.
-                    this.BackupProgressValue = String.IsNullOrEmpty(fAttributes.FileTotalPercentage) ? 0 : Double.Parse(fAttributes.FileTotalPercentage);
+                    // A percentage such as "42.5" uses '.' as the decimal separator, so it is
+                    // parsed with the invariant culture.
+                    this.BackupProgressValue = String.IsNullOrEmpty(fAttributes.FileTotalPercentage) ? 0 : Double.Parse(fAttributes.FileTotalPercentage, System.Globalization.CultureInfo.InvariantCulture);
                     this.BackupProgressCurrentFile = ViewModelUtility.FormatFileName(fAttributes.FileName) + " [" + fAttributes.FileSize + "]";
                     this.BackupProgressTimeElapsed = fAttributes.FileTotalElapse;
                     this.BackupProgressEstimatedTimeLeft = fAttributes.FileTotalLeft;
