@@ -307,6 +307,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ErrorReport_WithoutAnEmailAddress_IsRefused()
+        {
+            var report = new TalmeLin.ViewModels.TrayViewModels.ErrorReportViewModel();
+            report.EmailAddress = null;
+            report.Message = "The backup does not start.";
+            Assert.False(report.ValidateInput());
+            Assert.True(report.HasErrors);
+        }
+
+        [Fact]
         public void StopDuringABackup_EndsItWithAFailedResult()
         {
             string folder = WriteSet(3000);

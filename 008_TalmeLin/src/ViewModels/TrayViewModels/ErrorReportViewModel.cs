@@ -690,6 +690,9 @@ namespace TalmeLin.ViewModels.TrayViewModels
             catch (Exception ex)
             {
                 objUtil.Write_Trace("Error in SendErrorReport.bgSendErrorReport_RunWorkerCompleted: " + ex.Message.ToString());
+                CanSendErrorReport = true;
+                SendStatus = true;
+                StatusMessage = bSuccess ? " Feedback sent successfully.    " : " Unable to send feedback, Try again.";
             }
         }
 
@@ -1329,7 +1332,7 @@ namespace TalmeLin.ViewModels.TrayViewModels
             try
             {
                 // A whitespace-only address counts as blank here because of the Trim.
-                if (string.IsNullOrEmpty(EmailAddress.Trim()))
+                if (EmailAddress == null || string.IsNullOrEmpty(EmailAddress.Trim()))
                 {
                     return true;
                 }
