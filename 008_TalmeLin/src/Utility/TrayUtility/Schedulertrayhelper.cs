@@ -335,9 +335,7 @@ namespace TalmeLin.Utility.TrayUtility
                         string[] sSchedulerin = strSchJob.Split('\n');
                         if (sSchedulerin.Length > 0)
                         {
-                            // Each non-empty line overwrites ScheduleEmpty, so the result reflects
-                            // only the last non-empty line. An incomplete last line marks the
-                            // whole schedule as empty even if earlier lines were complete.
+                            // The first complete line marks the schedule as not empty.
                             for (int index = 0; index < sSchedulerin.Length; index++)
                             {
                                 if (sSchedulerin[index] != "")
@@ -350,6 +348,7 @@ namespace TalmeLin.Utility.TrayUtility
                                     {
                                         AddToIniParams("ScheduleEmpty", "0");
                                         bEmptySch = false;
+                                        break;
                                     }
                                     else
                                     {
