@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The tray (006) driven through Preferences and its forms, as the program joins them.</summary>
+    /// <summary>The tray (BackupTray) driven through Preferences and its forms, as the program joins them.</summary>
     public class TrayTests
     {
         internal static object Field(object obj, string name)

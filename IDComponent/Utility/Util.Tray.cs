@@ -12,7 +12,7 @@ using IDComponent.Connect;
 
 namespace IDComponent.Utility
 {
-    /// <summary>The members of Util that the tray (006) calls.</summary>
+    /// <summary>The members of Util that the tray (BackupTray) calls.</summary>
     public partial class Util
     {
         private static string s_currentProfileUser = string.Empty;

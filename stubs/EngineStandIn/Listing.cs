@@ -1,4 +1,4 @@
-// Stand-in for the engine's account queries that the WPF GUI (008) runs, over the online backups
+// Stand-in for the engine's account queries that the WPF GUI (TalmeLin) runs, over the online backups
 // this stand-in keeps (the user's folder under EngineStoreRoot):
 //   getquota      <quota message="SUCCESS" totalquota="" usedquota=""/>  (total: resource EngineQuotaBytes)
 //   getquotafrom  <quota message="SUCCESS" quota_used="BYTES blocks" files_count=""/>

@@ -1,4 +1,4 @@
-// Stand-in for the account and cloud web calls of the WPF GUI (008): sign-in (/evs/validateAccount),
+// Stand-in for the account and cloud web calls of the WPF GUI (TalmeLin): sign-in (/evs/validateAccount),
 // private-key setup (/evs/configureAccount) and the device buckets (/evs/createBucket,
 // /evs/adoptBucket). It answers from the account the server was started with; the account's
 // key starts unset, and its computers are those created here. Replies are one element whose
