@@ -399,12 +399,12 @@ namespace Tests
 
                     // Settings: a main program that runs is asked over the link to come forward; when
                     // none runs the tray looks for its window first (user32, absent under Mono).
-                    TrayTests.Call(tray, "toolStripMenuItem7_Click", null, EventArgs.Empty);
+                    TrayTests.Call(tray, "mnuSettings_Click", null, EventArgs.Empty);
                     Assert.Contains("Error in Preferences.LaunchBriveDor: FindWindow", File.ReadAllText(common + Util.TRACEFILE, Encoding.Unicode));
                     string guiExe = Path.Combine(TestPaths.NewTempDir(), Path.GetFileNameWithoutExtension(ResourceDictionary.Resources.GetResource("GUI_EXE_NAME")));
                     File.Copy("/bin/sleep", guiExe);
                     gui = System.Diagnostics.Process.Start(guiExe, "30");
-                    TrayTests.Call(tray, "toolStripMenuItem7_Click", null, EventArgs.Empty);
+                    TrayTests.Call(tray, "mnuSettings_Click", null, EventArgs.Empty);
                     Msg<TCPCommand>(received, m => m.Command == Commands.FocusApplication);
                     TrayTests.Close(tray);
                 });

@@ -321,7 +321,7 @@ namespace BackupTray
             this.mnuSettings.Name = "mnuSettings";
             this.mnuSettings.Size = new System.Drawing.Size(208, 22);
             this.mnuSettings.Text = "Settings";
-            this.mnuSettings.Click += new System.EventHandler(this.toolStripMenuItem7_Click);
+            this.mnuSettings.Click += new System.EventHandler(this.mnuSettings_Click);
             // 
             // toolStripMenuItem6
             // 

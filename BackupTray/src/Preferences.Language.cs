@@ -98,7 +98,7 @@ namespace BackupTray
 			this.notifyIconTray_Progress(true);
 		}
 
-		private void toolStripMenuItem7_Click(object sender, EventArgs e)
+		private void mnuSettings_Click(object sender, EventArgs e)
 		{
 			this.IsSettingsCall = true;
 			// Starts the GUI if it is not running under this profile. Otherwise it asks the
