@@ -187,7 +187,7 @@ namespace BackupTray
             this.lblAppUsername.Text = "jdoe@mail.example";
             this.lblAppUsername.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.lblAppUsername.Visible = false;
-            this.lblAppUsername.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Form1_MouseDown);
+            this.lblAppUsername.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Preferences_MouseDown);
             // 
             // lblChangePswd
             // 
@@ -952,7 +952,7 @@ namespace BackupTray
             this.pnl_Title.Name = "pnl_Title";
             this.pnl_Title.Size = new System.Drawing.Size(290, 50);
             this.pnl_Title.TabIndex = 131;
-            this.pnl_Title.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Form1_MouseDown);
+            this.pnl_Title.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Preferences_MouseDown);
             // 
             // picClose
             // 
@@ -1157,7 +1157,7 @@ namespace BackupTray
             this.Text = "ElmeRa Preferences";
             this.Load += new System.EventHandler(this.Preferences_Load);
             this.Shown += new System.EventHandler(this.Preferences_Shown);
-            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Form1_MouseDown);
+            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Preferences_MouseDown);
             this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Preferences_MouseMove);
             this.Resize += new System.EventHandler(this.Preferences_Resize);
             this.pnl_TopRight.ResumeLayout(false);

@@ -559,7 +559,7 @@ namespace BackupTray
 			this.pic_TopSeparator.Left = 400;
 		}
 
-		private void Form1_MouseDown(object sender, MouseEventArgs e)
+		private void Preferences_MouseDown(object sender, MouseEventArgs e)
 		{
 			try
 			{
