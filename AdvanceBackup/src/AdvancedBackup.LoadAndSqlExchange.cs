@@ -580,11 +580,11 @@ namespace AdvanceBackup
                 sqlServerControl.LaunchSchedulerScreen -= Control_LaunchSchedulerScreen;
                 sqlServerControl.RefreshSchedulerScreen -= Control_RefreshSchedulerScreen;
                 sqlServerControl.VersionInfoVisibleChanged -= Control_VersionInfoVisibleChanged;
-                sqlServerControl.StopServicePolling -= Control1_StopServicePolling;
+                sqlServerControl.StopServicePolling -= Control_StopServicePolling;
                 sqlServerControl.LaunchSchedulerScreen += Control_LaunchSchedulerScreen;
                 sqlServerControl.RefreshSchedulerScreen += Control_RefreshSchedulerScreen;
                 sqlServerControl.VersionInfoVisibleChanged += Control_VersionInfoVisibleChanged;
-                sqlServerControl.StopServicePolling += Control1_StopServicePolling;
+                sqlServerControl.StopServicePolling += Control_StopServicePolling;
                 // The sender is compared with the backup button, so every other sender is treated
                 // as a restore request, including the restore button and any non-button caller.
                 bool bBackup = sender.Equals(btnSQLBackup_AdvBkpfrm);

@@ -674,13 +674,13 @@ namespace AdvanceBackup
                 hyperVControl1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 hyperVControl1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 hyperVControl1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
-                hyperVControl1.StopServicePolling -= new EventHandler<Util.StatusEventArgs>(Control1_StopServicePolling);
+                hyperVControl1.StopServicePolling -= new EventHandler<Util.StatusEventArgs>(Control_StopServicePolling);
                 hyperVControl1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 hyperVControl1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 hyperVControl1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
                 // Hyper-V, VMware and Office 365 also pass StopServicePolling upward, which the
                 // other screens do not wire.
-                hyperVControl1.StopServicePolling += new EventHandler<Util.StatusEventArgs>(Control1_StopServicePolling);
+                hyperVControl1.StopServicePolling += new EventHandler<Util.StatusEventArgs>(Control_StopServicePolling);
                 hyperVControl1.ApplicationDetails = ApplicationDetails;
                 if (hyperVControl1.Launch(isBackupButton, IsFromLocalBackup))
                 {
@@ -827,11 +827,11 @@ namespace AdvanceBackup
                 vMwareControl1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 vMwareControl1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 vMwareControl1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
-                vMwareControl1.StopServicePolling -= new EventHandler<Util.StatusEventArgs>(Control1_StopServicePolling);
+                vMwareControl1.StopServicePolling -= new EventHandler<Util.StatusEventArgs>(Control_StopServicePolling);
                 vMwareControl1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 vMwareControl1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 vMwareControl1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
-                vMwareControl1.StopServicePolling += new EventHandler<Util.StatusEventArgs>(Control1_StopServicePolling);
+                vMwareControl1.StopServicePolling += new EventHandler<Util.StatusEventArgs>(Control_StopServicePolling);
                 vMwareControl1.ApplicationDetails = ApplicationDetails;
                 if (vMwareControl1.Launch(isBackupButton, IsFromLocalBackup))
                 {
@@ -871,7 +871,7 @@ namespace AdvanceBackup
         /// Re-raises the child's request with this control as sender, so listeners see
         /// AdvancedBackup rather than the individual screen.
         /// </summary>
-        private void Control1_StopServicePolling(object sender, Util.StatusEventArgs e)
+        private void Control_StopServicePolling(object sender, Util.StatusEventArgs e)
         {
             if (StopServicePolling != null)
             {
@@ -915,11 +915,11 @@ namespace AdvanceBackup
                 office365Control1.LaunchSchedulerScreen -= new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 office365Control1.RefreshSchedulerScreen -= new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 office365Control1.VersionInfoVisibleChanged -= new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
-                office365Control1.StopServicePolling -= new EventHandler<Util.StatusEventArgs>(Control1_StopServicePolling);
+                office365Control1.StopServicePolling -= new EventHandler<Util.StatusEventArgs>(Control_StopServicePolling);
                 office365Control1.LaunchSchedulerScreen += new LaunchScheduleHandler(Control_LaunchSchedulerScreen);
                 office365Control1.RefreshSchedulerScreen += new RefreshScheduleHandler(Control_RefreshSchedulerScreen);
                 office365Control1.VersionInfoVisibleChanged += new EventHandler<VersionInfoArgs>(Control_VersionInfoVisibleChanged);
-                office365Control1.StopServicePolling += new EventHandler<Util.StatusEventArgs>(Control1_StopServicePolling);
+                office365Control1.StopServicePolling += new EventHandler<Util.StatusEventArgs>(Control_StopServicePolling);
                 office365Control1.ApplicationDetails = ApplicationDetails;
                 if (office365Control1.Launch(isBackupButton, IsFromLocalBackup))
                 {

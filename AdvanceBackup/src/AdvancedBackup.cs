@@ -182,10 +182,10 @@ namespace AdvanceBackup
                 vMwareControl1.VersionInfoVisibleChanged -= Control_VersionInfoVisibleChanged;
 
                 // Only these four pages have StopServicePolling detached here.
-                this.sqlServerControl.StopServicePolling -= Control1_StopServicePolling;
-                this.vMwareControl1.StopServicePolling -= Control1_StopServicePolling;
-                this.office365Control1.StopServicePolling -= Control1_StopServicePolling;
-                this.hyperVControl1.StopServicePolling -= Control1_StopServicePolling;
+                this.sqlServerControl.StopServicePolling -= Control_StopServicePolling;
+                this.vMwareControl1.StopServicePolling -= Control_StopServicePolling;
+                this.office365Control1.StopServicePolling -= Control_StopServicePolling;
+                this.hyperVControl1.StopServicePolling -= Control_StopServicePolling;
             }
             catch
             {
