@@ -30,7 +30,7 @@ namespace AdvanceBackup.Office365
         /// </summary>
         private void InitializeComponent()
         {
-            this.linkLabel1 = new System.Windows.Forms.LinkLabel();
+            this.lnkImpersonationHelp = new System.Windows.Forms.LinkLabel();
             this.pictLoginClose = new System.Windows.Forms.PictureBox();
             this.lblTitleOffice365 = new System.Windows.Forms.Label();
             this.LBLPASSWORD = new System.Windows.Forms.Label();
@@ -48,20 +48,20 @@ namespace AdvanceBackup.Office365
             ((System.ComponentModel.ISupportInitialize)(this.pictConnecting)).BeginInit();
             this.SuspendLayout();
             // 
-            // linkLabel1
+            // lnkImpersonationHelp
             // 
-            this.linkLabel1.AutoSize = true;
-            this.linkLabel1.BackColor = System.Drawing.Color.Transparent;
-            this.linkLabel1.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.linkLabel1.LinkColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(113)))), ((int)(((byte)(188)))));
-            this.linkLabel1.Location = new System.Drawing.Point(17, 208);
-            this.linkLabel1.Name = "linkLabel1";
-            this.linkLabel1.Size = new System.Drawing.Size(200, 15);
-            this.linkLabel1.TabIndex = 3;
-            this.linkLabel1.TabStop = true;
-            this.linkLabel1.Text = "How to grant impersonation rights?";
-            this.linkLabel1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            this.linkLabel1.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.lnkImpersonationHelp.AutoSize = true;
+            this.lnkImpersonationHelp.BackColor = System.Drawing.Color.Transparent;
+            this.lnkImpersonationHelp.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.lnkImpersonationHelp.LinkColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(113)))), ((int)(((byte)(188)))));
+            this.lnkImpersonationHelp.Location = new System.Drawing.Point(17, 208);
+            this.lnkImpersonationHelp.Name = "lnkImpersonationHelp";
+            this.lnkImpersonationHelp.Size = new System.Drawing.Size(200, 15);
+            this.lnkImpersonationHelp.TabIndex = 3;
+            this.lnkImpersonationHelp.TabStop = true;
+            this.lnkImpersonationHelp.Text = "How to grant impersonation rights?";
+            this.lnkImpersonationHelp.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.lnkImpersonationHelp.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkImpersonationHelp_LinkClicked);
             // 
             // pictLoginClose
             // 
@@ -226,7 +226,7 @@ namespace AdvanceBackup.Office365
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
             this.ClientSize = new System.Drawing.Size(366, 295);
             this.Controls.Add(this.lblExample);
-            this.Controls.Add(this.linkLabel1);
+            this.Controls.Add(this.lnkImpersonationHelp);
             this.Controls.Add(this.pictLoginClose);
             this.Controls.Add(this.lblTitleOffice365);
             this.Controls.Add(this.LBLPASSWORD);
@@ -253,7 +253,7 @@ namespace AdvanceBackup.Office365
 
         #endregion
 
-        private System.Windows.Forms.LinkLabel linkLabel1;
+        private System.Windows.Forms.LinkLabel lnkImpersonationHelp;
         private System.Windows.Forms.PictureBox pictLoginClose;
         private System.Windows.Forms.Label lblTitleOffice365;
         private System.Windows.Forms.Label LBLPASSWORD;

@@ -338,7 +338,7 @@ namespace AdvanceBackup.Office365
             catch { }
         }
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void lnkImpersonationHelp_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             try
             {
