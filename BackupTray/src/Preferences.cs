@@ -53,7 +53,7 @@ namespace BackupTray
 
 		private void Instance_ServerStopped(object sender, EventArgs e)
 		{
-			string str = string.Empty;
+			string userName = string.Empty;
 			try
 			{
 				this.ServiceStopped = true;
@@ -64,12 +64,12 @@ namespace BackupTray
 				// term files and abort reasons. The per-user files are written only when a
 				// UserName is read from the profile.
 				this.objUtil.WriteintoUTF8file(this.LOCALPATH, this.SCH_TERM_FILE, "3", true);
-				this.objUtil.ReadUserProfile(string.Concat(this.LOCALPATH, this.IBCOMMON, "\\"), this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "UserName", ref str);
-				if (!string.IsNullOrEmpty(str))
+				this.objUtil.ReadUserProfile(string.Concat(this.LOCALPATH, this.IBCOMMON, "\\"), this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "UserName", ref userName);
+				if (!string.IsNullOrEmpty(userName))
 				{
-					this.objUtil.WriteintoUTF8file(this.LOCALPATH, string.Concat("backup_term_", str, ".txt"), "3", true);
-					this.objUtil.WriteintoUTF8file(this.LOCALPATH, string.Concat("Localbackup_term_", str, ".txt"), "3", true);
-					this.objUtil.WriteintoUTF8file(this.LOCALPATH, string.Concat("restore_term_", str, ".txt"), "3", true);
+					this.objUtil.WriteintoUTF8file(this.LOCALPATH, string.Concat("backup_term_", userName, ".txt"), "3", true);
+					this.objUtil.WriteintoUTF8file(this.LOCALPATH, string.Concat("Localbackup_term_", userName, ".txt"), "3", true);
+					this.objUtil.WriteintoUTF8file(this.LOCALPATH, string.Concat("restore_term_", userName, ".txt"), "3", true);
 				}
 				this.objUtil.WriteAbortReason("backup", "31");
 				this.objUtil.WriteAbortReason("schbackup", "31");
@@ -221,12 +221,12 @@ namespace BackupTray
 				// "<xml>". This split and short.Parse run outside the try, so a message without
 				// "::" or with a non-numeric optype throws out of this method. Any text after a
 				// second "::" is dropped.
-				string[] strArrays = response.Contents.Split(new string[] { "::" }, StringSplitOptions.None);
-				this.optype = short.Parse(strArrays[0]);
-				Preferences.strData = strArrays[1];
+				string[] parts = response.Contents.Split(new string[] { "::" }, StringSplitOptions.None);
+				this.optype = short.Parse(parts[0]);
+				Preferences.strData = parts[1];
 				Parser parser = new Parser();
 				AttributeDetails attribute = new AttributeDetails();
-				string empty = string.Empty;
+				string operationTitle = string.Empty;
 				// Schedule-type messages only flag InteractiveRunning. They never reach the
 				// progress window, though optype has already been overwritten.
 				if (response.OpType == IDComponent.TCP.OpType.SCHEDULE || response.OpType == IDComponent.TCP.OpType.NONSCHEDULE)
@@ -266,17 +266,17 @@ namespace BackupTray
 						{
 							if (this.optype == 1)
 							{
-								empty = "Backup";
+								operationTitle = "Backup";
 							}
 							if (this.optype == 2)
 							{
-								empty = "Restore";
+								operationTitle = "Restore";
 							}
 							if (this.optype == 5)
 							{
-								empty = "Local Backup";
+								operationTitle = "Local Backup";
 							}
-							this.frmProgress.SetTitle(empty);
+							this.frmProgress.SetTitle(operationTitle);
 							// Only the exact data "stop", in any case, resets the state. It
 							// returns before UserName is set. pipeServer_DataReceived instead
 							// matches "?stop" anywhere in the data.
@@ -336,7 +336,7 @@ namespace BackupTray
 								// the click-details text alone.
 								if (!string.IsNullOrEmpty(attribute.fTotpercentage) && attribute.fTotpercentage != "0")
 								{
-									this.strBalloonTipText = string.Concat(empty, UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_STAT"), attribute.fTotpercentage, "%", UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_COMPL"), UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_CLICK_DETAILS"));
+									this.strBalloonTipText = string.Concat(operationTitle, UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_STAT"), attribute.fTotpercentage, "%", UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_COMPL"), UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_CLICK_DETAILS"));
 								}
 								else
 								{
@@ -368,28 +368,28 @@ namespace BackupTray
 		{
 			// This path uses the reverse layout, "<data>::<optype>". Here the index read is inside
 			// the try, so a malformed message is only traced.
-			string[] strArrays = message.Split(new string[] { "::" }, StringSplitOptions.None);
-			Preferences.strData = strArrays[0];
+			string[] parts = message.Split(new string[] { "::" }, StringSplitOptions.None);
+			Preferences.strData = parts[0];
 			Parser parser = new Parser();
 			AttributeDetails attribute = new AttributeDetails();
-			string empty = string.Empty;
+			string operationTitle = string.Empty;
 			try
 			{
 				if (!this.bCallfromThread)
 				{
 					// Only backup (1) and restore (2) are handled here. Local backup (5) is not,
 					// and fDesc is shown without localization.
-					if (strArrays[1] == "1" || strArrays[1] == "2")
+					if (parts[1] == "1" || parts[1] == "2")
 					{
-						if (strArrays[1] == "1")
+						if (parts[1] == "1")
 						{
-							empty = "Backup";
+							operationTitle = "Backup";
 						}
-						else if (strArrays[1] == "2")
+						else if (parts[1] == "2")
 						{
-							empty = "Restore";
+							operationTitle = "Restore";
 						}
-						this.frmProgress.SetTitle(empty);
+						this.frmProgress.SetTitle(operationTitle);
 						if (Preferences.strData.ToLowerInvariant().IndexOf("?stop") >= 0)
 						{
 							this.bShowBallon = true;
@@ -424,7 +424,7 @@ namespace BackupTray
 						{
 							if (!string.IsNullOrEmpty(attribute.fTotpercentage) && attribute.fTotpercentage != "0")
 							{
-								this.strBalloonTipText = string.Concat(empty, UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_STAT"), attribute.fTotpercentage, "%", UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_COMPL"), UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_CLICK_DETAILS"));
+								this.strBalloonTipText = string.Concat(operationTitle, UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_STAT"), attribute.fTotpercentage, "%", UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_COMPL"), UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_CLICK_DETAILS"));
 							}
 							else
 							{
@@ -433,10 +433,10 @@ namespace BackupTray
 							this.notifyIconTray_Progress(this.bShowBallon);
 							this.bShowBallon = false;
 							this.frmProgress.SetResetBkpProgressctl(true);
-							this.frmProgress.UpdateProgressBar(attribute, Convert.ToInt32(strArrays[1]));
+							this.frmProgress.UpdateProgressBar(attribute, Convert.ToInt32(parts[1]));
 						}
 					}
-					else if (strArrays[1] == "15" && Preferences.strData != "")
+					else if (parts[1] == "15" && Preferences.strData != "")
 					{
 						this.frmProgress.SetBWValue(Preferences.strData);
 					}
@@ -750,25 +750,25 @@ namespace BackupTray
 
 		private bool ReadEncFromOldFileAndWriteToNewFile(string sFolderPath, string sOldEncFileName, string sNewEncFileName)
 		{
-			string empty = string.Empty;
-			bool flag;
+			string content = string.Empty;
+			bool result;
 			try
 			{
-				this.objUtil.Read_File(sFolderPath, sOldEncFileName, ref empty);
-				if (!string.IsNullOrEmpty(empty) && this.objUtil.WriteFile(sFolderPath, sNewEncFileName, empty, Encoding.Unicode))
+				this.objUtil.Read_File(sFolderPath, sOldEncFileName, ref content);
+				if (!string.IsNullOrEmpty(content) && this.objUtil.WriteFile(sFolderPath, sNewEncFileName, content, Encoding.Unicode))
 				{
 					// The old file is deleted only after non-empty content has been written to the
 					// new file as UTF-16. The method returns true even when nothing was copied and
 					// false only on an exception.
 					IDComponent.Utility.Util.Delete(false, string.Concat(sFolderPath, sOldEncFileName));
 				}
-				flag = true;
+				result = true;
 			}
 			catch
 			{
-				flag = false;
+				result = false;
 			}
-			return flag;
+			return result;
 		}
 
 		private void LoadPreferences()
@@ -864,33 +864,33 @@ namespace BackupTray
 
 		private void ReadAndLoadNonDefExData(string sFileName, ref ListView lstExclude, bool bFolder)
 		{
-			char[] chrarr = new char[] { '\r', '\n' };
-			string str = string.Empty;
-			string empty = string.Empty;
+			char[] lineBreaks = new char[] { '\r', '\n' };
+			string path = string.Empty;
+			string content = string.Empty;
 			try
 			{
-				if (this.objUtil.Read_File(string.Concat(this.LOCALPATH, this.IBCOMMON, "\\"), sFileName, ref empty))
+				if (this.objUtil.Read_File(string.Concat(this.LOCALPATH, this.IBCOMMON, "\\"), sFileName, ref content))
 				{
-					string[] strArrays = empty.Split(chrarr, StringSplitOptions.RemoveEmptyEntries);
-					for (int i = 0; i < strArrays.Length; i++)
+					string[] lines = content.Split(lineBreaks, StringSplitOptions.RemoveEmptyEntries);
+					for (int i = 0; i < lines.Length; i++)
 					{
-						string str1 = strArrays[i];
-						if (!string.IsNullOrEmpty(str1) && str1.Length > 0)
+						string line = lines[i];
+						if (!string.IsNullOrEmpty(line) && line.Length > 0)
 						{
 							// Each line is a path followed by a one-character flag, where "1"
 							// means checked. For example "C:\Temp1" gives item "C:\Temp", checked.
 							// A one-character line yields an empty name.
-							str = str1.Substring(0, str1.Length - 1);
+							path = line.Substring(0, line.Length - 1);
 							// A path is added again when it is absent or exists only as the other
 							// kind (image 1 for folders, 0 for files). Otherwise only its Checked
 							// state is updated.
-							if (!lstExclude.Items.Cast<ListViewItem>().Any<ListViewItem>((ListViewItem item) => item.Text == str) || lstExclude.Items[str].ImageIndex == 1 && !bFolder || lstExclude.Items[str].ImageIndex == 0 && bFolder)
+							if (!lstExclude.Items.Cast<ListViewItem>().Any<ListViewItem>((ListViewItem item) => item.Text == path) || lstExclude.Items[path].ImageIndex == 1 && !bFolder || lstExclude.Items[path].ImageIndex == 0 && bFolder)
 							{
-								lstExclude.Items.Add(str, str, (bFolder ? 1 : 0)).Checked = str1.Substring(str1.Length - 1, 1) == "1";
+								lstExclude.Items.Add(path, path, (bFolder ? 1 : 0)).Checked = line.Substring(line.Length - 1, 1) == "1";
 							}
 							else
 							{
-								lstExclude.Items[str].Checked = str1.Substring(str1.Length - 1, 1) == "1";
+								lstExclude.Items[path].Checked = line.Substring(line.Length - 1, 1) == "1";
 							}
 						}
 					}
