@@ -65,7 +65,7 @@ namespace Client.ClientEVSOperations
             Util objUtil = new Util(m_GlobalOp.sLogPath, m_GlobalOp.sEXEPath);
             AttributeDetails m_XMLAttribs = new AttributeDetails();
             Parser xmlparser = new Parser();
-            string nSlashPos, sDestPath = "";
+            string topFolder, sDestPath = "";
             int nPos = -1;
             EVSLDBOPerations objLDBOper = null;
             Thread m_Thread;
@@ -102,15 +102,15 @@ namespace Client.ClientEVSOperations
                     nPos = m_VersionPath.IndexOf('\\', 1);
                     if (nPos > 0)
                     {
-                        nSlashPos = m_VersionPath.Substring(0, nPos).Trim('\\');
+                        topFolder = m_VersionPath.Substring(0, nPos).Trim('\\');
                     }
                     else
                     {
-                        nSlashPos = m_VersionPath.Trim('\\');
+                        topFolder = m_VersionPath.Trim('\\');
                     }
                     //EVS2;UAT3.7.0.3;03/06/2018; Issue#88997: Unsupported character and white space 
                     //Appended Drive letter into local backup path and replacing ions / -> \ 
-                    m_GlobalOp.sDestPath = objUtil.GetPortablePath(m_GlobalOp.sAppPath) + m_GlobalOp.sUsername + "\\" + nSlashPos + "\\";
+                    m_GlobalOp.sDestPath = objUtil.GetPortablePath(m_GlobalOp.sAppPath) + m_GlobalOp.sUsername + "\\" + topFolder + "\\";
                     m_GlobalOp.nPortable = UserDetails.IDRIVEAPPLICATION;
                     objUtil.ReadUserProfile(m_GlobalOp.sAppPath + m_GlobalOp.sUsername + "\\", "", "", "ENCPATH", ref sDestPath);
                     // The portable database search runs only when the profile has no ENCPATH value
