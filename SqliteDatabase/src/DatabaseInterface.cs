@@ -3175,17 +3175,17 @@ namespace SqliteDatabase
             return rettype;
         }
 
-        public bool GetHeaderDetailsForPortable(string strsize, string written_username, ref long filesize, ref long size_chk)
+        public bool GetHeaderDetailsForPortable(string headerLine, string written_username, ref long filesize, ref long size_chk)
         {
-            string buffer = strsize;
+            string buffer = headerLine;
 
             string[] tokens = buffer.Split(new char[] { ':' });
             written_username = tokens[1];
-            string ls_string_1 = tokens[2];
-            string ls_string_2 = tokens[3];
+            string fileSizeText = tokens[2];
+            string checkSizeText = tokens[3];
 
-            filesize = long.Parse(ls_string_1);
-            size_chk = Convert.ToInt64(ls_string_2);
+            filesize = long.Parse(fileSizeText);
+            size_chk = Convert.ToInt64(checkSizeText);
             return true;
         }
 
