@@ -71,9 +71,9 @@ namespace BrimeRel.RemoteManage
             objUtil.ReadUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, IBACKUPIDRIVE, "RMENC", ref enableOldApi);
             RemoteUtil.RunOldAPI = (!string.IsNullOrEmpty(enableOldApi) && enableOldApi == "0");
 
-            string val1 = string.Empty;
-            objUtil.ReadUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, IBACKUPIDRIVE, "EnableHttps", ref val1);
-            if (string.IsNullOrEmpty(val1) || val1 == "1")
+            string enableHttps = string.Empty;
+            objUtil.ReadUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, IBACKUPIDRIVE, "EnableHttps", ref enableHttps);
+            if (string.IsNullOrEmpty(enableHttps) || enableHttps == "1")
             {
                 RemoteUtil.UseHttps = true;
                 RemoteUtil.RunOldAPI = true;
@@ -367,9 +367,9 @@ namespace BrimeRel.RemoteManage
                     CheckandRestartChannels(user.Value, user.Key);
                 }
                 var prevValue = RemoteUtil.UseHttps;
-                string val1 = string.Empty;
-                objUtil.ReadUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, IBACKUPIDRIVE, "EnableHttps", ref val1);
-                if (string.IsNullOrEmpty(val1) || val1 == "1")
+                string enableHttps = string.Empty;
+                objUtil.ReadUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, IBACKUPIDRIVE, "EnableHttps", ref enableHttps);
+                if (string.IsNullOrEmpty(enableHttps) || enableHttps == "1")
                 {
                     RemoteUtil.UseHttps = true;
                     RemoteUtil.RunOldAPI = true;
