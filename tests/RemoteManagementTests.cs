@@ -128,7 +128,7 @@ namespace Tests
         private static Dictionary<ChannelType, ServerWriteResponse> Upload(bool isWebSock)
         {
             var response = new Dictionary<ChannelType, ServerWriteResponse>();
-            response.Add(ChannelType.settings, new ServerWriteResponse { content = isWebSock ? (object)JArray.Parse("[{\"chk_cdp\":\"1\"}]") : "<item chk_cdp=\"1\"/>" });
+            response.Add(ChannelType.settings, new ServerWriteResponse { content = isWebSock ? JArray.Parse("[{\"chk_cdp\":\"1\"}]") : "<item chk_cdp=\"1\"/>" });
             response.Add(ChannelType.backupset, new ServerWriteResponse { BackupsetDetails = new Dictionary<string, string> { { "Default BackupSet_p", "[{\"path\":\"/home\"}]" } } });
             return response;
         }

@@ -415,7 +415,7 @@ namespace BackupTray
                       frmProgress.SetTitle(sBackupType);
                         // PtrToStringUni reads up to the first null character, so the engine must
                         // send null-terminated UTF-16 text.
-                        strData = System.Runtime.InteropServices.Marshal.PtrToStringUni((IntPtr)dt_struct.lpData);
+                        strData = System.Runtime.InteropServices.Marshal.PtrToStringUni(dt_struct.lpData);
 
                         // The stop marker is checked before XML parsing, as a case-insensitive
                         // substring anywhere in the payload. It clears the tooltip and balloon
@@ -496,7 +496,7 @@ namespace BackupTray
                     }
                     else if ((int)dt_struct.dwData == 15)
                     {
-                        strData = System.Runtime.InteropServices.Marshal.PtrToStringUni((IntPtr)dt_struct.lpData);
+                        strData = System.Runtime.InteropServices.Marshal.PtrToStringUni(dt_struct.lpData);
                         if (strData != "")
                         {
                             // An empty bandwidth string is ignored, so the last shown value stays.

@@ -624,8 +624,8 @@ namespace BackupTray
                         // (about 4 h 2 min). A time a few hours in the future makes
                         // TotalMilliseconds negative, so the interval comes out longer than a day.
                         double dMilliSeconds = ts.TotalMilliseconds;
-                        if (((double)(1000 * 60 * 60 * 24)) - dMilliSeconds > 0)
-                            timer_NotificMsg.Interval = (1000 * 120) + (int)(((double)(1000 * 60 * 60 * 24)) - ts.TotalMilliseconds);
+                        if ((1000 * 60 * 60 * 24) - dMilliSeconds > 0)
+                            timer_NotificMsg.Interval = (1000 * 120) + (int)((1000 * 60 * 60 * 24) - ts.TotalMilliseconds);
                         else
                             timer_NotificMsg.Interval = 1000 * 60 * 60 * 24;
                     }

@@ -41,7 +41,7 @@ namespace IDComponent.Utility
                 if (field == null)
                     continue;
                 string sValue = line.Substring(pos + 1);
-                field.SetValue(stParams, field.FieldType == typeof(bool) ? (object)(sValue == "1") : Convert.ChangeType(sValue, field.FieldType));
+                field.SetValue(stParams, field.FieldType == typeof(bool) ? (sValue == "1") : Convert.ChangeType(sValue, field.FieldType));
             }
             return (GlobalType.StructParams)stParams;
         }

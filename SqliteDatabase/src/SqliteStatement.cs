@@ -35,7 +35,7 @@ namespace SqliteDatabase
 
         public void Bind(int index, string value)
         {
-            SetParameter(index, value == null ? (object)DBNull.Value : value);
+            SetParameter(index, value == null ? DBNull.Value : value);
         }
 
         public void Bind(int index, int value)

@@ -264,7 +264,7 @@ namespace ThumbnailsGen
                         // Small sizes scale the shorter side to the box and crop from the top-left
                         // corner. Example: 400x200 into 40x40 gives an 80x40 intermediate, cropped
                         // to its left 40x40.
-                        v = (double)img.Width / (double)img.Height;
+                        v = (double)img.Width / img.Height;
 
                         if (img.Width > img.Height)
                         {
@@ -348,7 +348,7 @@ namespace ThumbnailsGen
                 // Property id 274 is the EXIF Orientation tag, with values 1–8.
                 if (Array.IndexOf(img.PropertyIdList, 274) > -1)
                 {
-                    int orientation = (int)img.GetPropertyItem(274).Value[0];
+                    int orientation = img.GetPropertyItem(274).Value[0];
                     switch (orientation)
                     {
                         case 1:
