@@ -41,13 +41,10 @@ namespace BackupTray
                         string item3 = System.IO.Path.GetDirectoryName(Application.ExecutablePath).ToString();
                         break;
                     case "TempIntDir":
-                        string item4 = Environment.GetFolderPath(Environment.SpecialFolder.InternetCache).ToString();
                         break;
                     case "Cookies":
-                        string item5 = Environment.GetFolderPath(Environment.SpecialFolder.Cookies).ToString();
                         break;
                     case "IBFLD_APP":
-                        string itemApp = LOCALPATH;
                         break;
                     case "IBFLD_ALLUSERS":
                         string allUsersPath = Environment.GetEnvironmentVariable("UserProfile");
@@ -404,7 +401,7 @@ namespace BackupTray
                 }
                 else if (rbManual.Checked == true)
                 {
-                    if (txtProxyServer.Text.ToString() != "")
+                    if (txtProxyServer.Text != "")
                     {
                         rbManual.Checked = true;
                     }

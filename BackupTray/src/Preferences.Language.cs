@@ -68,10 +68,9 @@ namespace BackupTray
 			// If the language is unchanged, nothing is saved, re-rendered or sent.
 			if (LocalizationResourceManager.Instance.UserChosenLanguage != selectedLanguage)
 			{
-				string strSelectedLanguage = selectedLanguage.ToString();
 				LocalizationResourceManager.Instance.UserChosenPrevLanguage = LocalizationResourceManager.Instance.UserChosenLanguage;
-				LocalizationResourceManager.Instance.UserChosenLanguage = strSelectedLanguage;
-				objUtil.WriteUserProfile(LOCALPATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "CurrentLanguage", strSelectedLanguage);
+				LocalizationResourceManager.Instance.UserChosenLanguage = selectedLanguage;
+				objUtil.WriteUserProfile(LOCALPATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "CurrentLanguage", selectedLanguage);
 
 				// The UI culture must be set before re-rendering, or the controls keep the old
 				// language.
@@ -84,7 +83,7 @@ namespace BackupTray
 
 				if (!isFromMainUI)
 				{
-					TCPClientWrapper.Instance.SendMessage(new TCPCommand(Commands.LanguageChanged, strSelectedLanguage));
+					TCPClientWrapper.Instance.SendMessage(new TCPCommand(Commands.LanguageChanged, selectedLanguage));
 				}
 			}
 		}

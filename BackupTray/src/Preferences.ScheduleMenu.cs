@@ -466,10 +466,9 @@ namespace BackupTray
                 {
                     mnuStopSchBackup.Enabled = true;
                     mnuPauseBackup.Enabled = true;
-                    string getExeName = BRIVEDOR_GUI_EXE_NAME;
                     // View Progress is enabled only when the main program is not already running
                     // for this profile.
-                    if (!IDComponent.Utility.Util.IsExeRunning(getExeName, IDComponent.Utility.Util.GetCurrentProfilename()))
+                    if (!IDComponent.Utility.Util.IsExeRunning(BRIVEDOR_GUI_EXE_NAME, IDComponent.Utility.Util.GetCurrentProfilename()))
                         mnu_ViewProgress_1.Enabled = true;
                     else
                         mnu_ViewProgress_1.Enabled = false;

@@ -1979,7 +1979,6 @@ namespace SQLWrapperdll
 
                 string scmdtype = "18";
 
-                string  bkpath = destinationpath;
                 string strcmdline = "\"" + scmdtype + "\" \"" + servername + "\" \"[" + database + "]\" \"" + username + "\" \"password\" \"" + destinationpath + "\\\" \"" + sOutputfilepath + "\" \"" + soutputputlogfile + "\" \"" + sErrorfile + "\" \"" + sstatusfile + "\" \"" + sTracefile + "\" \"" + "\" \"" + "\" \"" + "\" \"" + "\" \"Recovery\"";
                 System.IO.StreamWriter file = new System.IO.StreamWriter(sApploc + "\\IBCOMMON\\SQLcmd.txt");
 
@@ -1992,7 +1991,7 @@ namespace SQLWrapperdll
                 file.WriteLine("[" + database + "]");
                 file.WriteLine(username);
                 file.WriteLine(password);
-                file.WriteLine(bkpath);
+                file.WriteLine(destinationpath);
                 file.WriteLine(sOutputfilepath);
                 file.WriteLine(soutputputlogfile);
 
@@ -2193,19 +2192,18 @@ namespace SQLWrapperdll
                         if (File.Exists(destinationpath + "\\" + database + "\\[" + database + "].dmp"))
                         {
                             string sdestpath = destinationpath + "\\" + database + "\\";
-                            string dbname = database;
                             // The differential set is restored in two steps: the full dmp with No
                             // Recovery, then the differential (file "1") with recovery. If the
                             // first step failed, the database is only recovered.
-                            restorediffdmpdiff(servername, username, password, dbname, sdestpath, mdfpath, ldfpath, "", "[" + newdb + "]", "No Recovery", bDiffloc);
+                            restorediffdmpdiff(servername, username, password, database, sdestpath, mdfpath, ldfpath, "", "[" + newdb + "]", "No Recovery", bDiffloc);
                             if (!File.Exists(sApploc + "\\IBCOMMON\\SQLErrorAttachFile.txt"))
                             {
-                                restorediffdmpdiff(servername, username, password, dbname, sdestpath, mdfpath, ldfpath, "1", "[" + newdb + "]", "Recovery", bDiffloc);
+                                restorediffdmpdiff(servername, username, password, database, sdestpath, mdfpath, ldfpath, "1", "[" + newdb + "]", "Recovery", bDiffloc);
                             }
                             else
                             {
                                 writetrace("Recovery state restoring" , sApploc); 
-                                restorerecovery(servername, username, password, dbname, "", "", "", "", false);
+                                restorerecovery(servername, username, password, database, "", "", "", "", false);
                             }
                         }
                     }
@@ -2214,21 +2212,20 @@ namespace SQLWrapperdll
                     {
                         if (File.Exists(destinationpath + "\\" + database + "\\[" + database + "].dmp"))
                         {
-                            string dbname = database;
                             string sdestpath = destinationpath + "\\" + database + "\\";
-                            restorediffdmpsame(servername, username, password, dbname, sdestpath, mdfpath, ldfpath, "", newdb, "No Recovery", bDiffloc);
+                            restorediffdmpsame(servername, username, password, database, sdestpath, mdfpath, ldfpath, "", newdb, "No Recovery", bDiffloc);
                             // The differential step runs only when "[db]_1.dmp" was extracted, so
                             // a set holding just the full backup still restores.
                             if (File.Exists(destinationpath + "\\" + database + "\\[" + database + "]_1.dmp"))
                             {
                                 if (!File.Exists(sApploc + "\\IBCOMMON\\SQLErrorAttachFile.txt"))
                                 {
-                                    restorediffdmpsame(servername, username, password, dbname, sdestpath, mdfpath, ldfpath, "1", newdb, "Recovery", bDiffloc);
+                                    restorediffdmpsame(servername, username, password, database, sdestpath, mdfpath, ldfpath, "1", newdb, "Recovery", bDiffloc);
                                 }
                                 else
                                 {
                                     writetrace("Recovery state restoring bDiffloc == false", sApploc); 
-                                    restorerecovery(servername, username, password, dbname, "", "", "", "", false);
+                                    restorerecovery(servername, username, password, database, "", "", "", "", false);
                                 }
                             }
                         }
@@ -2247,12 +2244,11 @@ namespace SQLWrapperdll
                         writetrace("Entered Restoring to original location " , sApploc); 
                         if (File.Exists(destinationpath + "\\" + database + "\\[" + database + "].dmp"))
                         {
-                            string dbname = database;
                             string sdestpath = destinationpath + "\\" + database + "\\";
-                            restorediffdmpsame(servername, username, password, dbname, sdestpath, mdfpath, ldfpath, "", newdb, "No Recovery", bDiffloc);
+                            restorediffdmpsame(servername, username, password, database, sdestpath, mdfpath, ldfpath, "", newdb, "No Recovery", bDiffloc);
                             if (File.Exists(sApploc + "\\IBCOMMON\\SQLErrorAttachFile.txt"))
                             {
-                                writetrace("failed to restore the database for " + dbname, sApploc); 
+                                writetrace("failed to restore the database for " + database, sApploc); 
                             }
                             StringBuilder temp = new StringBuilder(255);
                             GetPrivateProfileString("Backup", "Count", "", temp, 255, destinationpath + "\\" + database + "\\Sqldb.ini");
@@ -2334,13 +2330,12 @@ namespace SQLWrapperdll
                             GetPrivateProfileString("Backup", "Count", "", temp, 255, destinationpath + "\\" + database + "\\Sqldb.ini");
                             string scount = temp.ToString();
                             string sdestpath = destinationpath + "\\" + database + "\\";
-                            string dbname = database;
                             writetrace("Entered Restoring to different location " , sApploc); 
-                            restorediffdmpdiff(servername, username, password, dbname, sdestpath, mdfpath, ldfpath, "", "[" + newdb + "]", "No Recovery", bDiffloc);
+                            restorediffdmpdiff(servername, username, password, database, sdestpath, mdfpath, ldfpath, "", "[" + newdb + "]", "No Recovery", bDiffloc);
 
                             if (File.Exists(sApploc + "\\IBCOMMON\\SQLErrorAttachFile.txt"))
                             {
-                                writetrace("failed to restore the database for " + dbname, sApploc); 
+                                writetrace("failed to restore the database for " + database, sApploc); 
                             }
 
                             int ntotalcount = Convert.ToInt32(scount);
@@ -2352,8 +2347,8 @@ namespace SQLWrapperdll
                                     {
 
 
-                                        unzipfile_specific(source_directory + exttype, destinationpath + "\\" + database, "[" + dbname + "]" + "_" + nca.ToString());
-                                        string strlogpath = dirpath + "\\" + "[" + dbname + "]" + "_" + nca.ToString() + ".log";
+                                        unzipfile_specific(source_directory + exttype, destinationpath + "\\" + database, "[" + database + "]" + "_" + nca.ToString());
+                                        string strlogpath = dirpath + "\\" + "[" + database + "]" + "_" + nca.ToString() + ".log";
                                         if (File.Exists(strlogpath))
                                         {
                                             restorelogdmpdiff(servername, username, password, database, sdestpath, mdfpath, ldfpath, nca.ToString(), "[" + newdb + "]", "No Recovery", bDiffloc);
@@ -2377,7 +2372,7 @@ namespace SQLWrapperdll
                                     }
                                     else
                                     {
-                                        writetrace("failed to restore the database for the log" + "[" + dbname + "]" + "_" + nca.ToString() + ".log", sApploc); 
+                                        writetrace("failed to restore the database for the log" + "[" + database + "]" + "_" + nca.ToString() + ".log", sApploc); 
                                         break;
 
                                     }

@@ -1058,8 +1058,7 @@ namespace SqliteDatabase
                     folderName = folderName.Substring(0, folderName.Length - 1);
                     szItemPath = mQueryObj.GetFieldValue(2);
                     szItemPath = folderName + szItemPath.Substring(1);
-                    string temp = szItemPath;
-                    len = temp.Length;
+                    len = szItemPath.Length;
                     szLastModifiedDate = string.Copy(mQueryObj.GetFieldValue(3));
                     szSize = string.Copy(mQueryObj.GetFieldValue(4));
                     if (Convert.ToInt32(mQueryObj.GetFieldValue(5)) == 0)
@@ -3177,9 +3176,7 @@ namespace SqliteDatabase
 
         public bool GetHeaderDetailsForPortable(string headerLine, string written_username, ref long filesize, ref long size_chk)
         {
-            string buffer = headerLine;
-
-            string[] tokens = buffer.Split(new char[] { ':' });
+            string[] tokens = headerLine.Split(new char[] { ':' });
             written_username = tokens[1];
             string fileSizeText = tokens[2];
             string checkSizeText = tokens[3];
@@ -3651,7 +3648,6 @@ namespace SqliteDatabase
             string strCount = string.Empty;
             string tmpFolderName = string.Empty;
             string strpattern = searchPattern;
-            string strpath = relativePath;
             string strlimit = int.Parse(sizeLimit).ToString();
             int idircnt = 0;
             long offcnt = 0;
@@ -3750,7 +3746,7 @@ namespace SqliteDatabase
                 idircnt = int.Parse(rowIndex);
                 while (ioffcnt > 0)
                 {
-                    query = "SELECT ibfolder.NAME, ibfile.NAME, ibfile.FILE_SIZE, ibfile.FILE_LMD, ibfile.rowid, ibfile.FILE_OR_FOLDER FROM ibfolder INNER JOIN " + "ibfile on ibfile.DIRID = ibfolder.DIRID where " + "(ibfile.NAME LIKE \"" + EscapeSqlText(strpattern) + "\" AND ibfolder.DIRID IN (select DIRID from ibfolder  WHERE NAME LIKE \"'" + EscapeSqlText(strpath) + "%\")) AND ibfile.FILE_LMD <> '0000/00/00 00:00:00' AND ibfile.rowid >" +
+                    query = "SELECT ibfolder.NAME, ibfile.NAME, ibfile.FILE_SIZE, ibfile.FILE_LMD, ibfile.rowid, ibfile.FILE_OR_FOLDER FROM ibfolder INNER JOIN " + "ibfile on ibfile.DIRID = ibfolder.DIRID where " + "(ibfile.NAME LIKE \"" + EscapeSqlText(strpattern) + "\" AND ibfolder.DIRID IN (select DIRID from ibfolder  WHERE NAME LIKE \"'" + EscapeSqlText(relativePath) + "%\")) AND ibfile.FILE_LMD <> '0000/00/00 00:00:00' AND ibfile.rowid >" +
                                              idircnt + " ORDER BY ibfile.rowid LIMIT " + strlimit;
                     mDBWrapper.ExecuteDML("begin exclusive transaction;");
                     mQueryObj = mDBWrapper.ExecuteQuery(query);

@@ -34,7 +34,7 @@ namespace TalmeLin
                     int intXmlStartPos = xmlContents.IndexOf('<');
                     if (intXmlStartPos > 0)
                     {
-                        xmlContents = xmlContents.Substring(intXmlStartPos).ToString();
+                        xmlContents = xmlContents.Substring(intXmlStartPos);
                     }
                     xmlContents = xmlContents.Trim('\n');
                     // Only a complete single element ending in "/>" is parsed; anything else falls

@@ -116,7 +116,6 @@ namespace TalmeLin.Utility
 
             DateTime dtCharNow = System.DateTime.Now;
             dtCharNow = dtCharNow.ToLocalTime();
-            string strCharNow = dtCharNow.ToString();
 
             try
             {

@@ -28,9 +28,8 @@ namespace TalmeLin.Utility
             string userName = HttpUtility.UrlEncode(Util.AESEncrypt(Encoding.UTF8.GetBytes(CurrentUserData.Username), Encoding.UTF8.GetBytes("AES_KEY_PLACEHLD"), out skey));
             string passWord = HttpUtility.UrlEncode(Util.AESEncrypt(Encoding.UTF8.GetBytes(CurrentUserData.Password), Encoding.UTF8.GetBytes("AES_KEY_PLACEHLD"), out skey));
             string twofatype = GetCurrentStatusType();
-            string otp = _verficationCode;
 
-            string data = string.Format("username={0}&password={1}&twofatype={2}&otp={3}", userName, passWord, twofatype, otp);
+            string data = string.Format("username={0}&password={1}&twofatype={2}&otp={3}", userName, passWord, twofatype, _verficationCode);
             objConnect.ExecutePost(servername, scriptname, data, false, "POST", out strOutVal, "application/x-www-form-urlencoded");
         }
 
