@@ -566,9 +566,9 @@ namespace BackupTray
 				if (!this.m_WindowMaximized)
 				{
 					Preferences.ReleaseCapture();
-					// 161 with 2 is WM_NCLBUTTONDOWN on HTCAPTION. After ReleaseCapture, Windows
+					// A non-client left-button-down on the caption. After ReleaseCapture, Windows
 					// drags the form as if by its title bar. Skipped while maximized.
-					Preferences.SendMessage(base.Handle, 161, 2, 0);
+					Preferences.SendMessage(base.Handle, SendErrorReport.WM_NCLBUTTONDOWN, SendErrorReport.HT_CAPTION, 0);
 				}
 			}
 			catch (Exception exception)
