@@ -94,7 +94,7 @@ namespace Client.ClientEVSOperations
                 if ((UserDetails.IDRIVEAPPLICATION == 2 || UserDetails.IDRIVEAPPLICATION == 3)
                     || (bIsLocalBkp))
                 {
-                    //EVS2;UAT3.7.0.3;03/06/2018; Issue#88997: Unsupported character and white space 
+                    //Unsupported character and white space
                     //Appended Drive letter into local backup path and replacing / -> \ 
                     m_VersionPath = m_VersionPath.Replace('/', '\\');
                     // The search starts at index 1, so a leading backslash is skipped. For
@@ -108,7 +108,7 @@ namespace Client.ClientEVSOperations
                     {
                         topFolder = m_VersionPath.Trim('\\');
                     }
-                    //EVS2;UAT3.7.0.3;03/06/2018; Issue#88997: Unsupported character and white space 
+                    //Unsupported character and white space
                     //Appended Drive letter into local backup path and replacing ions / -> \ 
                     m_GlobalOp.sDestPath = objUtil.GetPortablePath(m_GlobalOp.sAppPath) + m_GlobalOp.sUsername + "\\" + topFolder + "\\";
                     m_GlobalOp.nPortable = UserDetails.IDRIVEAPPLICATION;
