@@ -670,11 +670,7 @@ namespace BrimeRel.RemoteManage
                                 {
                                     bool status = Util.DecompressString(channelContent, ref writeContent);
                                     RemoteLog.Write_Trace("[AFTER-COMPRESSION] : " + writeContent);
-                                    if (!string.IsNullOrEmpty(writeContent) && status)
-                                    {
-                                        // the decompressed content is used as the backup set content
-                                    }
-                                    else
+                                    if (string.IsNullOrEmpty(writeContent) || !status)
                                     {
                                         writeContent = channelContent;
                                     }

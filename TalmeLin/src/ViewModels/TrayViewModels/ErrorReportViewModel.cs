@@ -676,23 +676,20 @@ namespace TalmeLin.ViewModels.TrayViewModels
                     strAutoComp = strAutoComp + "," + TicketNum;
                     objUtil.WriteIntoIni(LOCALPATH + IBCOMMON + Path.DirectorySeparatorChar, "AutoComp.ini", "SendErrReport", "TicketNo", strAutoComp.Trim(','));
                 }
-                CanSendErrorReport = true;
-                SendStatus = true;
-                if (bSuccess)
-                {
-                    StatusMessage = " Feedback sent successfully.    ";
-                }
-                else
-                {
-                    StatusMessage = " Unable to send feedback, Try again.";
-                }
             }
             catch (Exception ex)
             {
                 objUtil.Write_Trace("Error in SendErrorReport.bgSendErrorReport_RunWorkerCompleted: " + ex.Message.ToString());
-                CanSendErrorReport = true;
-                SendStatus = true;
-                StatusMessage = bSuccess ? " Feedback sent successfully.    " : " Unable to send feedback, Try again.";
+            }
+            CanSendErrorReport = true;
+            SendStatus = true;
+            if (bSuccess)
+            {
+                StatusMessage = " Feedback sent successfully.    ";
+            }
+            else
+            {
+                StatusMessage = " Unable to send feedback, Try again.";
             }
         }
 
