@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml.Linq;
 using IDComponent.AppResource;
@@ -93,6 +94,10 @@ namespace Tests
             Assert.True(new DatabaseInterface(dir, "user", dir).InitializeDataBase("app", dir, MainDB, 0, ref err));
             Assert.True(new DatabaseInterface(dir, "user", dir).InitializeDataBase("app", dir, MainDB, 2, ref err));
             Assert.Equal(0, err);
+            Assert.True(new DatabaseInterface(dir, "user", dir).InitializeLocalDB("user", "app", dir, MainDB, 1, ref err));
+            Assert.Equal(0, err);
+            Directory.CreateDirectory(dir + "folder");
+            Assert.False(new DatabaseInterface(dir, "user", dir).OpenDatabase(dir, "folder/"));
             foreach (string[] db in new[] { new[] { MainDB, "ibfolder", "ibfile" },
                                             new[] { Directory.GetFiles(dir, "*.ibt").Single(), "FILE_TABLE_TEMP" },
                                             new[] { Directory.GetFiles(dir, "*.templdb").Single(), "FILE_TABLE_TEMP" } })
@@ -120,6 +125,7 @@ namespace Tests
                 Assert.True(j.DeleteRecord("/D/e.txt", false, 1, 0, ref err));
                 Assert.True(j.DeleteRecord("/D/gone/", true, 1, 0, ref err));
                 Assert.True(j.DeleteRecord("", false, 2, 0, ref err));
+                Assert.True(j.InsertRecord("/D/docs/reports/report2.doc", T1, "300", "", "", 2, 0, 1, "NA", "NA", 0, "NA", 3, 1, ref err));
                 Insert(j, "/D/new.txt", T2, 10, 1);
                 Insert(j, "", "", 0, 0, 2);
                 Assert.Equal(0, err);
@@ -128,6 +134,23 @@ namespace Tests
             Assert.Equal(Sorted("F|D/docs/Report.doc|150|" + T2 + "|3", "F|D/docs/notes2.txt|200|" + T1 + "|1",
                                 "F|D/docs/archive/report2.doc|300|" + T1 + "|2", "F|D/new.txt|10|" + T2 + "|1"),
                          Search(master, dir, "/", "*", 0));
+            CSSqliteDatabase check = new CSSqliteDatabase();
+            Assert.Equal(0, check.OpenDataBase(dir + MainDB));
+            Assert.Equal(1, check.ExecuteScalar("SELECT THUMB FROM ibfile WHERE NAME = '''report2.doc''';"));
+            check.CloseDataBase();
+
+            // A journal that cannot be merged, here into a damaged master, is kept for the next merge.
+            master.CloseDatabase();
+            byte[] good = File.ReadAllBytes(dir + MainDB);
+            File.WriteAllText(dir + MainDB, new string('x', 4096));
+            Journal(dir, j => { Insert(j, "/D/later.txt", T2, 5, 1); Insert(j, "", "", 0, 0, 2); });
+            new DatabaseInterface(dir, "user", dir).CleanupDataBase("user", dir, MainDB, 0);
+            Assert.Single(Directory.GetFiles(dir, "*.ibt"));
+            File.WriteAllBytes(dir + MainDB, good);
+            Assert.True(new DatabaseInterface(dir, "user", dir).CleanupDataBase("user", dir, MainDB, 0));
+            DatabaseInterface merged = new DatabaseInterface(dir, "user", dir);
+            Assert.True(merged.OpenDatabase(dir, MainDB));
+            Assert.Contains("F|D/later.txt|5|" + T2 + "|1", Search(merged, dir, "/", "*", 0));
         }
 
         [Fact]
@@ -247,6 +270,16 @@ namespace Tests
             File.SetLastAccessTime(path, lmd);
         }
 
+        [DllImport("libc")]
+        private static extern int readlink(string path, byte[] target, int size);
+
+        /// <summary>The files this process holds open.</summary>
+        private static List<string> OpenFiles()
+        {
+            byte[] target = new byte[4096];
+            return Directory.GetFileSystemEntries("/proc/self/fd").Select(fd => Encoding.UTF8.GetString(target, 0, Math.Max(0, readlink(fd, target, target.Length)))).ToList();
+        }
+
         [Fact]
         public void ReCreateDataBase_RebuildsTheCatalogueFromAPortableFolder()
         {
@@ -258,6 +291,7 @@ namespace Tests
             DateTime t = new DateTime(2023, 3, 4, 5, 6, 7);
             PortableFile(portable + "D/docs/big.bin", 4, 12345, true, t);
             PortableFile(portable + "D/docs/small.txt", 2, 42, false, t.AddDays(1));
+            PortableFile(portable + "D/docs/large.bin", 3, 98765432, false, t);
             PortableFile(portable + "D/pic.jpg", 1, 777, true, t);
             File.WriteAllText(portable + "D/pic.jpg_THSML", "thumb");
             File.WriteAllText(portable + "user.ver", "5");
@@ -267,11 +301,12 @@ namespace Tests
 
             Assert.True(new DatabaseInterface(dir, "user", dir).ReCreateDataBase("user", dir, portable, MainDB, dir + "term.txt", ref err));
             Assert.Equal(0, err);
+            Assert.DoesNotContain(dir + "term.txt", OpenFiles());
             DatabaseInterface db = new DatabaseInterface(dir, "user", dir);
             Assert.True(db.OpenDatabase(dir, MainDB));
             string d1 = t.ToString("yyyy/MM/dd HH:mm:ss"), d2 = t.AddDays(1).ToString("yyyy/MM/dd HH:mm:ss");
             Assert.Equal(Sorted("D|/D/|0|" + d1 + "|", "D|/D/docs/|0|" + d1 + "|", "F|D/docs/big.bin|12345|" + d1 + "|4",
-                                "F|D/docs/small.txt|42|" + d2 + "|2", "F|D/pic.jpg|777|" + d1 + "|1"),
+                                "F|D/docs/small.txt|42|" + d2 + "|2", "F|D/docs/large.bin|98765432|" + d1 + "|3", "F|D/pic.jpg|777|" + d1 + "|1"),
                          Search(db, dir, "/", "*", 1));
         }
 

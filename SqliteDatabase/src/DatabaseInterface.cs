@@ -369,13 +369,13 @@ namespace SqliteDatabase
                 }
                 if (nErrorCode != 0)
                     nErrorCode = 0;
-                return false;
+                return true;
             }
             catch (Exception exp)
             {
                 nErrorCode = 1;
                 WriteTrace("[Failed]Error in InitializeDataBase. Reason: " + exp.Message);
-                return true;
+                return false;
             }
         }
         /*
@@ -778,6 +778,7 @@ namespace SqliteDatabase
                 {
                     logInfo = string.Format("[ERROR] Unable to open master db: error string: {0}",
                                              mDBWrapper.LastError);
+                    return false;
                 }
 
                 return true;
@@ -1585,7 +1586,8 @@ namespace SqliteDatabase
                             int ret = MergeTempDBandMasterDB(tempDB, userName, szMasterDBPath, szMainDBName, cdp);
                             try
                             {
-                                if (File.Exists(tempDB))
+                                // A journal that was not merged stays for the next cleanup.
+                                if (ret == 0 && File.Exists(tempDB))
                                     File.Delete(tempDB);
                             }
                             catch
@@ -2641,6 +2643,7 @@ namespace SqliteDatabase
                     //DELETE FROM ibfolder WHERE DIRID IN (SELECT DIRID from ibfolder where NAME like ?) AND DIRID NOT IN (SELECT distinct(DIRID) from ibfile)
                     stmtDirDel.Bind(1, strTmpUnixPath);
                     stmtDirDel.ExecuteDML();
+                    stmtDirDel.Reset();
                 }
                 else
                 {
@@ -2760,7 +2763,11 @@ namespace SqliteDatabase
                     {
                         Thread.Sleep(1);
                         loopcount = 0;
-                        string usrSID = new StreamReader(filepath).ReadLine();
+                        string usrSID;
+                        using (StreamReader reader = new StreamReader(filepath))
+                        {
+                            usrSID = reader.ReadLine();
+                        }
                         if (usrSID != string.Empty && string.Compare(usrSID, "2") == 0)
                         {
                             break;
@@ -2860,7 +2867,7 @@ namespace SqliteDatabase
                     if (lastIdxOf != -1)
                     {
                         name = "'" + sDBValue.Substring(lastIdxOf + 1);
-                        dirpath = sDBValue.Substring(0, lastIdxOf);
+                        dirpath = sDBValue.Substring(0, lastIdxOf + 1);
                         dirpath = dirpath + "'";
                     }
                 }
@@ -3038,7 +3045,7 @@ namespace SqliteDatabase
 
                         if (strSize.Contains("IB_SMALL:"))
                         {
-                            long.Parse((strSize.Substring("IB_SMALL:".Length)) + 10);
+                            long.Parse(strSize.Substring("IB_SMALL:".Length, 10));
                             entry_size = Convert.ToInt64(strSize.Substring("IB_SMALL:".Length, 10));
                         }
                     }
@@ -3359,8 +3366,8 @@ namespace SqliteDatabase
 
         #region Structure
         /// <summary>
-        /// Opens one temp database, merges it, and returns the close result. An existing but empty
-        /// FILE_TABLE_TEMP returns 0 without touching the master.
+        /// Opens one temp database, merges it, and returns the close result, or -1 when the merge
+        /// failed. An existing but empty FILE_TABLE_TEMP returns 0 without touching the master.
         /// </summary>
         public int MergeTempDBandMasterDB(string tempDBPath, string userName, string masterDBPath, string mainDBName, int isCDPActive)
         {
@@ -3387,10 +3394,10 @@ namespace SqliteDatabase
                     return nResultMergeMstrDB;
                 }
 
-                UpdateMasterDataBaseWorker(masterDBPath, mainDBName, isCDPActive, m_DBWrapper);
+                bool merged = UpdateMasterDataBaseWorker(masterDBPath, mainDBName, isCDPActive, m_DBWrapper);
                 nResultMergeMstrDB = m_DBWrapper.CloseDataBase();
                 Thread.Sleep(MAX_SLEEP_CNT);
-                return nResultMergeMstrDB;
+                return merged ? nResultMergeMstrDB : -1;
             }
             catch (Exception exp)
             {
@@ -3514,19 +3521,24 @@ namespace SqliteDatabase
                         {
                             File.Move(strSql, strSql2);
                         }
+                        else
+                        {
+                            throw new IOException("Unable to delete old db : " + strSql2);
+                        }
                     }
                     catch (Exception exp)
                     {
                         try
                         {
-                            WriteTrace("[Info] Recreate operation completed " + exp.Message);
-                            errorCode = (int)IB_SQLITE.NO_ERROR;
+                            WriteTrace("[Error] Recreate operation failed " + exp.Message);
+                            errorCode = 1;
                         }
                         catch (Exception exp1)
                         {
                             WriteTrace("[Error] Recreate operation failed. Reason: " + exp1.Message);
                             errorCode = 1;
                         }
+                        return false;
                     }
                     return true;
                 }
@@ -3878,7 +3890,7 @@ namespace SqliteDatabase
             catch (Exception exp)
             {
                 WriteTrace("Error in Findfile. Reason: " + exp.Message);
-                return true;
+                return false;
             }
             finally
             {
