@@ -622,9 +622,10 @@ namespace AdvanceBackup
             }
             catch (Exception ex)
             {
-                // A failure here is written to the trace file and nothing else happens, so the
-                // user sees no message.
+                // A failure here is written to the trace file and both SQL buttons are enabled
+                // again, so the user sees no message.
                 new Util(Util.GetLocalPath(), Application.StartupPath).Write_Trace("Error in AdvancedBackup.btnSqlBackup_Click: " + ex.Message.ToString());
+                btnSQLBackup_AdvBkpfrm.Enabled = btnSQLRestore_AdvBkpfrm.Enabled = true;
             }
         }
 
@@ -712,6 +713,7 @@ namespace AdvanceBackup
                 // A failure here is written only to the trace file, with the handler name as a
                 // prefix.
                 new Util(Util.GetLocalPath(), Application.StartupPath).Write_Trace("Error in AdvancedBackup.btnExchBackup_Click: " + ex.Message.ToString());
+                btnExchBackup_AdvBkpfrm.Enabled = btnExchRestore_AdvBkpfrm.Enabled = true;
             }
         }
         #endregion

@@ -116,8 +116,9 @@ namespace AdvanceBackup
             catch (Exception ex)
             {
                 // Only the exception message is traced, not the stack. No message is shown to the
-                // user.
+                // user; both Oracle buttons are enabled again, as the clicked one may be disabled.
                 new Util(Util.GetLocalPath(), Application.StartupPath).Write_Trace("Error in AdvancedBackup.btnOraclekBackup_Click: " + ex.Message.ToString());
+                btnOraclekBackup_AdvBkpfrm.Enabled = btnOraclekRestore_AdvBkpfrm.Enabled = true;
             }
         }
 
@@ -193,6 +194,7 @@ namespace AdvanceBackup
             catch (Exception ex)
             {
                 new Util(Util.GetLocalPath(), Application.StartupPath).Write_Trace("Error in AdvancedBackup.btnExchBrickBackupRestore_Click: " + ex.Message.ToString());
+                btnExchBrickBackup_AdvBkpfrm.Enabled = btnExchBrickRestore_AdvBkpfrm.Enabled = true;
             }
         }
 
@@ -342,6 +344,7 @@ namespace AdvanceBackup
             catch (Exception ex)
             {
                 new Util(Util.GetLocalPath(), Application.StartupPath).Write_Trace("Error in AdvancedBackup.btnSysStateBackupRestore_Click: " + ex.Message.ToString());
+                btnSysStateBackup_AdvBkpfrm.Enabled = btnSysStateRestore_AdvBkpfrm.Enabled = true;
             }
         }
 
@@ -712,6 +715,7 @@ namespace AdvanceBackup
             catch (Exception ex)
             {
                 new Util(Util.GetLocalPath(), Application.StartupPath).Write_Trace("Error in AdvancedBackup.btnHyperVBackupRestore_Click: " + ex.Message.ToString());
+                btnHyperVBackup_AdvBkpfrm.Enabled = btnHyperVRestore_AdvBkpfrm.Enabled = true;
             }
         }
 
@@ -864,6 +868,7 @@ namespace AdvanceBackup
             catch (Exception ex)
             {
                 new Util(Util.GetLocalPath(), Application.StartupPath).Write_Trace("Error in AdvancedBackup.btnVMWareBackupRestore_Click: " + ex.Message.ToString());
+                btnVMWareBackup_AdvBkpfrm.Enabled = btnVMWareRestore_AdvBkpfrm.Enabled = true;
             }
         }
 
@@ -951,6 +956,7 @@ namespace AdvanceBackup
             catch (Exception ex)
             {
                 new Util(Util.GetLocalPath(), Application.StartupPath).Write_Trace("Error in AdvancedBackup.btnOffice365BackupRestore_Click: " + ex.Message.ToString());
+                btnOffice365Backup_AdvBkpfrm.Enabled = btnOffice365Restore_AdvBkpfrm.Enabled = true;
             }
         }
 
