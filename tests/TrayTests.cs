@@ -330,8 +330,8 @@ namespace Tests
                     status.Hide();
 
                     File.Delete(common + ResourceDictionary.Resources.GetResource("schDataFile"));
-                    util.WriteUserProfile(common, ini, section, "LastBackupMonitor-" + USER, DateTime.Now.AddHours(-2).AddMinutes(-5).ToString("M/d/yyyy/H/m/s"));
-                    Assert.Contains("2 hr 5 min", Hover(tray));
+                    util.WriteUserProfile(common, ini, section, "LastBackupMonitor-" + USER, DateTime.Now.AddHours(-2).AddMinutes(-5).ToString("M/d/yyyy/H/m/s") + "/1");
+                    Assert.Contains(string.Format(Loc("MSG_FILES_BKPD_AGO"), "2 hr 5 min"), Hover(tray));
 
                     // CDP on and off: INI keys, the watcher status, CDP_Status and the settings to the remote console.
                     ToolStripMenuItem cdp = (ToolStripMenuItem)TrayTests.Field(tray, "mnuCDP");

@@ -656,10 +656,11 @@ namespace BackupTray
                     strContents = sContents.Split('/');
                     if (strContents.Length >= 6)
                     {
+                        sStatus = strContents.Length > 6 ? strContents[6] : string.Empty;
                         dtpresTime = new DateTime(int.Parse(Util.ConvertToType("Int32", strContents[2])), int.Parse(Util.ConvertToType("Int32", strContents[0])), int.Parse(Util.ConvertToType("Int32", strContents[1])), int.Parse(Util.ConvertToType("Int32", strContents[3])), int.Parse(Util.ConvertToType("Int32", strContents[4])), int.Parse(Util.ConvertToType("Int32", strContents[5])));
-                        // The stored text is month/day/year/hour/minute/second, separated by '/'.
-                        // At least six fields are needed. A bad number or an invalid date throws
-                        // and returns "".
+                        // The stored text is month/day/year/hour/minute/second, separated by '/',
+                        // then "1" when the backup backed up files. At least six fields are needed.
+                        // A bad number or an invalid date throws and returns "".
                         TimeSpan noofsecs = DateTime.Now.Subtract(dtpresTime);
                         string sTimeInt = string.Empty;
 

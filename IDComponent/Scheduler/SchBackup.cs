@@ -366,7 +366,7 @@ namespace IDComponent.Scheduler
             if (result)
             {
                 DateTime now = DateTime.Now;
-                objUtil.WriteUserProfile(m_localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastBackupMonitor-" + sv.username, string.Format("{0}/{1}/{2}/{3}/{4}/{5}", now.Month, now.Day, now.Year, now.Hour, now.Minute, now.Second));
+                objUtil.WriteUserProfile(m_localPath + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastBackupMonitor-" + sv.username, string.Format("{0}/{1}/{2}/{3}/{4}/{5}/1", now.Month, now.Day, now.Year, now.Hour, now.Minute, now.Second));
             }
             objUtil.Write_Trace("[Schedule Backup]: " + sv.BackupsetName + " ended, result " + result + (errors.Length > 0 ? ", errors: " + errors : string.Empty));
             TCPIP.Instance.SendMessage(new BackupRestoreResult { UserName = sv.username, OpType = isRestore ? "schrestore" : "schbackup", Result = result, Errors = errors, IsLocalBackup = !string.IsNullOrEmpty(sv.Drive), SessionFile = sessionFile, ProfileName = profileName, IsProfileSpecific = true });

@@ -184,8 +184,8 @@ namespace TalmeLin.Utility.TrayUtility
 
         /// <summary>
         /// Builds the "last backup N ago" tooltip from the LastBackupMonitor-&lt;user&gt; entry, a
-        /// '/'-separated month/day/year/hour/minute/second value. Returns "" if the entry is empty
-        /// or short.
+        /// '/'-separated month/day/year/hour/minute/second value, then "1" when the backup backed up
+        /// files. Returns "" if the entry is empty or short.
         /// </summary>
         public string GetLastBackup(string strUserName)
         {
@@ -208,6 +208,7 @@ namespace TalmeLin.Utility.TrayUtility
                     // IndexOutOfRange, and the catch returns "".
                     if (strLbkup.Length >= 5)
                     {
+                        strLastBackupStatus = strLbkup.Length > 6 ? strLbkup[6] : string.Empty;
                         dtlbkp = new DateTime(int.Parse(Util.ConvertToType("Int32", strLbkup[2])),
                            int.Parse(Util.ConvertToType("Int32", strLbkup[0])),
                            int.Parse(Util.ConvertToType("Int32", strLbkup[1])),
@@ -252,8 +253,6 @@ namespace TalmeLin.Utility.TrayUtility
                             // and the message is formatted with an empty duration.
                             TotalVal = string.Format(LocalizationUtility.GetLocalizedMessage("MSG_S"), ts.Seconds.ToString());
                         }
-                        // strLastBackupStatus is only ever string.Empty here, so the "no backup
-                        // attempt" message is the one chosen.
                         if (strLastBackupStatus.Equals("1"))
                         {
                             strToolTipText = string.Format(LocalizationUtility.GetLocalizedMessage("MSG_FILES_BKPD_AGO"), TotalVal);
