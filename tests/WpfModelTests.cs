@@ -333,5 +333,22 @@ namespace Tests
             Assert.True(stopped);
             Assert.True(Directory.GetFiles(Path.Combine(fx.Home, "EngineStore", WpfFixture.USER, folder.TrimStart('/'))).Length < 3000);
         }
+
+        [Fact]
+        public void Launch_ThatThrows_EndsTheWaitWithAnError()
+        {
+            // A snapshot restore whose dates are not a SnapshotDetail: the launch throws before anything is sent.
+            GlobalOperation job = new GlobalOperation() { OpType = "Restore", OpName = "restore", IsSnapShotRestore = true };
+            string errors = string.Empty;
+            var wait = System.Threading.Tasks.Task.Run(() => new ExecuteThread().ThreadInterface(job, new GlobalType.SearchMethods(), new GlobalType.RenameDetail(), ref errors, false, "no dates"));
+            Assert.True(wait.Wait(WAIT), "the wait for a launch that threw did not end");
+            Assert.False(wait.Result);
+            Assert.NotEmpty(errors);
+            var waitAsync = new ExecuteThread().ThreadInterfaceAsync(job, new GlobalType.SearchMethods(), new GlobalType.RenameDetail(), false, "no dates");
+            Assert.True(waitAsync.Wait(WAIT), "the async wait for a launch that threw did not end");
+            Assert.False(waitAsync.Result.isExecuted);
+            Assert.NotEmpty(waitAsync.Result.errors);
+        }
+
     }
 }

@@ -307,6 +307,10 @@ namespace Client.ClientEVSOperations
                 objOperation = new GlobalOperation();
                 Util objUtil = new Util(objOperation.sLogPath, objOperation.sEXEPath);
                 objUtil.Write_Trace("Error in backup thread creation - " + ex.ToString());
+                // The job ends failed with the exception's text, so the caller's wait returns.
+                sEVSErrors = ex.Message;
+                THREAD_ENGINE_ERROR = true;
+                THREAD_ENGINE_COMPLETE = true;
             }
         }
         #endregion
@@ -336,7 +340,7 @@ namespace Client.ClientEVSOperations
             stParam.sVSSTemp = objEngine.sVSSTempPath;
             stParam.sBWFile = objEngine.sBWfile;
             // The resource "Id" must convert to an Int16 string. Otherwise short.Parse throws, and
-            // LaunchThread's catch only logs it.
+            // LaunchThread's catch ends the job as failed.
             stParam.nAppID = short.Parse(Util.ConvertToType("int16", IDComponent.AppResource.ResourceDictionary.Resources.GetResource("Id")));
             stParam.sPortablePath = objEngine.sPortablePath;
             stParam.sSessionFile = objEngine.sSessionFile;
@@ -560,8 +564,9 @@ namespace Client.ClientEVSOperations
 
                int j = 0;
                // The wait ends when the completion flag is set. ThreadMethod sets it for direct
-               // jobs, and the result or server-stopped handlers set it for engine jobs. If
-               // nothing sets it, this loop never returns.
+               // jobs, the result or server-stopped handlers set it for engine jobs, and
+               // LaunchThread's catch sets it when the launch throws. If nothing sets it, this
+               // loop never returns.
                while (!THREAD_ENGINE_COMPLETE)
                {
                    j++;
