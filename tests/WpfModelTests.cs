@@ -350,5 +350,29 @@ namespace Tests
             Assert.NotEmpty(waitAsync.Result.errors);
         }
 
+        [Fact]
+        public void PrivateKeySetup_WhenTheServerGivesNoReply_FailsWithAMessage()
+        {
+            Util util = new Util(Util.GetLocalPath(), TestPaths.BinDir);
+            string userDir = Util.GetLocalPath() + @"IBCOMMON\" + WpfFixture.USER + @"\";
+            string quotaServer = fx.ServerIni("QUOTASERVER");
+            // The account server at a port where nothing listens: configureAccount gets no reply.
+            util.WriteUserProfile(userDir, ResourceDictionary.Resources.GetResource("IBWINSERVERINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "QUOTASERVER", "http://127.0.0.1:" + TestPaths.FreePort());
+            try
+            {
+                List<string> errors = new List<string>();
+                CommonLogin login = SignIn(errors);
+                bool completed = false;
+                login.LoginCompleted += (ok, u, p, twoFa) => completed = true;
+                login.AuthenticatePrivateKey(WpfFixture.USER, WpfFixture.PASSWORD, "unsent12", "unsent12", false);
+                Assert.False(completed);
+                Assert.Equal(new[] { "Unable to connect to the server." }, errors);
+            }
+            finally
+            {
+                util.WriteUserProfile(userDir, ResourceDictionary.Resources.GetResource("IBWINSERVERINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "QUOTASERVER", quotaServer);
+            }
+        }
+
     }
 }

@@ -277,8 +277,9 @@ namespace TalmeLin.LoginProcess
                     ic.ExecutePost(sServerip, "/evs/configureAccount?", param, proxyStatus, "POST", out response, "application/x-www-form-urlencoded");
 
                     string strMessage = string.Empty;
-                    // When parsing fails because message or desc is missing, neither branch runs
-                    // and the method still returns true.
+                    // When parsing fails because the call got no reply or message or desc is
+                    // missing, the user is told the server could not be reached and false is
+                    // returned, as for an error reply.
                     if (ConfigInfoParsing(response, out strMessage, true))
                     {
                         if (!string.IsNullOrEmpty(strMessage) && strMessage == "SUCCESS")
@@ -310,6 +311,11 @@ namespace TalmeLin.LoginProcess
                             return false;
                         }
                         
+                    }
+                    else
+                    {
+                        loginBaseObj.OnLoginErrorMessageReceived(LocalizationUtility.GetLocalizedMessage("MSG_UNABLE_TO_CONNECT"));
+                        return false;
                     }
                 }
                 else
