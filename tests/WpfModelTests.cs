@@ -374,5 +374,19 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ActivityLog_AllPeriod_ShowsEntriesOlderThanNinetyDays()
+        {
+            string logs = ViewModelUtility.IdComponentUtility.GetLogFolderPath(CurrentUserData.AppPath);
+            Directory.CreateDirectory(logs);
+            string session = logs + "old_session.txt";
+            DateTime old = DateTime.Now.Date.AddDays(-200);
+            File.WriteAllText(logs + "old_index.xml", "<records><record><DateTime>" + old.ToString("MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture) +
+                "</DateTime><optype>0</optype><logfile>" + session + "</logfile><duration>1 sec</duration><status>Success</status><files>1</files></record></records>");
+            ActivityLogWindowViewModel activity = new ActivityLogWindowViewModel();
+            Assert.DoesNotContain(activity.LogItems, i => i.FilePath == session);
+            activity.SelectedLogPeriod = 3;
+            Assert.Contains(activity.LogItems, i => i.FilePath == session && i.DateTime == old);
+        }
     }
 }

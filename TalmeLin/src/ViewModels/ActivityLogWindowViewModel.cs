@@ -160,9 +160,9 @@ namespace TalmeLin.ViewModels
             {
                 return selectedLogPeriod;
             }
-            // Index 0 to 3 follows the order of LogPeriods: 7, 14, 31 and 90 days; any other value
-            // falls back to 7. The list is reloaded on every set, even when the value does not
-            // change.
+            // Index 0 to 3 follows the order of LogPeriods: 7, 14 and 31 days, then all days back
+            // to DateTime.MinValue, so every entry; any other value falls back to 7. The list is
+            // reloaded on every set, even when the value does not change.
             set
             {
                 this.selectedLogPeriod = value;
@@ -181,7 +181,7 @@ namespace TalmeLin.ViewModels
                         days = 31;
                         break;
                     case 3:
-                        days = 90;
+                        days = (DateTime.Now.Date - DateTime.MinValue).Days;
                         break;
                     default:
                         days = 7;
