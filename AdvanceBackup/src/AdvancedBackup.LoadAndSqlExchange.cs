@@ -623,7 +623,7 @@ namespace AdvanceBackup
             catch (Exception ex)
             {
                 // A failure here is written to the trace file and both SQL buttons are enabled
-                // again, so the user sees no message.
+                // again; the user sees no message.
                 new Util(Util.GetLocalPath(), Application.StartupPath).Write_Trace("Error in AdvancedBackup.btnSqlBackup_Click: " + ex.Message.ToString());
                 btnSQLBackup_AdvBkpfrm.Enabled = btnSQLRestore_AdvBkpfrm.Enabled = true;
             }
