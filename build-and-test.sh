@@ -14,7 +14,18 @@ pid=$!
 tail -n +1 -f "$LOG" --pid=$pid &
 # The service's send loop (CloudManagement.SendData) waits for ever, as a service's thread may; at
 # times Mono's unload of the test domain waits for it after the last test. The results are in by then.
+# A run that prints nothing for ten minutes is stuck: Mono prints its threads (SIGQUIT), the run ends
+# failed, and the stacks that pass through the project's code are printed last.
+hung=0 quiet=0 size=0
 while kill -0 $pid 2>/dev/null; do
+  if [ "$(stat -c %s "$LOG")" = "$size" ]; then quiet=$((quiet + 1)); else quiet=0; size=$(stat -c %s "$LOG"); fi
+  if [ $quiet -ge 600 ]; then
+    hung=1
+    pkill -QUIT -s $pid -f xunit.console.exe || true
+    sleep 5
+    kill -- -$pid 2>/dev/null || true
+    break
+  fi
   if grep -q "^  Finished:" "$LOG"; then
     for _ in $(seq 60); do kill -0 $pid 2>/dev/null || break; sleep 1; done
     if kill -0 $pid 2>/dev/null; then
@@ -30,6 +41,11 @@ wait $pid || status=$?
 finished=$(grep -c "\[FINISHED\]" "$LOG" || true)
 failed=$(grep -c "\[FAIL\]" "$LOG" || true)
 skipped=$(grep -c "\[SKIP\]" "$LOG" || true)
+if [ $hung -eq 1 ]; then
+  echo "no test output for ten minutes; the stuck threads:"
+  awk 'BEGIN { RS = "" } /Tests\.|RemoteManagement\.|IDComponent\.|BrimeRel\.|BackupTray\./ { print; print "" }' "$LOG" | grep -E '^"|Tests\.|RemoteManagement\.|IDComponent\.|BrimeRel\.|BackupTray\.|Wait|Sleep|Monitor\.|Read|Write' | head -n 120
+  exit 1
+fi
 echo "$((finished - failed - skipped)) passed, ${failed} failed"
 if [ ! -f "$RESULTS" ]; then
   # Ended while unloading: the run counts by its test lines.

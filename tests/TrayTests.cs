@@ -347,7 +347,7 @@ namespace Tests
                     Assert.False(cdp.Checked);
                     Assert.Equal(new[] { "0", "" }, new[] { read("CDPCHECKED"), read("CDPFREQ") });
                     Msg<TCPCommand>(received, m => m.Command == Commands.CDP_Status && m.Contents == "0");
-                    Assert.Equal(2, received.OfType<RemoteManageSettingsCommand>().Count());
+                    Assert.True(FormDriver.WaitFor(() => received.OfType<RemoteManageSettingsCommand>().Count() == 2), "second settings command");
 
                     // Remote management on and off: the account's RemoteManage and the status command (0 = on, 1 = off).
                     ToolStripMenuItem remote = (ToolStripMenuItem)TrayTests.Field(tray, "mnuWebManagement");
