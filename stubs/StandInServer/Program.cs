@@ -168,6 +168,9 @@ namespace StandInServer
             {
                 using (client)
                 {
+                    // The websocket sessions announce an idle timeout of 10 seconds, and clients ping
+                    // within it; a connection that sends nothing for 30 seconds is closed.
+                    client.ReceiveTimeout = 30000;
                     NetworkStream net = client.GetStream();
                     byte[] first = new byte[1];
                     if (client.Client.Receive(first, SocketFlags.Peek) < 1)
