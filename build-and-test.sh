@@ -8,7 +8,7 @@ RUNNER="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tool
 RESULTS=tests/bin/results.xml
 LOG=tests/bin/test-output.txt
 
-# One run of the tests; returns 2 when it printed nothing for ten minutes.
+# One run of the tests; returns 124 when it printed nothing for ten minutes.
 run_tests() {
   rm -f "$RESULTS"
   : > "$LOG"
@@ -46,7 +46,7 @@ run_tests() {
   if [ $hung -eq 1 ]; then
     echo "no test output for ten minutes; the stuck threads:"
     awk 'BEGIN { RS = "" } /Tests\.|RemoteManagement\.|IDComponent\.|BrimeRel\.|BackupTray\./ { print; print "" }' "$LOG" | grep -E '^"|Tests\.|RemoteManagement\.|IDComponent\.|BrimeRel\.|BackupTray\.|Wait|Sleep|Monitor\.|Read|Write' | head -n 120 || true
-    return 2
+    return 124
   fi
   local finished failed skipped
   finished=$(grep -c "\[FINISHED\]" "$LOG" || true)
@@ -63,7 +63,7 @@ run_tests() {
 
 status=0
 run_tests "$@" || status=$?
-if [ $status -eq 2 ]; then
+if [ $status -eq 124 ]; then
   # A stuck run is shown above with its threads; the tests run once more, and that run counts.
   echo "running the tests once more"
   status=0
