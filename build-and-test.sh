@@ -45,7 +45,8 @@ run_tests() {
   wait $tailpid || true
   if [ $hung -eq 1 ]; then
     echo "no test output for ten minutes; the stuck threads:"
-    awk 'BEGIN { RS = "" } /Tests\.|RemoteManagement\.|IDComponent\.|BrimeRel\.|BackupTray\./ { print; print "" }' "$LOG" | grep -E '^"|Tests\.|RemoteManagement\.|IDComponent\.|BrimeRel\.|BackupTray\.|Wait|Sleep|Monitor\.|Read|Write' | head -n 120 || true
+    local project='Tests[.]|RemoteManagement[.]|IDComponent[.]|BrimeRel[.]|BackupTray[.]'
+    awk -v project="$project" 'BEGIN { RS = "" } $0 ~ project { print; print "" }' "$LOG" | grep -E "^\"|$project|Wait|Sleep|Monitor[.]|Read|Write" | head -n 120 || true
     return 124
   fi
   local finished failed skipped
